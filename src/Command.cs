@@ -1,0 +1,6 @@
+/// Command List!
+public enum Command
+{
+    None,
+    PlazaRoom,
+}

@@ -1,0 +1,92 @@
+using System;
+using ValsaNor;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+public class CommentItem : ItemRenderer
+{
+	public Text sendername;
+
+	public Text content;
+
+	public Button SendMessageBtn;
+
+	public Button visitBtn;
+
+	public Button AddfriendBtn;
+
+	public Action<CommentItem> onClickSendMessage;
+
+	public Action<CommentItem> onClickvisit;
+
+	public Action<CommentItem> onClickAddfriend;
+
+	public CommentItem()
+	{
+	}
+
+	public override object data
+	{
+		get
+		{
+			return base.data;
+		}
+		set
+		{
+			base.data = value;
+			CommentData commentData = value as CommentData;
+			if (commentData != null)
+			{
+				// The viewer's own comments get a green localized "Me" label in place of the
+				// sender name.
+				if (commentData.senderId == Session.myUserId)
+				{
+					sendername.text = "<color=#6fc643ff>" + Language.GetStr("CommentItem", "Me") + "</color>";
+				}
+				else
+				{
+					sendername.text = commentData.senderName;
+				}
+				content.text = commentData.content;
+				bool flag = FriendManager.GetInstance().IsFriend(commentData.senderId);
+				SendMessageBtn.gameObject.SetActive(flag);
+				// Add-friend shows only for senders who are neither friends nor the viewer.
+				AddfriendBtn.gameObject.SetActive(!flag && commentData.senderId != Session.myUserId);
+			}
+			// Listeners are added on every data assignment, so a reused item collects one more
+			// handler per assignment and a click fires the callback that many times.
+			SendMessageBtn.onClick.AddListener(new UnityAction(OnClickSendMessage));
+			visitBtn.onClick.AddListener(new UnityAction(OnClickvisit));
+			AddfriendBtn.onClick.AddListener(new UnityAction(OnClickAddfriend));
+		}
+	}
+
+	private void OnClickSendMessage()
+	{
+		if (this.onClickSendMessage != null)
+		{
+			this.onClickSendMessage.Invoke(this);
+		}
+		SoundManager.PlayEffect("BtnClip");
+		Debug.LogError("onClickSendMessage");
+	}
+
+	private void OnClickvisit()
+	{
+		if (this.onClickvisit != null)
+		{
+			this.onClickvisit.Invoke(this);
+		}
+		SoundManager.PlayEffect("BtnClip");
+	}
+
+	private void OnClickAddfriend()
+	{
+		if (this.onClickAddfriend != null)
+		{
+			this.onClickAddfriend.Invoke(this);
+		}
+		SoundManager.PlayEffect("BtnClip");
+	}
+}

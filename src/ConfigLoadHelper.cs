@@ -1,0 +1,45 @@
+using ValsaNor;
+using System.Collections.Generic;
+using System.Xml;
+using UnityEngine;
+
+public class ConfigLoadHelper
+{
+    public const string PATH = "xml/config/";
+
+    /// <summary>
+    /// 读取配置表
+    /// </summary>
+    public static void Load<T0, T1>(string name) where T0 : ConfigManager, new()
+                                                 where T1 : ConfigData, new()
+    {
+        // The manager stays registered until its text arrives, so IsLoading reports pending loads;
+        // Add throws if the same manager is loaded twice while still pending.
+        loadDict.Add(ConfigHelper.GetManager<T0>(), true);
+        AssetBundleManager.LoadText(PATH + name, name, (str) =>
+        {
+            T0 mgr = ConfigHelper.GetManager<T0>();
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml(str);
+            mgr.InitByXML<T1>(doc);
+            loadDict.Remove(mgr);
+        });
+    }
+
+    /// <summary>
+    /// Language text is not tracked by IsLoading.
+    /// </summary>
+    public static void LoadLanguage(string name)
+    {
+        AssetBundleManager.LoadText(PATH + name, name, (str) =>
+        {
+            Language.Init(str);
+        });
+    }
+
+    public static bool IsLoading()
+    {
+        return loadDict.Count>0;
+    }
+    private static DictList<ConfigManager, bool> loadDict = new DictList<ConfigManager, bool>();
+}

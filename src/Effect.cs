@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Popup with no behaviour of its own.
+/// </summary>
+public class Effect : PopUpPanel
+{
+}

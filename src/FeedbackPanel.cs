@@ -1,0 +1,84 @@
+using System.Text.RegularExpressions;
+using ValsaNor;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class FeedbackPanel : PopUpPanel
+{
+		public Text title;
+		public Text confirm;
+		public Text cancel;
+	
+		public Text mailaddress;
+		public Text contenttext;
+		public InputField Mailaddress;
+		public InputField Content;
+		public Button CancelBtn;
+		public Button ConfirmBtn;
+	
+		/// <summary>
+		/// Same email pattern as the backup panel: whitespace is trimmed by the match and the final
+		/// domain part must be 2 to 5 word characters.
+		/// </summary>
+		Regex address = new Regex (@"^\s*([A-Za-z0-9_-]+(\.\w+)*@(\w+\.)+\w{2,5})\s*$");
+		/// <summary>
+		/// Blocks sending identical content twice in a row while this panel instance lives.
+		/// </summary>
+		public string lastFeedback = string.Empty;
+	
+		public static FeedbackPanel Create ()
+		{
+			FeedbackPanel ss = PopUpManager.AddPopUp<FeedbackPanel> ("Prefab/UI/Setting/FeedbackPanel", null);
+			return ss;
+		}
+	
+	private void Awake(){
+		title.text = Language.GetStr ("UI", "Lb_Tit");
+		confirm.text = Language.GetStr ("UI", "Bb_ConfirmLab");
+		cancel.text = Language.GetStr ("UI", "Da_CancelLab");
+		mailaddress.text = Language.GetStr ("UI", "Lb_Placeholder0");
+		contenttext.text = Language.GetStr ("UI", "Lb_Placeholder");
+		CancelBtn.onClick.AddListener (OnCancelClick);
+		ConfirmBtn.onClick.AddListener (OnConfirmClick);
+	}
+	
+		public void OnConfirmClick ()
+		{
+			OnConfirmResult ();	
+		}
+	
+		private void OnConfirmResult ()
+		{
+			if (Mailaddress.text == string.Empty || Content.text == string.Empty) {
+				AlertPanel.Show (Language.GetStr ("UI", "Lb_Send2"), (uint)1);
+				SoundManager.PlayEffect ("BubbleClip");
+			} else if (!address.IsMatch (Mailaddress.text)) {
+				AlertPanel.Show (Language.GetStr ("UI", "Lb_Send3"), (uint)1);
+				SoundManager.PlayEffect ("BubbleClip");
+			} else if (Content.text.ToString () == lastFeedback) {
+				AlertPanel.Show (Language.GetStr ("UI", "Lb_Send1"), (uint)1);
+				SoundManager.PlayEffect ("BubbleClip");
+			} else {
+				SettingRequest.Feedback (Mailaddress.text, Content.text, SendFeedbackResult);
+				lastFeedback = Content.text;
+				SoundManager.PlayEffect ("BtnClip");
+			}
+		}
+
+		private void SendFeedbackResult (bool success)
+		{
+			// The result flag is ignored; the same message appears and closing the alert closes
+			// the panel.
+			AlertPanel.Show (Language.GetStr ("UI", "Lb_Send0"), (uint)1, (AlertCloseEvent evt) => {
+				Close();
+			});
+		}
+	
+		public void OnCancelClick ()
+		{
+			this.Close ();
+			SoundManager.PlayEffect ("CloseClip");
+		ConfirmBtn.onClick.RemoveAllListeners ();
+			CancelBtn.onClick.RemoveAllListeners ();
+		}
+}

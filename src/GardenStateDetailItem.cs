@@ -1,0 +1,28 @@
+using ValsaNor.CallBackUtil;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Bonus icon cell in the full bonus list. Only the icon is set, and only when the data is a
+/// ControlData.
+/// </summary>
+public class GardenStateDetailItem : ItemRenderer {
+
+    public override object data {
+        set {
+            base.data = value;
+            ControlData controlData = value as ControlData;
+            if (controlData != null) {
+                // The sprite may arrive after this renderer has been given other data, so the last
+                // callback to finish sets the image.
+                SpriteCache.GetSprite("Sprite/Icon/" + controlData.GetIcon(), controlData.GetIcon(), (Sprite sprite) => {
+                    GetComponent<Image>().sprite = sprite;
+                });
+            }
+        }
+        get {
+            return base.data;
+        }
+
+    }
+}

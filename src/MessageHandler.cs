@@ -1,0 +1,15 @@
+using Sfs2X.Entities.Data;
+using UnityEngine;
+
+/// <summary>
+/// Base handler; Deal does nothing unless overridden.
+/// </summary>
+public class MessageHandler
+{
+    public virtual void Deal(Message msg)
+    {
+
+    }
+
+
+}

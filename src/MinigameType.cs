@@ -1,0 +1,10 @@
+/// <summary>
+/// Kinds of minigame.
+/// </summary>
+public enum MinigameType
+{
+    FindMatch,
+    FindDifferent,
+    FindMissing,
+    RememberOrder
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class PartyStar : PopUpPanel {
+	public static PartyStar Create() {
+		return ResourceManager.Instantiate<PartyStar>("Prefab/Party", "PartyStar", GameContainer.GetContainer());
+	}
+}

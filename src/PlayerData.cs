@@ -1,0 +1,5 @@
+using UnityEngine;
+public class PlayerData {
+	public string id;
+	public string nickname;
+}

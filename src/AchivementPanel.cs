@@ -52,7 +52,7 @@ public class AchivementPanel : PopUpPanel
     private ItemRenderer ItemRendererForPosition(int position)
     {
         var data = achieveItemDataList[position];
-        var ir = listView.CreateItemRenderer();
+        var ir = listView.CreateItemRenderer(string.Empty);
         ir.data = data;
         return ir;
     }

@@ -1,4 +1,3 @@
-using GoogleMobileAds;
 using UnityEngine;
 
 /// <summary>

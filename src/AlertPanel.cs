@@ -18,6 +18,8 @@ public class AlertPanel : PopUpPanel
 	public const uint YES = 1;
 	public const uint NO = 2;
 	public const uint CANCEL = 4;
+	public const uint BTN_OK = YES, BTN_CANCEL_OK = YES | NO, STYLE_ONE_BUTTON = YES, STYLE_TWO_BUTTON = YES | NO;
+	public static class enumAlertPanelButton { public const uint OK = YES, OK_CANCEL = YES | NO; }
 
 	public uint flags = 0;
 
@@ -62,7 +64,7 @@ public class AlertPanel : PopUpPanel
 		
 		iconLabel1.gameObject.SetActive(false);
 		iconLabel2.gameObject.SetActive(false);
-		iconLabel2.gameObject.SetActive(false);
+		contentIcon2.gameObject.SetActive(false);
 	}
 
 	public string yesLabel
@@ -112,7 +114,7 @@ public class AlertPanel : PopUpPanel
 	/// <summary>
 	/// The close handler sees the pressed flag before the panel closes.
 	/// </summary>
-	public virtual void OnClick(int detail)
+	public virtual void OnClick(uint detail)
 	{
 		var closeEvent = new AlertCloseEvent();
 		closeEvent.detail = (uint)detail;

@@ -1,7 +1,5 @@
 using System;
-using DralezaTools;
 using ValsaNor;
-using SFP;
 
 public class AwardConfigManager: ConfigManager {
     public AwardConfigData configData;

@@ -32,7 +32,7 @@ public class CameraZoomAnim : MonoBehaviour
     /// Each call adds a new component, so calling again before the previous run ends leaves two
     /// instances driving the same camera.
     /// </summary>
-    public static void Play(Camera gameCamera, float minSize, Vector2 destination, System.Action onZoomedIn)
+    public static void Play(Camera gameCamera, float minSize, Vector2 destination, System.Action onZoomedIn = null)
     {
         CameraZoomAnim obj = gameCamera.gameObject.AddComponent<CameraZoomAnim>();
         obj.onZoomedIn = onZoomedIn;

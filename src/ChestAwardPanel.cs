@@ -101,7 +101,7 @@ public class ChestAwardPanel : PopUpPanel
         return panel;
     }
 
-    public static ChestAwardPanel Create(double coin, double diamond, string[] flowers)
+    public static ChestAwardPanel Create(double coin, double diamond, string[] flowers = null)
     {
         ChestAwardPanel panel = PopUpManager.AddPopUp<ChestAwardPanel>("Prefab/UI/Party/ChestAwardPanel");
         panel.SetData(coin, diamond, flowers);

@@ -1,5 +1,5 @@
 using ValsaNor;
-using ValsaNor.CallBackUtil;
+using static ValsaNor.CallBackUtil;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,4 +1,3 @@
-using DralezaTools;
 using ValsaNor;
 
 public class CostManager : ConfigManager {

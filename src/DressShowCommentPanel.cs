@@ -5,7 +5,6 @@ using UnityEngine;
 using UnityEngine.Events;
 using LitJson;
 using System.Collections.Generic;
-using ListViewEx;
 /// <summary>
 /// Class to manipulte all things happend in comment panel.
 /// </summary>
@@ -29,6 +28,7 @@ public class DressShowCommentPanel : PopUpPanel
     public Text inputHolder;//The text in the input field.
 
     private DressShowDetailData detailData = null;
+    private ShowRequest commentListRequest;
 
     public bool pulling;
 
@@ -91,8 +91,8 @@ public class DressShowCommentPanel : PopUpPanel
         // By default show the first page.
         Debug.LogError(detailData.dressShowId);
         // Requests page 1 only; later pages are never requested here.
-        ShowRequest.CommentList(detailData.dressShowId,1)
-           .ResultEvent.AddListener(OnShowCommentList);
+        commentListRequest = ShowRequest.CommentList(detailData.dressShowId,1);
+        commentListRequest.ResultEvent.AddListener(OnShowCommentList);
 
     }
 
@@ -134,10 +134,9 @@ public class DressShowCommentPanel : PopUpPanel
 
         sendBtn.onClick.RemoveListener(OnClickSend);
         closeBtn.onClick.RemoveListener(OnClickClose);
-        // Passes a new CommentList request's event to RemoveListener, so it is only a match if
-        // that call returns the same request object.
-        ShowRequest.CommentList(detailData.dressShowId,  1)
-         .ResultEvent.RemoveListener(OnShowCommentList);
+        // Detaches from the request sent by Show, so a late answer does not reach a closed panel.
+        if (commentListRequest != null)
+            commentListRequest.ResultEvent.RemoveListener(OnShowCommentList);
         // Clears the rendered rows; commentDatas is replaced on the next Show.
         listView.Clear();
     }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using DG.Tweening;
 using ValsaNor;
 using UnityEngine.Events;
 
@@ -157,7 +156,7 @@ public class DressShowPanel : PopUpPanel
 
     public override void Close()
     {
-        WillClose();
+        WillClose.Invoke();
         OnWillClose();
         var animator = GetComponent<Animator>();
         var can = (animator != null && animator.HasState(0, Animator.StringToHash("PanelClose2")));
@@ -173,7 +172,7 @@ public class DressShowPanel : PopUpPanel
 
     public void Show2()
     {
-        WillShow();
+        WillShow.Invoke();
         OnWillShow();
         var animator = GetComponent<Animator>();
         var can = (animator != null && animator.HasState(0, Animator.StringToHash("PanelShow2")));

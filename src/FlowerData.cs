@@ -1,5 +1,6 @@
 using System.Xml;
 using UnityEngine;
+using ValsaNor;
 
 /// <summary>
 /// Flower config row; the owned and planted counts live in FlowerManager.

@@ -1,4 +1,3 @@
-using DG.Tweening;
 using ValsaNor;
 using System.Collections.Generic;
 using UnityEngine;

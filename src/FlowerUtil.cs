@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using ValsaNor;
-using ValsaNor.CallBackUtil;
+using static ValsaNor.CallBackUtil;
 
 public class FlowerUtil
 {

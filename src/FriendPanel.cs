@@ -1,7 +1,5 @@
 using ValsaNor;
 using LitJson;
-using SmartFoxClientAPI.Requests;
-using SmartFoxClientAPI.Requests.Buddy;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

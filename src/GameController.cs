@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using ValsaNor;
-using ValsaNor.CallBackUtil;
+using static ValsaNor.CallBackUtil;
 
 /// <summary>
 /// Drives the game as one active GameHandler per GameState; handlers are created on first use and

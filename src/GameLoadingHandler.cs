@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using LitJson;
 using ValsaNor;
-using ValsaNor.CallBackUtil;
+using static ValsaNor.CallBackUtil;
 
 /// <summary>
 /// Runs login, asset bundle update and config loading in order. The step field tells
@@ -11,7 +11,7 @@ using ValsaNor.CallBackUtil;
 /// </summary>
 public class GameLoadingHandler : GameHandler
 {
-    public const string BUNDLE_PATH = "https://bundles.example/GardenBundle";
+    public static readonly string BUNDLE_PATH = ValsaNor.Http.ServerAddress.Root + "/bundles";
     public enum Step
     {
         None,

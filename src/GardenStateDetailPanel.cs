@@ -1,7 +1,7 @@
 using UnityEngine;
 using ValsaNor;
 using UnityEngine.UI;
-using ValsaNor.CallBackUtil;
+using static ValsaNor.CallBackUtil;
 using System.Collections.Generic;
 
 /// <summary>

@@ -1,4 +1,4 @@
-using ValsaNor.CallBackUtil;
+using static ValsaNor.CallBackUtil;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using ValsaNor;
-using ValsaNor.CallBackUtil;
+using static ValsaNor.CallBackUtil;
 using UnityEngine;
 using UnityEngine.UI;
 

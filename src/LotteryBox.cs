@@ -1,5 +1,4 @@
 using ValsaNor;
-using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 
-using ValsaNor.CallBackUtil;
+using static ValsaNor.CallBackUtil;
 using ValsaNor;
 
 public class LotteryPanel 

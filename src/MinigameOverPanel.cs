@@ -99,7 +99,7 @@ public class MinigameOverPanel : LeaveMinigamePanel
             {
                 hasNewFlower = true;
                 var flowerManager = ConfigHelper.GetManager<FlowerManager>();
-                flowerManager.AddOwn(newFlowerId);
+                flowerManager.AddOwn(newFlowerId, 1);
             }
         }
 

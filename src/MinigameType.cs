@@ -6,5 +6,6 @@ public enum MinigameType
     FindMatch,
     FindDifferent,
     FindMissing,
-    RememberOrder
+    RememberOrder,
+    Punch
 }

@@ -1,10 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Dragonbones;
-using DB;
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
-using DG.Tweening;
 using ValsaNor;
 using Sfs2X.Entities.Data;
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using ValsaNor;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using DebugerL;
 using UnityEngine.EventSystems;
 using Sfs2X.Entities.Data;
 

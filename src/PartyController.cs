@@ -1,14 +1,10 @@
 using UnityEngine;
 using System;
-using Com.GarteTo.GarbageClassify;
 using Sfs2X.Entities.Data;
 using System.Collections.Generic;
-using DG.Tweening;
-using Dragonbones;
 using ValsaNor;
 using Sfs2X.Entities;
 using LitJson;
-using DB;
 
 public class PartyPlayerEvent : UnityEngine.Events.UnityEvent<PartyPlayerData> {
 

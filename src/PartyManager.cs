@@ -1,4 +1,3 @@
-using Com.GarteTo.GarbageClassify;
 using System.Xml;
 using Sfs2X;
 using Sfs2X.Entities.Data;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using Com.GarteTo.GarbageClassify;
 using ValsaNor;
 using Sfs2X.Entities.Data;
 using UnityEngine.EventSystems;

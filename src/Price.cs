@@ -23,6 +23,7 @@ public class Price
     public enum PriceType
     {
         None = 0,
+        NONE = None, Free = None,
         Coin = 1,
         Diamond = 2,
         Cash = 3,

@@ -1,4 +1,3 @@
-using SmartFoxClientAPI.Data;
 using LitJson;
 using ValsaNor;
 using System;

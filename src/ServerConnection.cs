@@ -4,7 +4,6 @@ using Sfs2X;
 using Sfs2X.Entities.Data;
 using Sfs2X.Requests;
 using Sfs2X.Core;
-using DebugerL;
 using ValsaNor;
 
 public partial class ServerConnection

@@ -1,4 +1,3 @@
-using SmartFoxClientAPI;
 using ValsaNor;
 
 public class Session

@@ -3,7 +3,6 @@ using ValsaNor;
 using LitJson;
 using ValsaNor.Http;
 using L = ValsaNor.Language;
-using Debuger = DebugerL.Debuger;
 
 /// <summary>
 /// Builds requests to the outfit show endpoints. Each factory sets the path in m, sends at once,

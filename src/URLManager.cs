@@ -1,8 +1,6 @@
 using LitJson;
 using UnityEngine;
 using ValsaNor;
-using Debuger = DebugerL.Debuger;
-using UPT = DebugerL.UnityProfilerTool;
 using L = ValsaNor.Language;
 
 /// <summary>

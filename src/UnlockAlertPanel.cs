@@ -1,6 +1,6 @@
 using System;
 using ValsaNor;
-using ValsaNor.CallBackUtil;
+using static ValsaNor.CallBackUtil;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -3,7 +3,6 @@ using ValsaNor;
 using LitJson;
 using ValsaNor.Http;
 using L = ValsaNor.Language;
-using Debuger = DebugerL.Debuger;
 
 /// <summary>
 /// Builds requests to the account endpoints; like ShowRequest, each factory sends immediately and

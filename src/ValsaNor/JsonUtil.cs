@@ -9,9 +9,9 @@ namespace ValsaNor
     {
         public static bool ContainKey(JsonData data, string key)
         {
-            if (data == null || data.Inst_Object == null)
+            if (data == null || !data.IsObject)
                 return false;
-            return data.Inst_Object.ContainsKey(key);
+            return data.ContainsKey(key);
         }
 
         public static int ToInt(JsonData data)

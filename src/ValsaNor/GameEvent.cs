@@ -1,0 +1,11 @@
+using UnityEngine.Events;
+
+namespace ValsaNor
+{
+    /// <summary>
+    /// Game event with no argument.
+    /// </summary>
+    public class GameEvent : UnityEvent
+    {
+    }
+}

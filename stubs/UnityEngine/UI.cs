@@ -1,0 +1,689 @@
+// Part of the headless Unity engine stand-in: UnityEvents, the event system (pointer raycasts and clicks) and uGUI components.
+using System;
+using System.Collections.Generic;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+using UnityEngine.Headless;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+
+    [Serializable]
+    public abstract class UnityEventBase
+    {
+        [NonSerialized] readonly List<Delegate> m_Calls = new List<Delegate>();
+        internal void Add(Delegate d) { if (d != null) m_Calls.Add(d); }
+        internal void Remove(Delegate d) => m_Calls.RemoveAll(x => x.Equals(d));
+        internal Delegate[] Calls => m_Calls.ToArray();
+        public void RemoveAllListeners() => m_Calls.Clear();
+        public int GetPersistentEventCount() => 0;
+    }
+
+    [Serializable]
+    public class UnityEvent : UnityEventBase
+    {
+        public void AddListener(UnityAction call) => Add(call);
+        public void RemoveListener(UnityAction call) => Remove(call);
+        public void Invoke() { foreach (UnityAction a in Calls) a(); }
+    }
+
+    [Serializable]
+    public abstract class UnityEvent<T0> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0> call) => Add(call);
+        public void RemoveListener(UnityAction<T0> call) => Remove(call);
+        public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in Calls) a(arg0); }
+    }
+
+    [Serializable]
+    public abstract class UnityEvent<T0, T1> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0, T1> call) => Add(call);
+        public void RemoveListener(UnityAction<T0, T1> call) => Remove(call);
+        public void Invoke(T0 arg0, T1 arg1) { foreach (UnityAction<T0, T1> a in Calls) a(arg0, arg1); }
+    }
+}
+
+namespace UnityEngine.EventSystems
+{
+    public interface IEventSystemHandler { }
+    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+    public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
+    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
+
+    public abstract class UIBehaviour : MonoBehaviour
+    {
+        protected virtual void Awake() { }
+        protected virtual void OnEnable() { }
+        protected virtual void Start() { }
+        protected virtual void OnDisable() { }
+        protected virtual void OnDestroy() { }
+        public virtual bool IsActive() => isActiveAndEnabled;
+        public bool IsDestroyed() => m_Destroyed;
+    }
+
+    public class BaseEventData
+    {
+        public BaseEventData(EventSystem eventSystem) { }
+        public bool used { get; private set; }
+        public void Use() => used = true;
+    }
+
+    public class PointerEventData : BaseEventData
+    {
+        public enum InputButton { Left = 0, Right = 1, Middle = 2 }
+        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+        public Vector2 position { get; set; }
+        public Vector2 pressPosition { get; set; }
+        public Vector2 delta { get; set; }
+        public InputButton button { get; set; }
+        public int pointerId { get; set; } = -1;
+        public int clickCount { get; set; }
+        public GameObject pointerPress { get; set; }
+        public GameObject rawPointerPress { get; set; }
+        public RaycastResult pointerCurrentRaycast { get; set; }
+        public RaycastResult pointerPressRaycast { get; set; }
+    }
+
+    public struct RaycastResult
+    {
+        public GameObject gameObject;
+        public float distance;
+        public int index;
+        public int depth;
+        public int sortingOrder;
+        public Vector3 worldPosition;
+        public Vector2 screenPosition;
+        public bool isValid => gameObject != null;
+    }
+
+    /// <summary>Set as current when enabled. Raycasts hit UI graphics (raycastTarget, on a canvas, topmost first) and then
+    /// active 2D colliders under Camera.main. Each Tick it turns mouse button 0 down/up into pointer down/up/click events.</summary>
+    public class EventSystem : UIBehaviour
+    {
+        public static EventSystem current { get; set; }
+        public GameObject currentSelectedGameObject { get; private set; }
+        public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
+
+        protected override void OnEnable() { if (current == null) current = this; }
+        protected override void OnDisable() { if (ReferenceEquals(current, this)) current = null; }
+
+        public bool IsPointerOverGameObject() => IsPointerOverGameObject(-1);
+        public bool IsPointerOverGameObject(int pointerId)
+        {
+            var l = new List<RaycastResult>();
+            Raycast(Input.mousePosition, l);
+            return l.Count > 0;
+        }
+        public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
+        {
+            raycastResults.Clear();
+            Raycast(eventData.position, raycastResults);
+        }
+
+        internal static void Raycast(Vector2 screen, List<RaycastResult> results)
+        {
+            var ui = new List<(int order, int idx, UI.Graphic g)>();
+            int idx = 0;
+            var corners = new Vector3[4];
+            foreach (var c in Engine.AllSceneComponents(false))
+            {
+                idx++;
+                if (!(c is UI.Graphic g) || !g.raycastTarget || !g.isActiveAndEnabled) continue;
+                var canvas = g.canvas;
+                if (canvas == null || !canvas.isActiveAndEnabled || Blocked(g.transform)) continue;
+                g.rectTransform.GetWorldCorners(corners);
+                Vector2 a = canvas.WorldToScreen(corners[0]), b = canvas.WorldToScreen(corners[2]);
+                if (screen.x < Math.Min(a.x, b.x) || screen.x > Math.Max(a.x, b.x) || screen.y < Math.Min(a.y, b.y) || screen.y > Math.Max(a.y, b.y)) continue;
+                ui.Add((canvas.rootCanvas.sortingOrder, idx, g));
+            }
+            ui.Sort((x, y) => x.order != y.order ? y.order.CompareTo(x.order) : y.idx.CompareTo(x.idx));
+            foreach (var u in ui)
+                results.Add(new RaycastResult { gameObject = u.g.gameObject, index = results.Count, depth = u.idx, sortingOrder = u.order, screenPosition = screen, worldPosition = u.g.transform.position });
+            var cam = Camera.main;
+            if (cam == null) return;
+            Vector3 w = cam.ScreenToWorldPoint(new Vector3(screen.x, screen.y, 0));
+            var hits = new List<RaycastHit2D>(Physics2D.RaycastAll(w, Vector2.zero));
+            int Order(RaycastHit2D h) => h.collider.GetComponent<Renderer>()?.sortingOrder ?? 0;
+            hits.Sort((x, y) => Order(x) != Order(y) ? Order(y).CompareTo(Order(x)) : x.transform.position.z.CompareTo(y.transform.position.z));
+            foreach (var h in hits)
+                results.Add(new RaycastResult { gameObject = h.collider.gameObject, index = results.Count, screenPosition = screen, worldPosition = h.point, distance = h.transform.position.z - cam.transform.position.z });
+        }
+
+        static bool Blocked(Transform t)
+        {
+            for (; t != null; t = t.parent)
+                foreach (var g in t.GetComponents<CanvasGroup>())
+                {
+                    if (!g.enabled) continue;
+                    if (!g.blocksRaycasts) return true;
+                    if (g.ignoreParentGroups) return false;
+                }
+            return false;
+        }
+
+        static GameObject s_Press, s_ClickTarget;
+        static PointerEventData s_PressData;
+
+        internal static GameObject HandlerOf<T>(GameObject go)
+        {
+            for (Transform t = go != null ? go.transform : null; t != null; t = t.parent)
+                foreach (var c in t.GetComponents<T>())
+                    if (!(c is Behaviour b) || b.isActiveAndEnabled) return t.gameObject;
+            return null;
+        }
+        internal static bool Execute<T>(GameObject go, Action<T> call)
+        {
+            if (go == null) return false;
+            bool any = false;
+            foreach (var c in go.GetComponents<T>())
+            {
+                if (c is Behaviour b && !b.isActiveAndEnabled) continue;
+                any = true;
+                try { call(c); } catch (Exception e) { Debug.LogException(e, go); }
+            }
+            return any;
+        }
+
+        internal static void ProcessPointer()
+        {
+            var es = current;
+            if (es == null || !es.isActiveAndEnabled) { s_Press = s_ClickTarget = null; s_PressData = null; return; }
+            Vector2 pos = Input.mousePosition;
+            var hits = new List<RaycastResult>();
+            if (Input.GetMouseButtonDown(0))
+            {
+                Raycast(pos, hits);
+                var hit = hits.Count > 0 ? hits[0] : default;
+                var ev = new PointerEventData(es) { position = pos, pressPosition = pos, pointerCurrentRaycast = hit, pointerPressRaycast = hit, rawPointerPress = hit.gameObject, clickCount = 1 };
+                GameObject down = HandlerOf<IPointerDownHandler>(hit.gameObject);
+                Execute<IPointerDownHandler>(down, h => h.OnPointerDown(ev));
+                s_ClickTarget = HandlerOf<IPointerClickHandler>(hit.gameObject);
+                s_Press = down ?? s_ClickTarget;
+                ev.pointerPress = s_Press;
+                s_PressData = ev;
+            }
+            if (Input.GetMouseButtonUp(0) && s_PressData != null)
+            {
+                var ev = s_PressData;
+                ev.position = pos;
+                hits.Clear();
+                Raycast(pos, hits);
+                var over = hits.Count > 0 ? hits[0] : default;
+                ev.pointerCurrentRaycast = over;
+                var press = s_Press;
+                Execute<IPointerUpHandler>(press, h => h.OnPointerUp(ev));
+                if (press != null && press == HandlerOf<IPointerClickHandler>(over.gameObject))
+                    Execute<IPointerClickHandler>(press, h => h.OnPointerClick(ev));
+                s_Press = s_ClickTarget = null;
+                s_PressData = null;
+            }
+        }
+    }
+}
+
+namespace UnityEngine
+{
+    public enum TextAnchor { UpperLeft = 0, UpperCenter = 1, UpperRight = 2, MiddleLeft = 3, MiddleCenter = 4, MiddleRight = 5, LowerLeft = 6, LowerCenter = 7, LowerRight = 8 }
+    public enum FontStyle { Normal = 0, Bold = 1, Italic = 2, BoldAndItalic = 3 }
+    public enum HorizontalWrapMode { Wrap = 0, Overflow = 1 }
+    public enum VerticalWrapMode { Truncate = 0, Overflow = 1 }
+
+    public sealed class Font : Object { }
+
+    public struct UIVertex
+    {
+        public Vector3 position;
+        public Vector3 normal;
+        public Color32 color;
+        public Vector2 uv0;
+        public Vector2 uv1;
+        public Vector4 tangent;
+    }
+
+    public struct TextGenerationSettings
+    {
+        public Font font;
+        public Color color;
+        public int fontSize;
+        public float lineSpacing;
+        public bool richText;
+        public float scaleFactor;
+        public FontStyle fontStyle;
+        public TextAnchor textAnchor;
+        public bool resizeTextForBestFit;
+        public int resizeTextMinSize;
+        public int resizeTextMaxSize;
+        public HorizontalWrapMode horizontalOverflow;
+        public VerticalWrapMode verticalOverflow;
+        public Vector2 generationExtents;
+        public Vector2 pivot;
+    }
+
+    /// <summary>Text measurement estimate: latin glyphs 0.55 em wide, CJK 1 em, lines 1.15 em * lineSpacing.</summary>
+    public sealed class TextGenerator
+    {
+        static float Width(string s, int size)
+        {
+            float w = 0;
+            foreach (char c in s) w += c >= 0x2E80 ? size : size * 0.55f;
+            return w;
+        }
+        static float Scale(TextGenerationSettings s) => s.scaleFactor > 0 ? s.scaleFactor : 1f;
+        public float GetPreferredWidth(string str, TextGenerationSettings settings)
+        {
+            float m = 0;
+            foreach (var line in (str ?? "").Split('\n')) m = Math.Max(m, Width(line, settings.fontSize));
+            return m * Scale(settings);
+        }
+        public float GetPreferredHeight(string str, TextGenerationSettings settings)
+        {
+            float sc = Scale(settings), maxW = settings.generationExtents.x * sc;
+            int lines = 0;
+            foreach (var line in (str ?? "").Split('\n'))
+            {
+                float w = Width(line, settings.fontSize) * sc;
+                lines += (maxW > 0 && settings.horizontalOverflow == HorizontalWrapMode.Wrap) ? Math.Max(1, (int)Math.Ceiling(w / maxW)) : 1;
+            }
+            float spacing = settings.lineSpacing > 0 ? settings.lineSpacing : 1f;
+            return lines * settings.fontSize * 1.15f * spacing * sc;
+        }
+    }
+}
+
+namespace UnityEngine.UI
+{
+    public enum CanvasUpdate { Prelayout = 0, Layout = 1, PostLayout = 2, PreRender = 3, LatePreRender = 4, MaxUpdateValue = 5 }
+
+    public interface ICanvasElement
+    {
+        void Rebuild(CanvasUpdate executing);
+        Transform transform { get; }
+    }
+
+    public class VertexHelper : IDisposable
+    {
+        readonly List<UIVertex> m_Verts = new List<UIVertex>();
+        readonly List<int> m_Indices = new List<int>();
+        public int currentVertCount => m_Verts.Count;
+        public int currentIndexCount => m_Indices.Count;
+        public void Clear() { m_Verts.Clear(); m_Indices.Clear(); }
+        public void AddVert(UIVertex v) => m_Verts.Add(v);
+        public void AddTriangle(int a, int b, int c) { m_Indices.Add(a); m_Indices.Add(b); m_Indices.Add(c); }
+        public void AddUIVertexQuad(UIVertex[] verts)
+        {
+            int start = m_Verts.Count;
+            for (int i = 0; i < 4; i++) m_Verts.Add(verts[i]);
+            AddTriangle(start, start + 1, start + 2);
+            AddTriangle(start + 2, start + 3, start);
+        }
+        public void FillMesh(Mesh mesh) { }
+        public void Dispose() => Clear();
+    }
+
+    [RequireComponent(typeof(CanvasRenderer))]
+    public abstract class Graphic : UIBehaviour, ICanvasElement
+    {
+        static Material s_DefaultMaterial;
+        [NonSerialized] static readonly VertexHelper s_VertexHelper = new VertexHelper();
+        Color m_Color = Color.white;
+        Material m_Material;
+        bool m_RaycastTarget = true;
+        [NonSerialized] internal bool m_InDirtyList;
+        [NonSerialized] bool m_VertsDirty = true;
+
+        public static Material defaultGraphicMaterial => s_DefaultMaterial ??= new Material { name = "Default UI Material" };
+        public virtual Material defaultMaterial => defaultGraphicMaterial;
+        public virtual Color color { get => m_Color; set { if (m_Color.Equals(value)) return; m_Color = value; SetVerticesDirty(); } }
+        public virtual Material material { get => m_Material ?? defaultMaterial; set { if (ReferenceEquals(m_Material, value)) return; m_Material = value; SetMaterialDirty(); } }
+        public virtual Texture mainTexture => material?.mainTexture;
+        public virtual bool raycastTarget { get => m_RaycastTarget; set => m_RaycastTarget = value; }
+        public RectTransform rectTransform => (RectTransform)transform;
+        public Canvas canvas => GetComponentInParent<Canvas>();
+        public CanvasRenderer canvasRenderer => GetComponent<CanvasRenderer>() ?? gameObject.AddComponent<CanvasRenderer>();
+        public int depth => -1;
+
+        public virtual void SetAllDirty() { SetLayoutDirty(); SetVerticesDirty(); SetMaterialDirty(); }
+        public virtual void SetLayoutDirty() { }
+        public virtual void SetVerticesDirty() { m_VertsDirty = true; QueueRebuild(); }
+        public virtual void SetMaterialDirty() => QueueRebuild();
+        void QueueRebuild()
+        {
+            if (m_InDirtyList || !isActiveAndEnabled) return;
+            m_InDirtyList = true;
+            Engine.s_DirtyGraphics.Add(this);
+        }
+        public virtual void Rebuild(CanvasUpdate update)
+        {
+            if (update != CanvasUpdate.PreRender || !m_VertsDirty) return;
+            m_VertsDirty = false;
+            s_VertexHelper.Clear();
+            OnPopulateMesh(s_VertexHelper);
+        }
+        protected virtual void OnPopulateMesh(VertexHelper vh) => vh.Clear();
+        protected override void OnEnable() { base.OnEnable(); SetAllDirty(); }
+        public virtual void SetNativeSize() { }
+        public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { }
+        public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha) { }
+    }
+
+    public abstract class MaskableGraphic : Graphic
+    {
+        public bool maskable { get; set; } = true;
+    }
+
+    public class Image : MaskableGraphic
+    {
+        public enum Type { Simple = 0, Sliced = 1, Tiled = 2, Filled = 3 }
+        public enum FillMethod { Horizontal = 0, Vertical = 1, Radial90 = 2, Radial180 = 3, Radial360 = 4 }
+        Sprite m_Sprite;
+        Sprite m_OverrideSprite;
+        float m_FillAmount = 1f;
+        public Sprite sprite { get => m_Sprite; set { if (ReferenceEquals(m_Sprite, value)) return; m_Sprite = value; SetAllDirty(); } }
+        public Sprite overrideSprite { get => m_OverrideSprite ?? m_Sprite; set { m_OverrideSprite = value; SetAllDirty(); } }
+        public float fillAmount { get => m_FillAmount; set { m_FillAmount = Mathf.Clamp01(value); SetVerticesDirty(); } }
+        public Type type { get; set; }
+        public FillMethod fillMethod { get; set; }
+        public bool fillClockwise { get; set; } = true;
+        public int fillOrigin { get; set; }
+        public bool preserveAspect { get; set; }
+        public override Texture mainTexture => overrideSprite != null ? overrideSprite.texture : base.mainTexture;
+        public override void SetNativeSize()
+        {
+            if (overrideSprite != null) rectTransform.sizeDelta = overrideSprite.rect.size;
+        }
+    }
+
+    public class Text : MaskableGraphic
+    {
+        string m_Text = "";
+        int m_FontSize = 14;
+        [NonSerialized] TextGenerator m_Generator;
+        public virtual string text
+        {
+            get => m_Text;
+            set
+            {
+                value ??= "";
+                if (m_Text == value) return;
+                m_Text = value;
+                SetVerticesDirty();
+                SetLayoutDirty();
+            }
+        }
+        public int fontSize { get => m_FontSize; set { if (m_FontSize == value) return; m_FontSize = value; SetVerticesDirty(); } }
+        public Font font { get; set; }
+        public FontStyle fontStyle { get; set; }
+        public TextAnchor alignment { get; set; }
+        public float lineSpacing { get; set; } = 1f;
+        public bool supportRichText { get; set; } = true;
+        public bool resizeTextForBestFit { get; set; }
+        public int resizeTextMinSize { get; set; } = 10;
+        public int resizeTextMaxSize { get; set; } = 40;
+        public HorizontalWrapMode horizontalOverflow { get; set; }
+        public VerticalWrapMode verticalOverflow { get; set; }
+        public TextGenerator cachedTextGenerator => m_Generator ??= new TextGenerator();
+        public TextGenerationSettings GetGenerationSettings(Vector2 extents) => new TextGenerationSettings
+        {
+            font = font, color = color, fontSize = m_FontSize, lineSpacing = lineSpacing, richText = supportRichText, scaleFactor = 1f,
+            fontStyle = fontStyle, textAnchor = alignment, resizeTextForBestFit = resizeTextForBestFit, resizeTextMinSize = resizeTextMinSize,
+            resizeTextMaxSize = resizeTextMaxSize, horizontalOverflow = horizontalOverflow, verticalOverflow = verticalOverflow,
+            generationExtents = extents, pivot = rectTransform.pivot,
+        };
+        public virtual float preferredWidth => cachedTextGenerator.GetPreferredWidth(m_Text, GetGenerationSettings(Vector2.zero));
+        public virtual float preferredHeight => cachedTextGenerator.GetPreferredHeight(m_Text, GetGenerationSettings(new Vector2(rectTransform.rect.size.x, 0)));
+    }
+
+    public class Selectable : UIBehaviour
+    {
+        bool m_Interactable = true;
+        Graphic m_TargetGraphic;
+        public bool interactable { get => m_Interactable; set => m_Interactable = value; }
+        public Graphic targetGraphic { get => m_TargetGraphic; set => m_TargetGraphic = value; }
+        public Image image { get => m_TargetGraphic as Image; set => m_TargetGraphic = value; }
+        public Animator animator => GetComponent<Animator>();
+        /// <summary>interactable and not blocked by a non-interactable CanvasGroup above (Unity's rule).</summary>
+        public virtual bool IsInteractable()
+        {
+            if (!m_Interactable) return false;
+            for (Transform t = transform; t != null; t = t.parent)
+                foreach (var g in t.GetComponents<CanvasGroup>())
+                {
+                    if (!g.enabled) continue;
+                    if (!g.interactable) return false;
+                    if (g.ignoreParentGroups) return true;
+                }
+            return true;
+        }
+        public virtual void Select() { EventSystem.current?.SetSelectedGameObject(gameObject); }
+    }
+
+    public class Button : Selectable, IPointerClickHandler
+    {
+        [Serializable] public class ButtonClickedEvent : UnityEvent { }
+        ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
+        public ButtonClickedEvent onClick { get => m_OnClick; set => m_OnClick = value; }
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (eventData.button != PointerEventData.InputButton.Left || !IsActive() || !IsInteractable()) return;
+            m_OnClick.Invoke();
+        }
+    }
+
+    public class Toggle : Selectable, IPointerClickHandler
+    {
+        public enum ToggleTransition { None = 0, Fade = 1 }
+        [Serializable] public class ToggleEvent : UnityEvent<bool> { }
+        public ToggleTransition toggleTransition = ToggleTransition.Fade;
+        public Graphic graphic;
+        public ToggleEvent onValueChanged = new ToggleEvent();
+        ToggleGroup m_Group;
+        bool m_IsOn;
+
+        public ToggleGroup group { get => m_Group; set => SetToggleGroup(value, true); }
+        public bool isOn { get => m_IsOn; set => Set(value, true); }
+        public void SetIsOnWithoutNotify(bool value) => Set(value, false);
+
+        void Set(bool value, bool sendCallback)
+        {
+            if (m_IsOn == value) return;
+            m_IsOn = value;
+            if (m_Group != null && m_Group.isActiveAndEnabled && IsActive())
+            {
+                if (m_IsOn || (!m_Group.AnyTogglesOn() && !m_Group.allowSwitchOff))
+                {
+                    m_IsOn = true;
+                    m_Group.NotifyToggleOn(this, sendCallback);
+                }
+            }
+            if (sendCallback) onValueChanged.Invoke(m_IsOn);
+        }
+
+        void SetToggleGroup(ToggleGroup newGroup, bool setMemberValue)
+        {
+            ToggleGroup old = m_Group;
+            if (m_Group != null) m_Group.UnregisterToggle(this);
+            if (setMemberValue) m_Group = newGroup;
+            if (newGroup != null && IsActive()) newGroup.RegisterToggle(this);
+            if (newGroup != null && newGroup != old && isOn && IsActive()) newGroup.NotifyToggleOn(this);
+        }
+
+        protected override void OnEnable() { base.OnEnable(); SetToggleGroup(m_Group, false); }
+        protected override void OnDisable() { SetToggleGroup(null, false); base.OnDisable(); }
+
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            if (eventData.button != PointerEventData.InputButton.Left || !IsActive() || !IsInteractable()) return;
+            isOn = !isOn;
+        }
+    }
+
+    public class ToggleGroup : UIBehaviour
+    {
+        [NonSerialized] readonly List<Toggle> m_Toggles = new List<Toggle>();
+        public bool allowSwitchOff { get; set; }
+        public void RegisterToggle(Toggle toggle) { if (!m_Toggles.Contains(toggle)) m_Toggles.Add(toggle); }
+        public void UnregisterToggle(Toggle toggle) => m_Toggles.Remove(toggle);
+        public void NotifyToggleOn(Toggle toggle, bool sendCallback = true)
+        {
+            foreach (var t in m_Toggles.ToArray())
+            {
+                if (ReferenceEquals(t, toggle)) continue;
+                if (sendCallback) t.isOn = false; else t.SetIsOnWithoutNotify(false);
+            }
+        }
+        public bool AnyTogglesOn() => m_Toggles.Exists(t => t.isOn);
+        public IEnumerable<Toggle> ActiveToggles() => m_Toggles.FindAll(t => t.isOn);
+        public void SetAllTogglesOff(bool sendCallback = true)
+        {
+            bool old = allowSwitchOff;
+            allowSwitchOff = true;
+            foreach (var t in m_Toggles.ToArray()) { if (sendCallback) t.isOn = false; else t.SetIsOnWithoutNotify(false); }
+            allowSwitchOff = old;
+        }
+    }
+
+    public class Slider : Selectable
+    {
+        [Serializable] public class SliderEvent : UnityEvent<float> { }
+        float m_Value, m_MinValue, m_MaxValue = 1f;
+        bool m_WholeNumbers;
+        SliderEvent m_OnValueChanged = new SliderEvent();
+        RectTransform m_HandleRect, m_FillRect;
+
+        public SliderEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
+        public RectTransform handleRect { get => m_HandleRect; set { m_HandleRect = value; UpdateVisuals(); } }
+        public RectTransform fillRect { get => m_FillRect; set { m_FillRect = value; UpdateVisuals(); } }
+        public float minValue { get => m_MinValue; set { m_MinValue = value; Set(m_Value, true); } }
+        public float maxValue { get => m_MaxValue; set { m_MaxValue = value; Set(m_Value, true); } }
+        public bool wholeNumbers { get => m_WholeNumbers; set { m_WholeNumbers = value; Set(m_Value, true); } }
+        public virtual float value { get => m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; set => Set(value, true); }
+        public float normalizedValue
+        {
+            get => Mathf.Approximately(m_MinValue, m_MaxValue) ? 0f : Mathf.InverseLerp(m_MinValue, m_MaxValue, value);
+            set => this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value);
+        }
+        public void SetValueWithoutNotify(float input) => Set(input, false);
+
+        void Set(float input, bool sendCallback)
+        {
+            float v = Mathf.Clamp(input, m_MinValue, m_MaxValue);
+            if (m_WholeNumbers) v = Mathf.Round(v);
+            if (m_Value == v) return;
+            m_Value = v;
+            UpdateVisuals();
+            if (sendCallback) m_OnValueChanged.Invoke(v);
+        }
+        // Unity moves the handle/fill by anchors along the slider (left to right).
+        void UpdateVisuals()
+        {
+            float n = normalizedValue;
+            if (m_FillRect != null) { m_FillRect.anchorMin = new Vector2(0, m_FillRect.anchorMin.y); m_FillRect.anchorMax = new Vector2(n, m_FillRect.anchorMax.y); }
+            if (m_HandleRect != null) { m_HandleRect.anchorMin = new Vector2(n, m_HandleRect.anchorMin.y); m_HandleRect.anchorMax = new Vector2(n, m_HandleRect.anchorMax.y); }
+        }
+    }
+
+    public class InputField : Selectable
+    {
+        public enum ContentType { Standard = 0, Autocorrected = 1, IntegerNumber = 2, DecimalNumber = 3, Alphanumeric = 4, Name = 5, EmailAddress = 6, Password = 7, Pin = 8, Custom = 9 }
+        public enum LineType { SingleLine = 0, MultiLineSubmit = 1, MultiLineNewline = 2 }
+        [Serializable] public class OnChangeEvent : UnityEvent<string> { }
+        [Serializable] public class SubmitEvent : UnityEvent<string> { }
+
+        string m_Text = "";
+        Text m_TextComponent;
+        OnChangeEvent m_OnValueChanged = new OnChangeEvent();
+        SubmitEvent m_OnEndEdit = new SubmitEvent();
+
+        public OnChangeEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
+        public SubmitEvent onEndEdit { get => m_OnEndEdit; set => m_OnEndEdit = value; }
+        public ContentType contentType { get; set; }
+        public LineType lineType { get; set; }
+        public int characterLimit { get; set; }
+        public bool readOnly { get; set; }
+        public Graphic placeholder { get; set; }
+        public Text textComponent { get => m_TextComponent; set { m_TextComponent = value; UpdateLabel(); } }
+        public bool isFocused { get; private set; }
+
+        /// <summary>Setting text applies the single-line, content-type and character-limit rules, updates the label and
+        /// sends onValueChanged when the text changed (Unity's behaviour).</summary>
+        public string text
+        {
+            get => m_Text;
+            set
+            {
+                string v = (value ?? "").Replace("\0", "");
+                if (lineType == LineType.SingleLine) v = v.Replace("\n", "").Replace("\r", "").Replace("\t", "");
+                if (contentType == ContentType.IntegerNumber || contentType == ContentType.Pin) v = Filter(v, false);
+                else if (contentType == ContentType.DecimalNumber) v = Filter(v, true);
+                if (characterLimit > 0 && v.Length > characterLimit) v = v.Substring(0, characterLimit);
+                if (m_Text == v) return;
+                m_Text = v;
+                UpdateLabel();
+                m_OnValueChanged.Invoke(m_Text);
+            }
+        }
+        static string Filter(string s, bool allowDot)
+        {
+            var sb = new System.Text.StringBuilder();
+            foreach (char c in s)
+                if (char.IsDigit(c) || (c == '-' && sb.Length == 0) || (allowDot && c == '.' && !sb.ToString().Contains('.'))) sb.Append(c);
+            return sb.ToString();
+        }
+        void UpdateLabel()
+        {
+            if (m_TextComponent != null) m_TextComponent.text = contentType == ContentType.Password || contentType == ContentType.Pin ? new string('*', m_Text.Length) : m_Text;
+            if (placeholder != null) placeholder.enabled = m_Text.Length == 0;
+        }
+        public void ActivateInputField() => isFocused = true;
+        public void DeactivateInputField() { if (!isFocused) return; isFocused = false; m_OnEndEdit.Invoke(m_Text); }
+    }
+
+    public class ScrollRect : UIBehaviour
+    {
+        [Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
+        ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
+        public RectTransform content { get; set; }
+        public RectTransform viewport { get; set; }
+        public bool horizontal { get; set; } = true;
+        public bool vertical { get; set; } = true;
+        public bool inertia { get; set; } = true;
+        public Vector2 velocity { get; set; }
+        public float horizontalNormalizedPosition { get; set; }
+        public float verticalNormalizedPosition { get; set; } = 1f;
+        public Vector2 normalizedPosition
+        {
+            get => new Vector2(horizontalNormalizedPosition, verticalNormalizedPosition);
+            set { horizontalNormalizedPosition = value.x; verticalNormalizedPosition = value.y; }
+        }
+        public ScrollRectEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
+        public void StopMovement() => velocity = Vector2.zero;
+    }
+
+    public class ContentSizeFitter : UIBehaviour
+    {
+        public enum FitMode { Unconstrained = 0, MinSize = 1, PreferredSize = 2 }
+        public FitMode horizontalFit { get; set; }
+        public FitMode verticalFit { get; set; }
+    }
+
+    public class LayoutElement : UIBehaviour
+    {
+        public bool ignoreLayout { get; set; }
+        public float minWidth { get; set; } = -1f;
+        public float minHeight { get; set; } = -1f;
+        public float preferredWidth { get; set; } = -1f;
+        public float preferredHeight { get; set; } = -1f;
+        public float flexibleWidth { get; set; } = -1f;
+        public float flexibleHeight { get; set; } = -1f;
+    }
+
+    public static class LayoutRebuilder
+    {
+        public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot) { }
+        public static void MarkLayoutForRebuild(RectTransform rect) { }
+    }
+}

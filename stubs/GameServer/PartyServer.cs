@@ -58,35 +58,58 @@ public static class PartyServer
     static int nextClientId = 1, nextRoomId = 100;
     static long nextChestId = 1000;
 
-    /// <summary>Starts listening on 127.0.0.1:port in the background and returns.</summary>
+    static TcpListener listener;
+    static readonly List<TcpClient> connections = new List<TcpClient>();
+
+    /// <summary>Starts listening on 127.0.0.1:port in the background and returns. A second Start stops the
+    /// previous listener, drops its connections and begins with fresh state.</summary>
     public static void Start(int port)
     {
         lock (gate)
         {
-            if (!rooms.ContainsKey(SystemRoomId))
-            {
-                var system = new PartyRoom { id = SystemRoomId, name = "", owner = 0, maxPlayer = 50, minutes = 0 };
-                system.defaultChest = NewDefaultChest(system, 10);
-                rooms[system.id] = system;
-            }
+            Stop();
+            var system = new PartyRoom { id = SystemRoomId, name = "", owner = 0, maxPlayer = 50, minutes = 0 };
+            system.defaultChest = NewDefaultChest(system, 10);
+            rooms[system.id] = system;
+            listener = new TcpListener(IPAddress.Loopback, port);
+            listener.Start();
         }
-        var listener = new TcpListener(IPAddress.Loopback, port);
-        listener.Start();
+        var own = listener;
         new Thread(() =>
         {
-            while (true)
+            try
             {
-                TcpClient tcp = listener.AcceptTcpClient();
-                new Thread(() => Serve(tcp)) { IsBackground = true, Name = "party client" }.Start();
+                while (true)
+                {
+                    TcpClient tcp = own.AcceptTcpClient();
+                    lock (gate) connections.Add(tcp);
+                    new Thread(() => Serve(tcp)) { IsBackground = true, Name = "party client" }.Start();
+                }
             }
+            catch (Exception e) when (e is SocketException || e is ObjectDisposedException || e is InvalidOperationException) { }
         }) { IsBackground = true, Name = "party server" }.Start();
+    }
+
+    /// <summary>Stops listening, closes every connection and forgets all rooms and chests.</summary>
+    public static void Stop()
+    {
+        lock (gate)
+        {
+            listener?.Stop();
+            listener = null;
+            foreach (var c in connections) c.Close();
+            connections.Clear();
+            rooms.Clear();
+            nextClientId = 1; nextRoomId = 100; nextChestId = 1000;
+        }
     }
 
     static void Serve(TcpClient tcp)
     {
-        var client = new Client { writer = new StreamWriter(tcp.GetStream(), new UTF8Encoding(false)) { AutoFlush = true, NewLine = "\n" } };
+        var client = new Client();
         try
         {
+            client.writer = new StreamWriter(tcp.GetStream(), new UTF8Encoding(false)) { AutoFlush = true, NewLine = "\n" };
             var reader = new StreamReader(tcp.GetStream(), new UTF8Encoding(false));
             string line;
             while ((line = reader.ReadLine()) != null)
@@ -96,9 +119,9 @@ public static class PartyServer
                 lock (gate) Handle(client, msg);
             }
         }
-        catch (Exception e) when (e is IOException || e is ObjectDisposedException) { }
+        catch (Exception e) when (e is IOException || e is ObjectDisposedException || e is InvalidOperationException) { }
         catch (Exception e) { Console.Error.WriteLine("[party] " + e); }
-        lock (gate) LeaveRoom(client);
+        lock (gate) { LeaveRoom(client); connections.Remove(tcp); }
         tcp.Dispose();
     }
 

@@ -11,8 +11,6 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         byte[] m_Bytes;
-        public TextAsset() : this("") { }
-        public TextAsset(string text) { m_Bytes = Encoding.UTF8.GetBytes(text ?? ""); }
         internal TextAsset(byte[] bytes, string name) { m_Bytes = bytes ?? new byte[0]; this.name = name; }
         public byte[] bytes => m_Bytes;
         public string text
@@ -41,7 +39,6 @@ namespace UnityEngine
         public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
         public void ReadPixels(Rect source, int destX, int destY) { }
         public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
         // A 1x1 transparent PNG: no pixels exist headless.
         static readonly byte[] s_Png = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNkYPhfDwAChwGA60e6kgAAAABJRU5ErkJggg==");
         public byte[] EncodeToPNG() => (byte[])s_Png.Clone();
@@ -61,7 +58,6 @@ namespace UnityEngine
         public Texture2D texture => m_Texture;
         public Rect rect => m_Rect;
         public Vector2 pivot => m_Pivot;
-        public Bounds bounds => new Bounds(Vector3.zero, new Vector3(m_Rect.width / 100f, m_Rect.height / 100f, 0));
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f);
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
         {
@@ -92,7 +88,6 @@ namespace UnityEngine
         public Color color { get; set; } = Color.white;
         public void SetFloat(string name, float value) => m_Floats[name] = value;
         public float GetFloat(string name) => m_Floats.TryGetValue(name, out var v) ? v : 0f;
-        public bool HasProperty(string name) => true;
     }
 
     public class Mesh : Object { }
@@ -106,7 +101,6 @@ namespace UnityEngine
         public static Object Load(string path) => Load(path, typeof(Object));
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
         public static Object Load(string path, Type systemTypeInstance) => Engine.ResourceLoader(path, systemTypeInstance ?? typeof(Object));
-        public static void UnloadAsset(Object assetToUnload) { }
     }
 
     public class AssetBundle : Object

@@ -5,7 +5,6 @@ using UnityEngine.Headless;
 
 namespace UnityEngine
 {
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
 
     public sealed class Camera : Behaviour
     {
@@ -27,16 +26,8 @@ namespace UnityEngine
         }
         public bool orthographic { get; set; } = true;
         public float orthographicSize { get; set; } = 5f;
-        public float fieldOfView { get; set; } = 60f;
         public float nearClipPlane { get; set; } = 0.3f;
         public float farClipPlane { get; set; } = 1000f;
-        public float depth { get; set; }
-        public Color backgroundColor { get; set; } = Color.black;
-        public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.SolidColor;
-        public int cullingMask { get; set; } = -1;
-        public float aspect => Screen.width / (float)Screen.height;
-        public int pixelWidth => Screen.width;
-        public int pixelHeight => Screen.height;
 
         // Orthographic mapping, camera looking along +z: screen centre = camera position, world units per pixel = 2*size/height.
         float UnitsPerPixel => 2f * orthographicSize / Screen.height;
@@ -50,10 +41,7 @@ namespace UnityEngine
             Vector3 c = transform.position; float u = UnitsPerPixel;
             return new Vector3(c.x + (s.x - Screen.width / 2f) * u, c.y + (s.y - Screen.height / 2f) * u, c.z + s.z);
         }
-        public Vector3 WorldToViewportPoint(Vector3 p) { Vector3 s = WorldToScreenPoint(p); return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z); }
-        public Vector3 ViewportToWorldPoint(Vector3 v) => ScreenToWorldPoint(new Vector3(v.x * Screen.width, v.y * Screen.height, v.z));
         public Ray ScreenPointToRay(Vector3 s) => new Ray(ScreenToWorldPoint(new Vector3(s.x, s.y, nearClipPlane)), Vector3.forward);
-        public void Render() { }
         internal override void EngineEnable() { if (!s_Cameras.Contains(this)) s_Cameras.Add(this); }
         internal override void EngineDisable() => s_Cameras.Remove(this);
     }
@@ -61,16 +49,9 @@ namespace UnityEngine
     public struct AnimatorStateInfo
     {
         internal string m_Name;
-        internal float m_NormalizedTime, m_Length;
-        internal bool m_Loop;
+        internal float m_NormalizedTime;
         public bool IsName(string name) => m_Name != null && (name == m_Name || name == "Base Layer." + m_Name);
-        public bool IsTag(string tag) => false;
         public float normalizedTime => m_NormalizedTime;
-        public float length => m_Length;
-        public bool loop => m_Loop;
-        public int shortNameHash => Animator.StringToHash(m_Name ?? "");
-        public int fullPathHash => Animator.StringToHash("Base Layer." + m_Name);
-        public int nameHash => fullPathHash;
     }
 
     /// <summary>Keeps parameters; plays states declared by a Headless.AnimatorDefinition set as runtimeAnimatorController
@@ -84,7 +65,6 @@ namespace UnityEngine
         [NonSerialized] Dictionary<string, object> m_Params = new Dictionary<string, object>();
         [NonSerialized] HashSet<string> m_Triggers = new HashSet<string>();
 
-        public float speed { get; set; } = 1f;
         public RuntimeAnimatorController runtimeAnimatorController { get => m_Controller; set { m_Controller = value; m_State = null; } }
         AnimatorDefinition Def => m_Controller as AnimatorDefinition;
         public bool isInitialized => Def != null && isActiveAndEnabled;
@@ -116,18 +96,13 @@ namespace UnityEngine
         void Enter(AnimState s, float normalizedTime) { m_State = s; m_Time = normalizedTime * s.length; m_Fresh = true; }
 
         public void SetTrigger(string name) => m_Triggers.Add(name);
-        public void ResetTrigger(string name) => m_Triggers.Remove(name);
         public void SetBool(string name, bool value) => m_Params[name] = value;
         public bool GetBool(string name) => m_Params.TryGetValue(name, out var v) && v is bool b && b;
-        public void SetFloat(string name, float value) => m_Params[name] = value;
-        public float GetFloat(string name) => m_Params.TryGetValue(name, out var v) && v is float f ? f : 0f;
-        public void SetInteger(string name, int value) => m_Params[name] = value;
-        public int GetInteger(string name) => m_Params.TryGetValue(name, out var v) && v is int i ? i : 0;
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             if (m_State == null) return default;
-            return new AnimatorStateInfo { m_Name = m_State.name, m_Length = m_State.length, m_Loop = m_State.loop, m_NormalizedTime = m_State.length > 0 ? m_Time / m_State.length : 1f };
+            return new AnimatorStateInfo { m_Name = m_State.name, m_NormalizedTime = m_State.length > 0 ? m_Time / m_State.length : 1f };
         }
 
         // Like Unity, the controller state and parameters reset when the animator is disabled/enabled.
@@ -147,7 +122,7 @@ namespace UnityEngine
             Transition(def, false);
             var s = m_State;
             float from = m_Time;
-            m_Time += dt * speed;
+            m_Time += dt;
             bool fresh = m_Fresh;
             m_Fresh = false;
             FireEvents(s, from, m_Time, fresh);
@@ -194,19 +169,13 @@ namespace UnityEngine
         [NonSerialized] float m_StartTime;
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
-        public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
         public bool mute { get; set; }
-        public bool playOnAwake { get; set; } = true;
         public float spatialBlend { get; set; }
         public float time { get; set; }
         public bool isPlaying => m_Playing && isActiveAndEnabled && (loop || clip == null || Time.time - m_StartTime < clip.length);
         public void Play() { m_Playing = true; m_StartTime = Time.time; }
         public void Stop() => m_Playing = false;
-        public void Pause() => m_Playing = false;
-        public void UnPause() => m_Playing = true;
-        public void PlayOneShot(AudioClip c) { }
-        public void PlayOneShot(AudioClip c, float volumeScale) { }
     }
 
     public class Renderer : Component
@@ -214,18 +183,13 @@ namespace UnityEngine
         Material m_Material;
         public bool enabled { get; set; } = true;
         public Material material { get => m_Material ??= new Material { name = "Sprites-Default" }; set => m_Material = value; }
-        public Material sharedMaterial { get => material; set => m_Material = value; }
         public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
-        public bool isVisible => enabled && gameObject.activeInHierarchy;
     }
 
     public sealed class SpriteRenderer : Renderer
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
-        public bool flipY { get; set; }
     }
 
     public sealed class ParticleSystem : Component
@@ -249,13 +213,11 @@ namespace UnityEngine
     {
         public string text { get; set; } = "";
         public Color color { get; set; } = Color.white;
-        public int fontSize { get; set; }
     }
 
     public class Collider2D : Behaviour
     {
         public Vector2 offset { get; set; }
-        public bool isTrigger { get; set; }
         internal virtual bool WorldBox(out Vector2 min, out Vector2 max) { min = max = Vector2.zero; return false; }
     }
 
@@ -274,7 +236,6 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled { get; set; } = true;
-        public bool isTrigger { get; set; }
     }
 
     public sealed class BoxCollider : Collider
@@ -381,11 +342,8 @@ namespace UnityEngine
         public float scaleFactor { get; set; } = 1f;
         public float planeDistance { get; set; } = 100f;
         public int sortingOrder { get; set; }
-        public bool overrideSorting { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
         public bool isRootCanvas { get { var p = transform.parent; return p == null || p.GetComponentInParent<Canvas>() == null; } }
         public Canvas rootCanvas { get { Canvas r = this; for (var t = transform.parent; t != null; t = t.parent) { var c = t.GetComponent<Canvas>(); if (c != null) r = c; } return r; } }
-        public static void ForceUpdateCanvases() { }
 
         internal override void EngineEnable() { if (!s_Canvases.Contains(this)) s_Canvases.Add(this); Drive(); }
         internal override void EngineDisable() => s_Canvases.Remove(this);
@@ -440,8 +398,6 @@ namespace UnityEngine
     public sealed class LensFlare : Behaviour
     {
         public Flare flare { get; set; }
-        public float brightness { get; set; } = 1f;
-        public Color color { get; set; } = Color.white;
     }
 
     public sealed class Skybox : Behaviour

@@ -8,7 +8,6 @@ namespace UnityEngine
 {
     public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
     public enum Space { World = 0, Self = 1 }
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
 
     public class Object
     {
@@ -16,12 +15,10 @@ namespace UnityEngine
         [NonSerialized] internal bool m_Destroyed;
         [NonSerialized] internal int m_InstanceId = System.Threading.Interlocked.Increment(ref s_NextId);
         [NonSerialized] string m_Name = "";
-        [NonSerialized] public HideFlags hideFlags;
 
         public string name { get { return GetName(); } set { SetName(value); } }
         internal virtual string GetName() => m_Name;
         internal virtual void SetName(string value) { m_Name = value ?? ""; }
-        public int GetInstanceID() => m_InstanceId;
 
         static bool IsAlive(Object o) => (object)o != null && !o.m_Destroyed;
         static bool Same(Object x, Object y)
@@ -51,19 +48,9 @@ namespace UnityEngine
         public static Object Instantiate(Object original) => Engine.DoInstantiate(original, null, false);
         public static Object Instantiate(Object original, Transform parent) => Engine.DoInstantiate(original, parent, false);
         public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Engine.DoInstantiate(original, parent, instantiateInWorldSpace);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Instantiate(original, position, rotation, null);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-        {
-            Object o = Engine.DoInstantiate(original, parent, false);
-            Transform t = o is GameObject g ? g.transform : (o as Component)?.transform;
-            if ((object)t != null) { t.position = position; t.rotation = rotation; }
-            return o;
-        }
         public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent);
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Instantiate((Object)original, parent, worldPositionStays);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Instantiate((Object)original, position, rotation);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Instantiate((Object)original, position, rotation, parent);
 
         internal Object CloneShallow()
         {
@@ -88,23 +75,18 @@ namespace UnityEngine
 
         public T GetComponent<T>() => (object)m_GameObject == null ? default : m_GameObject.GetComponent<T>();
         public Component GetComponent(Type type) => m_GameObject?.GetComponent(type);
-        public Component GetComponent(string type) => m_GameObject?.GetComponent(type);
         public T[] GetComponents<T>() => m_GameObject?.GetComponents<T>() ?? new T[0];
         public Component[] GetComponents(Type type) => m_GameObject?.GetComponents(type) ?? new Component[0];
         public void GetComponents<T>(List<T> results) => m_GameObject?.GetComponents(results);
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive) => (object)m_GameObject == null ? default : m_GameObject.GetComponentInChildren<T>(includeInactive);
-        public Component GetComponentInChildren(Type t) => m_GameObject?.GetComponentInChildren(t);
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) => m_GameObject?.GetComponentsInChildren<T>(includeInactive) ?? new T[0];
         public T GetComponentInParent<T>() => (object)m_GameObject == null ? default : m_GameObject.GetComponentInParent<T>();
-        public T[] GetComponentsInParent<T>() => GetComponentsInParent<T>(false);
-        public T[] GetComponentsInParent<T>(bool includeInactive) => m_GameObject?.GetComponentsInParent<T>(includeInactive) ?? new T[0];
         public void SendMessage(string methodName) => m_GameObject?.SendMessage(methodName);
         public void SendMessage(string methodName, object value) => m_GameObject?.SendMessage(methodName, value);
         public void SendMessage(string methodName, object value, SendMessageOptions options) => m_GameObject?.SendMessage(methodName, value, options);
         public void SendMessage(string methodName, SendMessageOptions options) => m_GameObject?.SendMessage(methodName, options);
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => m_GameObject?.BroadcastMessage(methodName, parameter, options);
 
         // Engine-side lifecycle hooks of built-in components (project scripts use message methods instead).
         internal virtual void EngineAwake() { }
@@ -147,9 +129,6 @@ namespace UnityEngine
             }
             return Engine.StartCoroutine(this, routine);
         }
-        public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutines(this, routine, null);
-        public void StopCoroutine(Coroutine routine) => Engine.StopCoroutines(this, null, routine);
-        public void StopAllCoroutines() => Engine.StopCoroutines(this, null, null);
 
     }
 

@@ -13,7 +13,6 @@ namespace UnityEngine
         [NonSerialized] internal bool m_ActiveSelf = true;
         [NonSerialized] internal bool m_IsAsset;
         public string tag = "Untagged";
-        public int layer;
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false) { Engine.AddRoot(this); }
@@ -68,11 +67,6 @@ namespace UnityEngine
             foreach (var c in m_Components) if (!c.m_Destroyed && type.IsInstanceOfType(c)) return c;
             return null;
         }
-        public Component GetComponent(string type)
-        {
-            foreach (var c in m_Components) if (!c.m_Destroyed && c.GetType().Name == type) return c;
-            return null;
-        }
         public T[] GetComponents<T>() { var l = new List<T>(); GetComponents(l); return l.ToArray(); }
         public void GetComponents<T>(List<T> results)
         {
@@ -92,13 +86,6 @@ namespace UnityEngine
             var l = new List<T>();
             Collect(this, includeInactive, activeInHierarchy, l, true);
             return l.Count > 0 ? l[0] : default;
-        }
-        public Component GetComponentInChildren(Type type)
-        {
-            var l = new List<Component>();
-            Collect(this, false, activeInHierarchy, l, true);
-            foreach (var c in l) if (type.IsInstanceOfType(c)) return c;
-            return null;
         }
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive)
@@ -124,13 +111,6 @@ namespace UnityEngine
                 if (r != null) return r;
             }
             return default;
-        }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var l = new List<T>();
-            for (Transform t = m_Transform; (object)t != null; t = t.m_Parent)
-                if (includeInactive || t.m_GameObject.activeInHierarchy) foreach (var c in t.m_GameObject.GetComponents<T>()) l.Add(c);
-            return l.ToArray();
         }
 
         public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
@@ -181,9 +161,6 @@ namespace UnityEngine
             set { if ((object)m_Parent == null) localEulerAngles = value; else rotation = Quaternion.Euler(value); }
         }
         public Vector3 lossyScale => (object)m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale);
-        public Vector3 right => rotation * Vector3.right;
-        public Vector3 up => rotation * Vector3.up;
-        public Vector3 forward => rotation * Vector3.forward;
 
         static bool IsIdentity(Quaternion q) => q.x == 0f && q.y == 0f && q.z == 0f;
         public Vector3 TransformPoint(Vector3 p)
@@ -205,16 +182,12 @@ namespace UnityEngine
         }
         static float Div(float a, float b) => b == 0f ? 0f : a / b;
         public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
 
         public void Translate(Vector3 translation) => Translate(translation, Space.Self);
         public void Translate(Vector3 translation, Space relativeTo)
         {
             position += relativeTo == Space.World ? translation : TransformDirection(translation);
         }
-        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z), Space.Self);
-        public void Rotate(Vector3 eulers) => localRotation = m_LocalRotation * Quaternion.Euler(eulers);
-        public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
 
         public Transform parent { get => m_Parent; set => SetParent(value, true); }
         public Transform root { get { Transform t = this; while ((object)t.m_Parent != null) t = t.m_Parent; return t; } }
@@ -242,7 +215,6 @@ namespace UnityEngine
             for (Transform t = this; (object)t != null; t = t.m_Parent) if (ReferenceEquals(t, p)) return true;
             return false;
         }
-        public void DetachChildren() { foreach (var c in m_Children.ToArray()) c.SetParent(null, true); }
 
         public void SetParent(Transform p) => SetParent(p, true);
         public void SetParent(Transform p, bool worldPositionStays)
@@ -265,7 +237,6 @@ namespace UnityEngine
             Engine.ActiveChanged(m_GameObject, wasActive);
         }
 
-        List<Transform> Siblings => (object)m_Parent != null ? m_Parent.m_Children : Engine.RootTransforms();
         public int GetSiblingIndex() => (object)m_Parent != null ? m_Parent.m_Children.IndexOf(this) : Engine.RootIndex(m_GameObject);
         public void SetSiblingIndex(int index)
         {
@@ -280,7 +251,6 @@ namespace UnityEngine
 
     public sealed class RectTransform : Transform
     {
-        public enum Axis { Horizontal = 0, Vertical = 1 }
         internal Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f), m_AnchorMax = new Vector2(0.5f, 0.5f);
         internal Vector2 m_AnchoredPosition, m_SizeDelta = new Vector2(100f, 100f), m_Pivot = new Vector2(0.5f, 0.5f);
 
@@ -336,13 +306,6 @@ namespace UnityEngine
                 m_AnchoredPosition += Vector2.Scale(off, m_Pivot);
             }
         }
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            float parentSize = m_Parent is RectTransform pr ? pr.rect.size[(int)axis] : 0f;
-            Vector2 sd = m_SizeDelta;
-            sd[(int)axis] = size - parentSize * (m_AnchorMax[(int)axis] - m_AnchorMin[(int)axis]);
-            m_SizeDelta = sd;
-        }
         public void GetLocalCorners(Vector3[] corners)
         {
             Rect r = rect;
@@ -356,6 +319,5 @@ namespace UnityEngine
             GetLocalCorners(corners);
             for (int i = 0; i < 4; i++) corners[i] = TransformPoint(corners[i]);
         }
-        public void ForceUpdateRectTransforms() { }
     }
 }

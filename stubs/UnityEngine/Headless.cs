@@ -128,7 +128,6 @@ namespace UnityEngine.Headless
 
         internal static void AddRoot(GameObject go) { if (!go.m_IsAsset && !s_Roots.Contains(go)) s_Roots.Add(go); }
         internal static void RemoveRoot(GameObject go) => s_Roots.Remove(go);
-        internal static List<Transform> RootTransforms() => s_Roots.ConvertAll(g => g.transform);
         internal static int RootIndex(GameObject go) => s_Roots.IndexOf(go);
         internal static void SetRootIndex(GameObject go, int index)
         {
@@ -524,7 +523,7 @@ namespace UnityEngine.Headless
 
         static GameObject CloneStructure(GameObject src, Dictionary<Object, Object> map, List<(Component, Component)> pairs)
         {
-            var dst = new GameObject(src.name, false) { tag = src.tag, layer = src.layer };
+            var dst = new GameObject(src.name, false) { tag = src.tag };
             dst.m_ActiveSelf = src.m_ActiveSelf;
             map[src] = dst;
             map[src.m_Transform] = dst.m_Transform;

@@ -11,36 +11,29 @@ namespace UnityEngine
 {
     public static class Time
     {
-        static float s_Delta, s_Unscaled, s_Time, s_UnscaledTime, s_FixedTime, s_Realtime;
+        static float s_Delta, s_Time, s_FixedTime, s_Realtime;
         static bool s_InFixed;
         static int s_Frame;
         public static float deltaTime => s_InFixed ? fixedDeltaTime : s_Delta;
-        public static float unscaledDeltaTime => s_Unscaled;
-        public static float smoothDeltaTime => s_Delta;
         public static float time => s_InFixed ? s_FixedTime : s_Time;
-        public static float unscaledTime => s_UnscaledTime;
-        public static float fixedTime => s_FixedTime;
-        public static float timeSinceLevelLoad => s_Time;
         public static float realtimeSinceStartup => s_Realtime;
         public static int frameCount => s_Frame;
         public static float timeScale { get; set; } = 1f;
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float maximumDeltaTime { get; set; } = 1f / 3f;
+        internal static float maximumDeltaTime = 1f / 3f;
 
         internal static void BeginFrame(float dt)
         {
             s_Frame++;
-            s_Unscaled = dt;
             s_Delta = Math.Min(dt, maximumDeltaTime) * timeScale;
             s_Time += s_Delta;
-            s_UnscaledTime += dt;
             s_Realtime += dt;
         }
         internal static void BeginFixed() { s_InFixed = true; s_FixedTime += fixedDeltaTime; }
         internal static void EndFixed() { s_InFixed = false; }
         internal static void Reset()
         {
-            s_Delta = s_Unscaled = s_Time = s_UnscaledTime = s_FixedTime = s_Realtime = 0;
+            s_Delta = s_Time = s_FixedTime = s_Realtime = 0;
             s_Frame = 0; s_InFixed = false;
             timeScale = 1f; fixedDeltaTime = 0.02f; maximumDeltaTime = 1f / 3f;
         }
@@ -60,11 +53,6 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) => HeadlessInput.s_Down.Contains(button);
         public static bool GetMouseButtonUp(int button) => HeadlessInput.s_Up.Contains(button);
         public static bool GetKeyDown(KeyCode key) => HeadlessInput.s_KeysDown.Contains(key);
-        public static bool GetKey(KeyCode key) => HeadlessInput.s_KeysDown.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => false;
-        public static bool anyKeyDown => HeadlessInput.s_KeysDown.Count > 0 || HeadlessInput.s_Down.Count > 0;
-        public static int touchCount => 0;
-        public static bool multiTouchEnabled { get; set; }
     }
 
     public static class Screen
@@ -72,7 +60,6 @@ namespace UnityEngine
         internal static int s_Width = 720, s_Height = 1280;
         public static int width => s_Width;
         public static int height => s_Height;
-        public static float dpi => 320f;
     }
 
     public enum DeviceType { Unknown = 0, Handheld = 1, Console = 2, Desktop = 3 }
@@ -155,14 +142,10 @@ namespace UnityEngine
                 return d;
             }
         }
-        public static string temporaryCachePath { get { string d = Path.Combine(persistentDataPath, "cache"); Directory.CreateDirectory(d); return d; } }
-        public static string dataPath => AppContext.BaseDirectory;
-        public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
         public static RuntimePlatform platform => RuntimePlatform.Android;
         public static string identifier => "com.example.garden";
         public static string version => "1.0.0";
         public static string productName => "Garden";
-        public static string unityVersion => "2017.4.0f1";
         public static SystemLanguage systemLanguage => SystemLanguage.English;
         public static NetworkReachability internetReachability
         {
@@ -173,19 +156,13 @@ namespace UnityEngine
             }
         }
         public static bool isPlaying => true;
-        public static bool isEditor => false;
-        public static bool isMobilePlatform => true;
-        public static bool runInBackground { get; set; }
-        public static int targetFrameRate { get; set; } = -1;
         public static void Quit() => Engine.RaiseQuit();
-        public static void OpenURL(string url) => Debug.Log("Application.OpenURL " + url);
     }
 
     public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
 
     public static class Debug
     {
-        public static bool isDebugBuild => true;
         static void Write(LogType type, string msg)
         {
             Engine.RaiseLog(type, msg);
@@ -198,14 +175,10 @@ namespace UnityEngine
         public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args));
         public static void LogWarning(object message) => Write(LogType.Warning, Str(message));
         public static void LogWarning(object message, Object context) => Write(LogType.Warning, Str(message));
-        public static void LogWarningFormat(string format, params object[] args) => Write(LogType.Warning, string.Format(format, args));
         public static void LogError(object message) => Write(LogType.Error, Str(message));
         public static void LogError(object message, Object context) => Write(LogType.Error, Str(message));
-        public static void LogErrorFormat(string format, params object[] args) => Write(LogType.Error, string.Format(format, args));
         public static void LogException(Exception exception) => Write(LogType.Exception, exception?.ToString());
         public static void LogException(Exception exception, Object context) => Write(LogType.Exception, exception?.ToString());
-        public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed"); }
-        public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, Str(message)); }
     }
 
     /// <summary>Key/value store kept in a file under Application.persistentDataPath (written on every Set and on Save).</summary>

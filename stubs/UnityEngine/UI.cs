@@ -19,7 +19,6 @@ namespace UnityEngine.Events
         internal void Remove(Delegate d) => m_Calls.RemoveAll(x => x.Equals(d));
         internal Delegate[] Calls => m_Calls.ToArray();
         public void RemoveAllListeners() => m_Calls.Clear();
-        public int GetPersistentEventCount() => 0;
     }
 
     [Serializable]
@@ -68,8 +67,6 @@ namespace UnityEngine.EventSystems
     public class BaseEventData
     {
         public BaseEventData(EventSystem eventSystem) { }
-        public bool used { get; private set; }
-        public void Use() => used = true;
     }
 
     public class PointerEventData : BaseEventData
@@ -78,7 +75,6 @@ namespace UnityEngine.EventSystems
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
         public Vector2 position { get; set; }
         public Vector2 pressPosition { get; set; }
-        public Vector2 delta { get; set; }
         public InputButton button { get; set; }
         public int pointerId { get; set; } = -1;
         public int clickCount { get; set; }
@@ -105,8 +101,6 @@ namespace UnityEngine.EventSystems
     public class EventSystem : UIBehaviour
     {
         public static EventSystem current { get; set; }
-        public GameObject currentSelectedGameObject { get; private set; }
-        public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
 
         protected override void OnEnable() { if (current == null) current = this; }
         protected override void OnDisable() { if (ReferenceEquals(current, this)) current = null; }
@@ -228,11 +222,7 @@ namespace UnityEngine.EventSystems
 namespace UnityEngine
 {
     public enum TextAnchor { UpperLeft = 0, UpperCenter = 1, UpperRight = 2, MiddleLeft = 3, MiddleCenter = 4, MiddleRight = 5, LowerLeft = 6, LowerCenter = 7, LowerRight = 8 }
-    public enum FontStyle { Normal = 0, Bold = 1, Italic = 2, BoldAndItalic = 3 }
-    public enum HorizontalWrapMode { Wrap = 0, Overflow = 1 }
-    public enum VerticalWrapMode { Truncate = 0, Overflow = 1 }
 
-    public sealed class Font : Object { }
 
     public struct UIVertex
     {
@@ -241,29 +231,16 @@ namespace UnityEngine
         public Color32 color;
         public Vector2 uv0;
         public Vector2 uv1;
-        public Vector4 tangent;
     }
 
     public struct TextGenerationSettings
     {
-        public Font font;
-        public Color color;
         public int fontSize;
-        public float lineSpacing;
-        public bool richText;
         public float scaleFactor;
-        public FontStyle fontStyle;
-        public TextAnchor textAnchor;
-        public bool resizeTextForBestFit;
-        public int resizeTextMinSize;
-        public int resizeTextMaxSize;
-        public HorizontalWrapMode horizontalOverflow;
-        public VerticalWrapMode verticalOverflow;
         public Vector2 generationExtents;
-        public Vector2 pivot;
     }
 
-    /// <summary>Text measurement estimate: latin glyphs 0.55 em wide, CJK 1 em, lines 1.15 em * lineSpacing.</summary>
+    /// <summary>Text measurement estimate: latin glyphs 0.55 em wide, CJK 1 em, lines 1.15 em, wrapped at the extents width.</summary>
     public sealed class TextGenerator
     {
         static float Width(string s, int size)
@@ -272,7 +249,6 @@ namespace UnityEngine
             foreach (char c in s) w += c >= 0x2E80 ? size : size * 0.55f;
             return w;
         }
-        static float Scale(TextGenerationSettings s) => s.scaleFactor > 0 ? s.scaleFactor : 1f;
         public float GetPreferredWidth(string str, TextGenerationSettings settings)
         {
             float m = 0;
@@ -284,13 +260,10 @@ namespace UnityEngine
             float sc = Scale(settings), maxW = settings.generationExtents.x * sc;
             int lines = 0;
             foreach (var line in (str ?? "").Split('\n'))
-            {
-                float w = Width(line, settings.fontSize) * sc;
-                lines += (maxW > 0 && settings.horizontalOverflow == HorizontalWrapMode.Wrap) ? Math.Max(1, (int)Math.Ceiling(w / maxW)) : 1;
-            }
-            float spacing = settings.lineSpacing > 0 ? settings.lineSpacing : 1f;
-            return lines * settings.fontSize * 1.15f * spacing * sc;
+                lines += maxW > 0 ? Math.Max(1, (int)Math.Ceiling(Width(line, settings.fontSize) * sc / maxW)) : 1;
+            return lines * settings.fontSize * 1.15f * sc;
         }
+        static float Scale(TextGenerationSettings s) => s.scaleFactor > 0 ? s.scaleFactor : 1f;
     }
 }
 
@@ -308,8 +281,6 @@ namespace UnityEngine.UI
     {
         readonly List<UIVertex> m_Verts = new List<UIVertex>();
         readonly List<int> m_Indices = new List<int>();
-        public int currentVertCount => m_Verts.Count;
-        public int currentIndexCount => m_Indices.Count;
         public void Clear() { m_Verts.Clear(); m_Indices.Clear(); }
         public void AddVert(UIVertex v) => m_Verts.Add(v);
         public void AddTriangle(int a, int b, int c) { m_Indices.Add(a); m_Indices.Add(b); m_Indices.Add(c); }
@@ -320,7 +291,6 @@ namespace UnityEngine.UI
             AddTriangle(start, start + 1, start + 2);
             AddTriangle(start + 2, start + 3, start);
         }
-        public void FillMesh(Mesh mesh) { }
         public void Dispose() => Clear();
     }
 
@@ -365,36 +335,19 @@ namespace UnityEngine.UI
         }
         protected virtual void OnPopulateMesh(VertexHelper vh) => vh.Clear();
         protected override void OnEnable() { base.OnEnable(); SetAllDirty(); }
-        public virtual void SetNativeSize() { }
-        public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { }
-        public virtual void CrossFadeColor(Color targetColor, float duration, bool ignoreTimeScale, bool useAlpha) { }
     }
 
     public abstract class MaskableGraphic : Graphic
     {
-        public bool maskable { get; set; } = true;
     }
 
     public class Image : MaskableGraphic
     {
-        public enum Type { Simple = 0, Sliced = 1, Tiled = 2, Filled = 3 }
-        public enum FillMethod { Horizontal = 0, Vertical = 1, Radial90 = 2, Radial180 = 3, Radial360 = 4 }
         Sprite m_Sprite;
-        Sprite m_OverrideSprite;
         float m_FillAmount = 1f;
         public Sprite sprite { get => m_Sprite; set { if (ReferenceEquals(m_Sprite, value)) return; m_Sprite = value; SetAllDirty(); } }
-        public Sprite overrideSprite { get => m_OverrideSprite ?? m_Sprite; set { m_OverrideSprite = value; SetAllDirty(); } }
         public float fillAmount { get => m_FillAmount; set { m_FillAmount = Mathf.Clamp01(value); SetVerticesDirty(); } }
-        public Type type { get; set; }
-        public FillMethod fillMethod { get; set; }
-        public bool fillClockwise { get; set; } = true;
-        public int fillOrigin { get; set; }
-        public bool preserveAspect { get; set; }
-        public override Texture mainTexture => overrideSprite != null ? overrideSprite.texture : base.mainTexture;
-        public override void SetNativeSize()
-        {
-            if (overrideSprite != null) rectTransform.sizeDelta = overrideSprite.rect.size;
-        }
+        public override Texture mainTexture => m_Sprite != null ? m_Sprite.texture : base.mainTexture;
     }
 
     public class Text : MaskableGraphic
@@ -415,24 +368,10 @@ namespace UnityEngine.UI
             }
         }
         public int fontSize { get => m_FontSize; set { if (m_FontSize == value) return; m_FontSize = value; SetVerticesDirty(); } }
-        public Font font { get; set; }
-        public FontStyle fontStyle { get; set; }
         public TextAnchor alignment { get; set; }
-        public float lineSpacing { get; set; } = 1f;
-        public bool supportRichText { get; set; } = true;
         public bool resizeTextForBestFit { get; set; }
-        public int resizeTextMinSize { get; set; } = 10;
-        public int resizeTextMaxSize { get; set; } = 40;
-        public HorizontalWrapMode horizontalOverflow { get; set; }
-        public VerticalWrapMode verticalOverflow { get; set; }
         public TextGenerator cachedTextGenerator => m_Generator ??= new TextGenerator();
-        public TextGenerationSettings GetGenerationSettings(Vector2 extents) => new TextGenerationSettings
-        {
-            font = font, color = color, fontSize = m_FontSize, lineSpacing = lineSpacing, richText = supportRichText, scaleFactor = 1f,
-            fontStyle = fontStyle, textAnchor = alignment, resizeTextForBestFit = resizeTextForBestFit, resizeTextMinSize = resizeTextMinSize,
-            resizeTextMaxSize = resizeTextMaxSize, horizontalOverflow = horizontalOverflow, verticalOverflow = verticalOverflow,
-            generationExtents = extents, pivot = rectTransform.pivot,
-        };
+        public TextGenerationSettings GetGenerationSettings(Vector2 extents) => new TextGenerationSettings { fontSize = m_FontSize, scaleFactor = 1f, generationExtents = extents };
         public virtual float preferredWidth => cachedTextGenerator.GetPreferredWidth(m_Text, GetGenerationSettings(Vector2.zero));
         public virtual float preferredHeight => cachedTextGenerator.GetPreferredHeight(m_Text, GetGenerationSettings(new Vector2(rectTransform.rect.size.x, 0)));
     }
@@ -443,8 +382,6 @@ namespace UnityEngine.UI
         Graphic m_TargetGraphic;
         public bool interactable { get => m_Interactable; set => m_Interactable = value; }
         public Graphic targetGraphic { get => m_TargetGraphic; set => m_TargetGraphic = value; }
-        public Image image { get => m_TargetGraphic as Image; set => m_TargetGraphic = value; }
-        public Animator animator => GetComponent<Animator>();
         /// <summary>interactable and not blocked by a non-interactable CanvasGroup above (Unity's rule).</summary>
         public virtual bool IsInteractable()
         {
@@ -458,7 +395,6 @@ namespace UnityEngine.UI
                 }
             return true;
         }
-        public virtual void Select() { EventSystem.current?.SetSelectedGameObject(gameObject); }
     }
 
     public class Button : Selectable, IPointerClickHandler
@@ -485,7 +421,6 @@ namespace UnityEngine.UI
 
         public ToggleGroup group { get => m_Group; set => SetToggleGroup(value, true); }
         public bool isOn { get => m_IsOn; set => Set(value, true); }
-        public void SetIsOnWithoutNotify(bool value) => Set(value, false);
 
         void Set(bool value, bool sendCallback)
         {
@@ -529,84 +464,55 @@ namespace UnityEngine.UI
         public void UnregisterToggle(Toggle toggle) => m_Toggles.Remove(toggle);
         public void NotifyToggleOn(Toggle toggle, bool sendCallback = true)
         {
-            foreach (var t in m_Toggles.ToArray())
-            {
-                if (ReferenceEquals(t, toggle)) continue;
-                if (sendCallback) t.isOn = false; else t.SetIsOnWithoutNotify(false);
-            }
+            foreach (var t in m_Toggles.ToArray()) if (!ReferenceEquals(t, toggle)) t.isOn = false;
         }
-        public bool AnyTogglesOn() => m_Toggles.Exists(t => t.isOn);
-        public IEnumerable<Toggle> ActiveToggles() => m_Toggles.FindAll(t => t.isOn);
-        public void SetAllTogglesOff(bool sendCallback = true)
-        {
-            bool old = allowSwitchOff;
-            allowSwitchOff = true;
-            foreach (var t in m_Toggles.ToArray()) { if (sendCallback) t.isOn = false; else t.SetIsOnWithoutNotify(false); }
-            allowSwitchOff = old;
-        }
+        internal bool AnyTogglesOn() => m_Toggles.Exists(t => t.isOn);
     }
 
     public class Slider : Selectable
     {
         [Serializable] public class SliderEvent : UnityEvent<float> { }
-        float m_Value, m_MinValue, m_MaxValue = 1f;
-        bool m_WholeNumbers;
+        float m_Value;
         SliderEvent m_OnValueChanged = new SliderEvent();
-        RectTransform m_HandleRect, m_FillRect;
+        RectTransform m_HandleRect;
 
         public SliderEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
         public RectTransform handleRect { get => m_HandleRect; set { m_HandleRect = value; UpdateVisuals(); } }
-        public RectTransform fillRect { get => m_FillRect; set { m_FillRect = value; UpdateVisuals(); } }
-        public float minValue { get => m_MinValue; set { m_MinValue = value; Set(m_Value, true); } }
-        public float maxValue { get => m_MaxValue; set { m_MaxValue = value; Set(m_Value, true); } }
-        public bool wholeNumbers { get => m_WholeNumbers; set { m_WholeNumbers = value; Set(m_Value, true); } }
-        public virtual float value { get => m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; set => Set(value, true); }
-        public float normalizedValue
+        /// <summary>Clamped to 0..1 (the default range); onValueChanged when it changes.</summary>
+        public virtual float value
         {
-            get => Mathf.Approximately(m_MinValue, m_MaxValue) ? 0f : Mathf.InverseLerp(m_MinValue, m_MaxValue, value);
-            set => this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value);
+            get => m_Value;
+            set
+            {
+                float v = Mathf.Clamp01(value);
+                if (m_Value == v) return;
+                m_Value = v;
+                UpdateVisuals();
+                m_OnValueChanged.Invoke(v);
+            }
         }
-        public void SetValueWithoutNotify(float input) => Set(input, false);
-
-        void Set(float input, bool sendCallback)
-        {
-            float v = Mathf.Clamp(input, m_MinValue, m_MaxValue);
-            if (m_WholeNumbers) v = Mathf.Round(v);
-            if (m_Value == v) return;
-            m_Value = v;
-            UpdateVisuals();
-            if (sendCallback) m_OnValueChanged.Invoke(v);
-        }
-        // Unity moves the handle/fill by anchors along the slider (left to right).
+        // Unity moves the handle by its anchors along the slider (left to right).
         void UpdateVisuals()
         {
-            float n = normalizedValue;
-            if (m_FillRect != null) { m_FillRect.anchorMin = new Vector2(0, m_FillRect.anchorMin.y); m_FillRect.anchorMax = new Vector2(n, m_FillRect.anchorMax.y); }
-            if (m_HandleRect != null) { m_HandleRect.anchorMin = new Vector2(n, m_HandleRect.anchorMin.y); m_HandleRect.anchorMax = new Vector2(n, m_HandleRect.anchorMax.y); }
+            if (m_HandleRect != null) { m_HandleRect.anchorMin = new Vector2(m_Value, m_HandleRect.anchorMin.y); m_HandleRect.anchorMax = new Vector2(m_Value, m_HandleRect.anchorMax.y); }
         }
     }
 
     public class InputField : Selectable
     {
         public enum ContentType { Standard = 0, Autocorrected = 1, IntegerNumber = 2, DecimalNumber = 3, Alphanumeric = 4, Name = 5, EmailAddress = 6, Password = 7, Pin = 8, Custom = 9 }
-        public enum LineType { SingleLine = 0, MultiLineSubmit = 1, MultiLineNewline = 2 }
         [Serializable] public class OnChangeEvent : UnityEvent<string> { }
         [Serializable] public class SubmitEvent : UnityEvent<string> { }
 
         string m_Text = "";
-        Text m_TextComponent;
         OnChangeEvent m_OnValueChanged = new OnChangeEvent();
         SubmitEvent m_OnEndEdit = new SubmitEvent();
 
         public OnChangeEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
         public SubmitEvent onEndEdit { get => m_OnEndEdit; set => m_OnEndEdit = value; }
         public ContentType contentType { get; set; }
-        public LineType lineType { get; set; }
         public int characterLimit { get; set; }
-        public bool readOnly { get; set; }
         public Graphic placeholder { get; set; }
-        public Text textComponent { get => m_TextComponent; set { m_TextComponent = value; UpdateLabel(); } }
-        public bool isFocused { get; private set; }
 
         /// <summary>Setting text applies the single-line, content-type and character-limit rules, updates the label and
         /// sends onValueChanged when the text changed (Unity's behaviour).</summary>
@@ -616,7 +522,7 @@ namespace UnityEngine.UI
             set
             {
                 string v = (value ?? "").Replace("\0", "");
-                if (lineType == LineType.SingleLine) v = v.Replace("\n", "").Replace("\r", "").Replace("\t", "");
+                v = v.Replace("\n", "").Replace("\r", "").Replace("\t", "");
                 if (contentType == ContentType.IntegerNumber || contentType == ContentType.Pin) v = Filter(v, false);
                 else if (contentType == ContentType.DecimalNumber) v = Filter(v, true);
                 if (characterLimit > 0 && v.Length > characterLimit) v = v.Substring(0, characterLimit);
@@ -635,11 +541,8 @@ namespace UnityEngine.UI
         }
         void UpdateLabel()
         {
-            if (m_TextComponent != null) m_TextComponent.text = contentType == ContentType.Password || contentType == ContentType.Pin ? new string('*', m_Text.Length) : m_Text;
             if (placeholder != null) placeholder.enabled = m_Text.Length == 0;
         }
-        public void ActivateInputField() => isFocused = true;
-        public void DeactivateInputField() { if (!isFocused) return; isFocused = false; m_OnEndEdit.Invoke(m_Text); }
     }
 
     public class ScrollRect : UIBehaviour
@@ -648,42 +551,23 @@ namespace UnityEngine.UI
         ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
         public RectTransform content { get; set; }
         public RectTransform viewport { get; set; }
-        public bool horizontal { get; set; } = true;
-        public bool vertical { get; set; } = true;
-        public bool inertia { get; set; } = true;
-        public Vector2 velocity { get; set; }
         public float horizontalNormalizedPosition { get; set; }
         public float verticalNormalizedPosition { get; set; } = 1f;
-        public Vector2 normalizedPosition
-        {
-            get => new Vector2(horizontalNormalizedPosition, verticalNormalizedPosition);
-            set { horizontalNormalizedPosition = value.x; verticalNormalizedPosition = value.y; }
-        }
         public ScrollRectEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
-        public void StopMovement() => velocity = Vector2.zero;
     }
 
     public class ContentSizeFitter : UIBehaviour
     {
-        public enum FitMode { Unconstrained = 0, MinSize = 1, PreferredSize = 2 }
-        public FitMode horizontalFit { get; set; }
-        public FitMode verticalFit { get; set; }
     }
 
     public class LayoutElement : UIBehaviour
     {
-        public bool ignoreLayout { get; set; }
-        public float minWidth { get; set; } = -1f;
-        public float minHeight { get; set; } = -1f;
         public float preferredWidth { get; set; } = -1f;
         public float preferredHeight { get; set; } = -1f;
-        public float flexibleWidth { get; set; } = -1f;
-        public float flexibleHeight { get; set; } = -1f;
     }
 
     public static class LayoutRebuilder
     {
         public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot) { }
-        public static void MarkLayoutForRebuild(RectTransform rect) { }
     }
 }

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public sealed class GameSession
+    public sealed partial class GameSession
     {
         static bool serverStarted;
         static int accounts;

@@ -17,6 +17,7 @@ public class DressShowDetailCreatePanel : DressShowDetailPanel
         // shown.
         resetTextBtn.gameObject.SetActive(true);
         saveBtn.gameObject.SetActive(true);
+        saveBtn.onClick.AddListener(() => ShowRequest.Add(originTitle, originContent, avatarData));
 
         titleInputField.interactable = true;
         contentInputField.interactable = true;

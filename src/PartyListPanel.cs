@@ -147,8 +147,8 @@ public class PartyListPanel : PopUpPanel
 		this.GetComponent<Animator>().Play("ShowTip", 1, 0);
 		int skipRoomCount = partyItemDatas.Count;
 
-		// When selfOnly is true this sends SendRoomList, and when false it sends SendMyRoomList.
-		if (selfOnly)
+		// The "Mine" toggle (selfOnly) asks for the player's own rooms; otherwise all rooms are listed.
+		if (!selfOnly)
 		{
 			MessageManager.GetInstance().SendRoomList(skipRoomCount);
 		}

@@ -11,7 +11,8 @@ using UnityEngine;
 public class SettingRequest : HttpRequest
 {
 
-    static string SmtpHost = "smtp.163.com";
+    static string SmtpHost => System.Environment.GetEnvironmentVariable("GAME_SMTP_HOST") ?? "127.0.0.1";
+    static int SmtpPort => int.TryParse(System.Environment.GetEnvironmentVariable("GAME_SMTP_PORT"), out int port) ? port : 8025;
     static string ReporterMailAccount = "reporter@mail.example";
     static string ReporterMailPassword = "REPORTER_MAIL_PASSWORD";
     public SettingRequest()
@@ -35,7 +36,7 @@ public class SettingRequest : HttpRequest
         // The subject begins with the saved player ID, so mails from the same player can be
         // grouped.
         mail.Subject = SaveManager.mySaveData.LoadID() + " MyLovelyGargen Issue";
-        SmtpClient smtp = new SmtpClient(SmtpHost);
+        SmtpClient smtp = new SmtpClient(SmtpHost, SmtpPort);
         smtp.Credentials = new System.Net.NetworkCredential(ReporterMailAccount, ReporterMailPassword) as System.Net.ICredentialsByHost;
         // SendAsync returns before the mail is delivered, and no SendCompleted handler is
         // attached, so send errors are not reported here.
@@ -112,7 +113,7 @@ public class SettingRequest : HttpRequest
         mail.From = new MailAddress(ReporterMailAccount);
         mail.Body = content;
         mail.Subject = "MyLovelyGargen backup";
-        SmtpClient smtp = new SmtpClient(SmtpHost);
+        SmtpClient smtp = new SmtpClient(SmtpHost, SmtpPort);
         smtp.Credentials = new System.Net.NetworkCredential(ReporterMailAccount, ReporterMailPassword) as System.Net.ICredentialsByHost;
         smtp.SendAsync(mail, "Async");
 

@@ -49,6 +49,7 @@ namespace GameServer
         readonly List<Comment> comments = new List<Comment>();
         readonly List<Show> shows = new List<Show>();
         readonly HashSet<string> praised = new HashSet<string>();
+        readonly Dictionary<string, string> smsCodes = new Dictionary<string, string>(); // "zone phone" -> code the SMS stand-in sent
         readonly Random random = new Random();
         long nextUserId = 10001;
         int nextShowId = 1, nextShowCommentId = 1;
@@ -72,7 +73,8 @@ namespace GameServer
                     case "/user/rand": return RandomGarden(L(p, "i"));
                     case "/user/save": return SaveUser(p);
                     case "/user/nickname": return Nickname(L(p, "u"), S(p, "n"));
-                    case "/user/phone": return Phone(L(p, "u"), S(p, "p"));
+                    case "/user/phone": return Phone(L(p, "u"), S(p, "p"), S(p, "z"), S(p, "c"));
+                    case "/sms/code": smsCodes[S(p, "z") + " " + S(p, "p").Trim()] = S(p, "c"); return new JObj();
                     case "/buddy/index": return FriendList(L(p, "u"), u => u.Friends);
                     case "/buddy/blist": return FriendList(L(p, "u"), u => u.Applicants);
                     case "/buddy/apply": return Apply(L(p, "u"), L(p, "b"));
@@ -222,19 +224,32 @@ namespace GameServer
             if (u == null) return JObj.Error(ErrNoUser);
             nick = nick.Trim();
             if (nick == "") return JObj.Error(ErrBadParam);
+            if (SensitiveWords.Any(w => nick.Contains(w))) return JObj.Error(ErrDenied);
             if (users.Values.Any(x => x != u && x.Nick == nick)) return JObj.Error(ErrNickTaken);
             u.Nick = nick;
             return new JObj();
         }
 
-        /// <summary>Binds the phone to the account. A phone already bound to another account that has a save
-        /// answers that save (the client offers to switch to it); the verification code is not checked here.</summary>
-        JObj Phone(long me, string phone)
+        /// <summary>The game's sensitive-word list, split on CRLF and matched by Contains as StringFilter does.</summary>
+        static readonly string[] SensitiveWords = LoadWords();
+
+        static string[] LoadWords()
+        {
+            string dir = GameServerHost.DefaultBundleDir();
+            string file = dir == null ? null : System.IO.Path.Combine(dir, "..", "..", "XML", "SensitiveWord.txt");
+            return file != null && System.IO.File.Exists(file) ? System.IO.File.ReadAllText(file).Split("\r\n") : new string[0];
+        }
+
+        /// <summary>Binds the phone to the account once the code matches the one the SMS stand-in sent for it (/sms/code).
+        /// A phone already bound to another account that has a save answers that save (the client offers to switch to it).</summary>
+        JObj Phone(long me, string phone, string zone, string code)
         {
             var u = Find(me);
             if (u == null) return JObj.Error(ErrNoUser);
             phone = phone.Trim();
             if (phone == "") return JObj.Error(ErrBadParam);
+            if (!smsCodes.TryGetValue(zone + " " + phone, out var sent) || sent != code.Trim()) return JObj.Error(ErrDenied);
+            smsCodes.Remove(zone + " " + phone);
             var owner = users.Values.FirstOrDefault(x => x != u && x.Mobile == phone);
             if (owner != null && owner.Save != null)
                 return new JObj { { "mobile", phone }, { "l", owner.Save }, { "p", owner.Praise } };

@@ -24,10 +24,12 @@ namespace PlayerHost
             "commands:\n" +
             "  tree [path]          active objects of the canvas and GameContainer (bare world anchors left out),\n" +
             "                       or all below path: name, <project behaviours>, \"text\", [button]\n" +
-            "                       [toggle on|off] [input \"text\"] [slider v]\n" +
+            "                       [toggle on|off] [input \"text\"] [slider v] [sprite name]\n" +
+            "                       [anim state] (the animator state it shows)\n" +
             "  find <text>          paths of active objects whose name or text contains <text>\n" +
             "  click <path>         press a button/toggle, or send pointer down/up/click to the object's handler\n" +
             "  type <path> <text>   set an input field's text (onValueChanged, onEndEdit)\n" +
+            "  type <slider> <n>    move a slider to n (onValueChanged)\n" +
             "  swipe left|right     drag across the middle of the screen (left = towards the next garden page)\n" +
             "  wait <seconds>       let game time pass before the next command\n" +
             "  esc                  Escape key down for one frame\n" +
@@ -184,6 +186,17 @@ namespace PlayerHost
                 .Where(m => m.GetType().Assembly == typeof(GameController).Assembly && m.GetType().Name != "GameObjectPoolInfo" && m.GetType().Name != go.name)
                 .Select(m => m.GetType().Name).Distinct().ToList();
             if (kinds.Count > 0) sb.Append(" <").Append(string.Join(",", kinds)).Append('>');
+            var image = go.GetComponent<Image>();
+            var sr = go.GetComponent<SpriteRenderer>();
+            Sprite sprite = image != null && image.enabled ? image.sprite : sr != null && sr.enabled ? sr.sprite : null;
+            if (sprite != null && !string.IsNullOrEmpty(sprite.name)) sb.Append(" [sprite ").Append(sprite.name).Append(']');
+            var anim = go.GetComponent<Animator>();
+            if (anim != null && anim.isInitialized && anim.runtimeAnimatorController is AnimatorDefinition def)
+            {
+                var info = anim.GetCurrentAnimatorStateInfo(0);
+                var state = def.states.FirstOrDefault(st => info.IsName(st.name));
+                if (state != null) sb.Append(" [anim ").Append(state.name).Append(']');
+            }
             var text = go.GetComponent<Text>();
             if (text != null && text.enabled && !string.IsNullOrEmpty(text.text)) sb.Append(' ').Append(Quote(text.text));
             var mesh = go.GetComponent<TextMesh>();
@@ -314,6 +327,14 @@ namespace PlayerHost
             var go = Resolve(path, out string err);
             if (go == null) return err;
             var input = go.GetComponentInParent<InputField>() ?? go.GetComponentInChildren<InputField>();
+            var slider = go.GetComponent<Slider>();
+            if (input == null && slider != null && slider.isActiveAndEnabled)
+            {
+                if (!slider.IsInteractable()) return PathOf(go) + " is not interactable";
+                if (!float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out float v)) return "usage: type <slider path> <number>";
+                slider.value = v;
+                return "slid " + PathOf(go) + " to " + slider.value.ToString("0.##", CultureInfo.InvariantCulture);
+            }
             if (input == null || !input.isActiveAndEnabled) return PathOf(go) + " is not an input field";
             if (!input.IsInteractable()) return PathOf(input.gameObject) + " is not interactable";
             input.text = text;

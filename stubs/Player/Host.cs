@@ -49,6 +49,8 @@ namespace PlayerHost
             Engine.PrefabFactory = Prefabs.Build;
             Engine.InstantiateHook = Instantiate;
             AndroidSide.Install();
+            // The game's clock base (GameTime: DateTime.Now at startup, realtimeSinceStartup 0) as an app start has it.
+            ValsaNor.GameTime.SetSyncDateTime(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fffffff"));
             BuildScene();
         }
 
@@ -94,6 +96,9 @@ namespace PlayerHost
                 mc.middle = Layer(go, "middle");
                 mc.top = Layer(go, "top");
                 mc.screen = (RectTransform)Layer(go, "screen");
+                // The screen rect is screen-sized by its size, not stretched (DressShowPanel reads its sizeDelta.x as the width).
+                mc.screen.anchorMin = mc.screen.anchorMax = new Vector2(0.5f, 0.5f);
+                mc.screen.sizeDelta = new Vector2(Screen.width, Screen.height);
             });
             SceneObject("GameContainer", go => go.AddComponent<GameContainer>());
             SceneObject("MainCamera", go =>

@@ -59,6 +59,7 @@ namespace UnityEngine.Headless
                 if (b is Animator a && a.isActiveAndEnabled) a.Advance(Time.deltaTime);
             RunPhase(3);
             RebuildGraphics();
+            RenderCameras();
             ProcessDestroys();
             s_Behaviours.RemoveAll(b => b.m_Destroyed);
             s_Coroutines.RemoveAll(c => c.m_Done);
@@ -99,6 +100,15 @@ namespace UnityEngine.Headless
                 if (!g.isActiveAndEnabled) continue;
                 try { g.Rebuild(CanvasUpdate.PreRender); } catch (Exception e) { Debug.LogException(e, g); }
             }
+        }
+
+        /// <summary>Drawing stand-in: each enabled camera has drawn the frame, so OnPostRender runs on its object's behaviours.</summary>
+        static void RenderCameras()
+        {
+            foreach (var cam in Camera.s_Cameras.ToArray())
+                if (cam.isActiveAndEnabled)
+                    foreach (var b in cam.gameObject.GetComponents<MonoBehaviour>())
+                        if (b.isActiveAndEnabled) Call(b, MsgsOf(b).OnPostRender);
         }
 
         /// <summary>Destroys every scene object (OnDisable/OnDestroy run), clears caches, queues, input and time.</summary>
@@ -156,7 +166,7 @@ namespace UnityEngine.Headless
 
         // ---------------------------------------------------------------- messages
 
-        internal sealed class Msgs { public MethodInfo Awake, OnEnable, Start, Update, FixedUpdate, LateUpdate, OnDisable, OnDestroy; }
+        internal sealed class Msgs { public MethodInfo Awake, OnEnable, Start, Update, FixedUpdate, LateUpdate, OnDisable, OnDestroy, OnPostRender; }
         static readonly Dictionary<Type, Msgs> s_Msgs = new Dictionary<Type, Msgs>();
         static readonly Dictionary<(Type, string, Type), MethodInfo> s_SendCache = new Dictionary<(Type, string, Type), MethodInfo>();
 
@@ -170,7 +180,7 @@ namespace UnityEngine.Headless
                 {
                     Awake = FindMsg(t, "Awake"), OnEnable = FindMsg(t, "OnEnable"), Start = FindMsg(t, "Start"),
                     Update = FindMsg(t, "Update"), FixedUpdate = FindMsg(t, "FixedUpdate"), LateUpdate = FindMsg(t, "LateUpdate"),
-                    OnDisable = FindMsg(t, "OnDisable"), OnDestroy = FindMsg(t, "OnDestroy"),
+                    OnDisable = FindMsg(t, "OnDisable"), OnDestroy = FindMsg(t, "OnDestroy"), OnPostRender = FindMsg(t, "OnPostRender"),
                 };
                 s_Msgs[t] = m;
             }

@@ -478,13 +478,20 @@ namespace UnityEngine.UI
 
         public SliderEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
         public RectTransform handleRect { get => m_HandleRect; set { m_HandleRect = value; UpdateVisuals(); } }
-        /// <summary>Clamped to 0..1 (the default range); onValueChanged when it changes.</summary>
+        // The range a prefab gives (view files: .set m_MinValue / m_MaxValue / m_WholeNumbers).
+        [SerializeField] float m_MinValue, m_MaxValue = 1f;
+        [SerializeField] bool m_WholeNumbers;
+        public float minValue { get => m_MinValue; set => m_MinValue = value; }
+        public float maxValue { get => m_MaxValue; set => m_MaxValue = value; }
+        public bool wholeNumbers { get => m_WholeNumbers; set => m_WholeNumbers = value; }
+        /// <summary>Clamped to minValue..maxValue (0..1 by default), rounded when wholeNumbers; onValueChanged when it changes.</summary>
         public virtual float value
         {
             get => m_Value;
             set
             {
-                float v = Mathf.Clamp01(value);
+                float v = Mathf.Clamp(value, m_MinValue, m_MaxValue);
+                if (m_WholeNumbers) v = Mathf.Round(v);
                 if (m_Value == v) return;
                 m_Value = v;
                 UpdateVisuals();
@@ -494,7 +501,8 @@ namespace UnityEngine.UI
         // Unity moves the handle by its anchors along the slider (left to right).
         void UpdateVisuals()
         {
-            if (m_HandleRect != null) { m_HandleRect.anchorMin = new Vector2(m_Value, m_HandleRect.anchorMin.y); m_HandleRect.anchorMax = new Vector2(m_Value, m_HandleRect.anchorMax.y); }
+            float n = m_MaxValue > m_MinValue ? (m_Value - m_MinValue) / (m_MaxValue - m_MinValue) : 0f;
+            if (m_HandleRect != null) { m_HandleRect.anchorMin = new Vector2(n, m_HandleRect.anchorMin.y); m_HandleRect.anchorMax = new Vector2(n, m_HandleRect.anchorMax.y); }
         }
     }
 
@@ -545,19 +553,91 @@ namespace UnityEngine.UI
         }
     }
 
+    /// <summary>With a content (view files: .set m_Content = ...), dragging the mouse (the host's swipe) that starts over
+    /// the view moves the content; past an end it follows the drag and is put back in range on release (elastic).
+    /// The content sits at the view's top left; horizontalNormalizedPosition is its offset over the range (0..1).</summary>
     public class ScrollRect : UIBehaviour
     {
         [Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
         ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
-        public RectTransform content { get; set; }
-        public RectTransform viewport { get; set; }
-        public float horizontalNormalizedPosition { get; set; }
+        [SerializeField] RectTransform m_Content, m_Viewport;
+        [SerializeField] bool m_Horizontal = true, m_Vertical = true;
+        float m_Horizontal01;
+        bool m_Dragging;
+        Vector3 m_DragFrom;
+        public RectTransform content { get => m_Content; set => m_Content = value; }
+        public RectTransform viewport { get => m_Viewport; set => m_Viewport = value; }
+        public bool horizontal { get => m_Horizontal; set => m_Horizontal = value; }
+        public bool vertical { get => m_Vertical; set => m_Vertical = value; }
+        public float horizontalNormalizedPosition
+        {
+            get { Vector2 r = Range(); return r.x > 0 ? -m_Content.anchoredPosition.x / r.x : m_Horizontal01; }
+            set { m_Horizontal01 = value; Vector2 r = Range(); if (r.x > 0) m_Content.anchoredPosition = new Vector2(-value * r.x, m_Content.anchoredPosition.y); }
+        }
         public float verticalNormalizedPosition { get; set; } = 1f;
         public ScrollRectEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
+
+        RectTransform View => m_Viewport != null ? m_Viewport : (RectTransform)transform;
+        // How far the content can move: its size beyond the view's (never below 0).
+        Vector2 Range() => m_Content == null ? Vector2.zero
+            : new Vector2(Math.Max(0, m_Content.rect.width - View.rect.width), Math.Max(0, m_Content.rect.height - View.rect.height));
+
+        void Update()
+        {
+            if (m_Content == null) return;
+            Vector3 m = Input.mousePosition;
+            if (Input.GetMouseButtonDown(0))
+            {
+                var c = new Vector3[4];
+                View.GetWorldCorners(c); // screen-space overlay canvas: world = screen pixels
+                m_Dragging = m.x >= c[0].x && m.x <= c[2].x && m.y >= c[0].y && m.y <= c[2].y;
+                m_DragFrom = m;
+            }
+            else if (m_Dragging && Input.GetMouseButton(0))
+            {
+                Vector3 d = m - m_DragFrom;
+                m_DragFrom = m;
+                if (d.x == 0 && d.y == 0) return;
+                m_Content.anchoredPosition += new Vector2(m_Horizontal ? d.x : 0, m_Vertical ? d.y : 0);
+                m_OnValueChanged.Invoke(new Vector2(horizontalNormalizedPosition, verticalNormalizedPosition));
+            }
+            else if (m_Dragging)
+            {
+                m_Dragging = false;
+                Vector2 r = Range(), p = m_Content.anchoredPosition;
+                m_Content.anchoredPosition = new Vector2(Mathf.Clamp(p.x, -r.x, 0), Mathf.Clamp(p.y, 0, r.y));
+            }
+        }
     }
 
     public class ContentSizeFitter : UIBehaviour
     {
+    }
+
+    /// <summary>Lays its active children out left to right from its left edge, each as wide as its rect and `spacing`
+    /// apart (their y kept); with a ContentSizeFitter on the same object its width becomes theirs in total.</summary>
+    public class HorizontalLayoutGroup : UIBehaviour
+    {
+        [SerializeField] float m_Spacing;
+        public float spacing { get => m_Spacing; set => m_Spacing = value; }
+
+        void LateUpdate()
+        {
+            var rt = (RectTransform)transform;
+            var kids = new List<RectTransform>();
+            float total = 0;
+            for (int i = 0; i < rt.childCount; i++)
+                if (rt.GetChild(i) is RectTransform c && c.gameObject.activeSelf) { kids.Add(c); total += c.rect.width; }
+            total += Math.Max(0, kids.Count - 1) * m_Spacing;
+            if (GetComponent<ContentSizeFitter>() != null) rt.sizeDelta = new Vector2(total, rt.sizeDelta.y);
+            float x = rt.rect.xMin;
+            foreach (var c in kids)
+            {
+                Vector3 p = c.localPosition;
+                c.localPosition = new Vector3(x + c.rect.width * c.pivot.x, p.y, p.z);
+                x += c.rect.width + m_Spacing;
+            }
+        }
     }
 
     public class LayoutElement : UIBehaviour

@@ -220,9 +220,8 @@ public class DressShowDetailRatePanel : DressShowDetailPanel
         // sliders.
         ExitRateMode();
 
-        // The scores sent are the fields from the last SetScore, not the current slider values,
-        // and are truncated to int.
-        var request = ShowRequest.Score(this.detailData.dressShowId, (int)cuteScore, (int)graceScore, (int)vividScore, (int)simpleScore, (int)gloryScore);
+        // The scores sent are the slider values, truncated to int.
+        var request = ShowRequest.Score(this.detailData.dressShowId, (int)cuteSliderValue, (int)graceSliderValue, (int)vividSliderValue, (int)simpleSliderValue, (int)glorySliderValue);
         request.ResultEvent.AddListener((bool succes, JsonData json) => {
             if (succes)
             {
@@ -412,13 +411,15 @@ public class DressShowDetailRatePanel : DressShowDetailPanel
         simpleSlider.interactable = false;
         glorySlider.interactable = false;
 
-        // Unlike EnterRateMode, the stored slider values are kept here. That way SetRateValue can
-        // show the results after the sliders are zeroed.
+        // Unlike EnterRateMode, the stored slider values are kept here (zeroing a slider calls its
+        // handler, so they are put back). That way SetScore can use them when the server answers.
+        var kept = new[] { cuteSliderValue, graceSliderValue, vividSliderValue, simpleSliderValue, glorySliderValue };
         cuteSlider.value = 0;
         graceSlider.value = 0;
         vividSlider.value = 0;
         simpleSlider.value = 0;
         glorySlider.value = 0;
+        cuteSliderValue = kept[0]; graceSliderValue = kept[1]; vividSliderValue = kept[2]; simpleSliderValue = kept[3]; glorySliderValue = kept[4];
 
         SetRateValue();
     }

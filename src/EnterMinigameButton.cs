@@ -181,7 +181,7 @@ public class EnterMinigameButton : PopUpPanel
             TutoManager.instance.FindDiffrenceTuto();
             return;
         }
-        else if (lv >= TutoManager.findMissingMiniGameTutoLv && !TutoFindDifferencePanel.CheckFinished())
+        else if (lv >= TutoManager.findMissingMiniGameTutoLv && !TutoRememberLostPanel.CheckFinished())
         {
             TutoManager.instance.RememberLostTuto();
             return;

@@ -12,7 +12,8 @@ using System.Threading;
 /// <summary>
 /// Listens on 127.0.0.1:port and speaks the line format of the Plugins SmartFox stand-in: one JSON object per
 /// line; SFSObjects are {key: [typeTag, value]} with tags i int, l long, s string, I int[], B bool[], o object,
-/// a array of objects. After a login by user id in zone "Garden", every request is extension "0" carrying
+/// a array of objects. After a login by user id in zone "Garden" (refused while that id is logged in on another
+/// connection), every request is extension "0" carrying
 /// {"da": [payload]} with payload "c" = CommandSend; answers are extension responses whose cmd is the decimal
 /// CommandReceive code. State is kept in memory only. Times are milliseconds counted so that the client's
 /// ParseDateTime (1970-01-01 + 8 h + ms) gives this machine's local time.
@@ -54,6 +55,7 @@ public static class PartyServer
 
     static readonly object gate = new object();
     static readonly Dictionary<int, PartyRoom> rooms = new Dictionary<int, PartyRoom>();
+    static readonly Dictionary<long, Client> online = new Dictionary<long, Client>(); // game user ids logged in (a name logs in once)
     static readonly Random random = new Random();
     static int nextClientId = 1, nextRoomId = 100;
     static long nextChestId = 1000;
@@ -100,6 +102,7 @@ public static class PartyServer
             foreach (var c in connections) c.Close();
             connections.Clear();
             rooms.Clear();
+            online.Clear();
             nextClientId = 1; nextRoomId = 100; nextChestId = 1000;
         }
     }
@@ -121,7 +124,7 @@ public static class PartyServer
         }
         catch (Exception e) when (e is IOException || e is ObjectDisposedException || e is InvalidOperationException) { }
         catch (Exception e) { Console.Error.WriteLine("[party] " + e); }
-        lock (gate) { LeaveRoom(client); connections.Remove(tcp); }
+        lock (gate) { LeaveRoom(client); connections.Remove(tcp); if (online.TryGetValue(client.userId, out var c) && c == client) online.Remove(client.userId); }
         tcp.Dispose();
     }
 
@@ -133,13 +136,16 @@ public static class PartyServer
             string error = null;
             if ((string)msg["zone"] != "Garden") error = "Zone does not exist";
             else if (client.id != 0) error = "Already logged in";
-            else if (!long.TryParse((string)msg["user"], out client.userId) || client.userId <= 0) error = "Unknown user";
+            else if (!long.TryParse((string)msg["user"], out long userId) || userId <= 0) error = "Unknown user";
+            else if (online.ContainsKey(userId)) error = "User already logged in";
+            else client.userId = userId;
             if (error != null)
             {
                 Write(client, new JsonObject { ["t"] = "login", ["ok"] = false, ["error"] = error });
                 return;
             }
             client.id = nextClientId++;
+            online[client.userId] = client;
             Write(client, new JsonObject { ["t"] = "login", ["ok"] = true, ["id"] = client.id, ["name"] = client.userId.ToString() });
             return;
         }

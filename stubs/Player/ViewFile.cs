@@ -31,6 +31,7 @@ namespace PlayerHost
     //       Animator transition, taken when the trigger/bool parameter holds and/or ("exit") when the
     //       from-state has run its length; "*" = from any state.
     // A property line (starting with '.') belongs to the last object line with less indentation.
+    // A button's click call set in the prefab: the ClickCall type plus .set clickTarget / clickMethod (ClickCall.cs).
 
     public class ViewNode
     {

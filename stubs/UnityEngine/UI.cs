@@ -19,6 +19,8 @@ namespace UnityEngine.Events
         internal void Remove(Delegate d) => m_Calls.RemoveAll(x => x.Equals(d));
         internal Delegate[] Calls => m_Calls.ToArray();
         public void RemoveAllListeners() => m_Calls.Clear();
+        // Like Unity's BaseInvokableCall.AllowInvoke: a listener whose target object was destroyed is skipped.
+        internal static bool Allow(Delegate d) => !(d.Target is Object o) || o != null;
     }
 
     [Serializable]
@@ -26,7 +28,7 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction call) => Add(call);
         public void RemoveListener(UnityAction call) => Remove(call);
-        public void Invoke() { foreach (UnityAction a in Calls) a(); }
+        public void Invoke() { foreach (UnityAction a in Calls) if (Allow(a)) a(); }
     }
 
     [Serializable]
@@ -34,7 +36,7 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction<T0> call) => Add(call);
         public void RemoveListener(UnityAction<T0> call) => Remove(call);
-        public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in Calls) a(arg0); }
+        public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in Calls) if (Allow(a)) a(arg0); }
     }
 
     [Serializable]
@@ -42,7 +44,7 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction<T0, T1> call) => Add(call);
         public void RemoveListener(UnityAction<T0, T1> call) => Remove(call);
-        public void Invoke(T0 arg0, T1 arg1) { foreach (UnityAction<T0, T1> a in Calls) a(arg0, arg1); }
+        public void Invoke(T0 arg0, T1 arg1) { foreach (UnityAction<T0, T1> a in Calls) if (Allow(a)) a(arg0, arg1); }
     }
 }
 
@@ -160,6 +162,8 @@ namespace UnityEngine.EventSystems
         }
 
         static GameObject s_Press, s_ClickTarget;
+        // Unity's drag threshold: a press that went on to drag a ScrollRect's content clicks nothing.
+        internal static bool s_Dragged;
         static PointerEventData s_PressData;
 
         internal static GameObject HandlerOf<T>(GameObject go)
@@ -197,6 +201,7 @@ namespace UnityEngine.EventSystems
                 Execute<IPointerDownHandler>(down, h => h.OnPointerDown(ev));
                 s_ClickTarget = HandlerOf<IPointerClickHandler>(hit.gameObject);
                 s_Press = down ?? s_ClickTarget;
+                s_Dragged = false;
                 ev.pointerPress = s_Press;
                 s_PressData = ev;
             }
@@ -210,7 +215,7 @@ namespace UnityEngine.EventSystems
                 ev.pointerCurrentRaycast = over;
                 var press = s_Press;
                 Execute<IPointerUpHandler>(press, h => h.OnPointerUp(ev));
-                if (press != null && press == HandlerOf<IPointerClickHandler>(over.gameObject))
+                if (press != null && !s_Dragged && press == HandlerOf<IPointerClickHandler>(over.gameObject))
                     Execute<IPointerClickHandler>(press, h => h.OnPointerClick(ev));
                 s_Press = s_ClickTarget = null;
                 s_PressData = null;
@@ -599,6 +604,7 @@ namespace UnityEngine.UI
                 m_DragFrom = m;
                 if (d.x == 0 && d.y == 0) return;
                 m_Content.anchoredPosition += new Vector2(m_Horizontal ? d.x : 0, m_Vertical ? d.y : 0);
+                EventSystem.s_Dragged = true;
                 m_OnValueChanged.Invoke(new Vector2(horizontalNormalizedPosition, verticalNormalizedPosition));
             }
             else if (m_Dragging)

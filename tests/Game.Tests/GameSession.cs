@@ -32,6 +32,12 @@ namespace Game.Tests
             serverStarted = true;
         }
 
+        /// <summary>Starts the server stand-in afresh (empty state) on the same HTTP and mail ports, serving a bundle folder.</summary>
+        public static void RestartServer(string bundleDir = null)
+        {
+            GameServerHost.Start(GameServerHost.HttpPort, GameServerHost.SmtpPort, 0, bundleDir, Path.Combine(Path.GetTempPath(), "game-tests-mail-" + Environment.ProcessId));
+        }
+
         public static string NewDataDir()
         {
             string dir = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId + "-" + (++accounts));

@@ -57,7 +57,7 @@ namespace Game.Tests
             CopyFolder(shipped, changed);
             string config = Path.Combine(changed, "xml", "config", "flower_config.xml");
             File.WriteAllText(config, File.ReadAllText(config).Replace("unlock_ahead=\"20\"", "unlock_ahead=\"777\""));
-            GameServerHost.Start(GameServerHost.HttpPort, 0, 0, changed);
+            GameSession.RestartServer(changed);
             try
             {
                 var game = GameSession.Boot();
@@ -73,7 +73,7 @@ namespace Game.Tests
             }
             finally
             {
-                GameServerHost.Start(GameServerHost.HttpPort, 0, 0);
+                GameSession.RestartServer();
             }
         }
 

@@ -1,0 +1,338 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using GameServer;
+using ValsaNor;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>Social jobs (issue 10): visits, praise, garden comments, friends, applicants, private messages, mail,
+    /// announcements. The other account is booted in turn on the same in-process server, or acts through its API.</summary>
+    public class SocialTests
+    {
+        /// <summary>Boots a played game for a new account with this nickname and flowers 1 and 2 planted in the first two
+        /// slots, and puts its save (and so its nickname) on the server as the game's cloud sync does.</summary>
+        static (GameSession game, long id) Player(string nick, int level = 10, double coins = 5000)
+        {
+            var game = GameSession.BootPlayed(level, coins, 100, "soc-" + Guid.NewGuid().ToString("N"), save =>
+            {
+                save.SaveNick(nick);
+                var plants = new DictList<int, string>();
+                plants.Add(0, "1");
+                plants.Add(1, "2");
+                save.SavePlantList(plants);
+            });
+            long id = Session.myUserId;
+            System.IO.File.AppendAllText("/tmp/h10/dbg2.txt", nick + " " + id + " " + GameServerHost.BaseUrl + " " + GameServerHost.Api.GetHashCode() + " " + game.DataDir + "\n");
+            UserRequest.Save();
+            Assert.True(game.Until(() => !Call("/user/load", "u", id).Contains("error"), 5));
+            return (game, id);
+        }
+
+        /// <summary>The server stand-in's answer to a call, as the account named in the parameters would make it.</summary>
+        static string Call(string path, params object[] kv)
+        {
+            var p = new Dictionary<string, string>();
+            for (int i = 0; i < kv.Length; i += 2) p[(string)kv[i]] = kv[i + 1].ToString();
+            return GameServerHost.Api.Handle(path, p).ToString();
+        }
+
+        /// <summary>A nickname no other account of the test run has.</summary>
+        static string Nick(string name) => name + Guid.NewGuid().ToString("N").Substring(0, 6);
+
+        /// <summary>An account that exists on the server only (signed in once, nickname set), as its client makes it.</summary>
+        static long Account(string nick)
+        {
+            string login = Call("/user/sdk_login", "e", "soc-" + Guid.NewGuid().ToString("N"));
+            long id = long.Parse(login.Split("\"i\":\"")[1].Split('"')[0]);
+            Call("/user/nickname", "u", id, "n", nick);
+            return id;
+        }
+
+        static void VisitFirstFriend(GameSession game)
+        {
+            game.Run("click friendBtn");
+            Assert.True(game.UntilText("FriendItem"), game.Tree());
+            game.Run("click FriendItem/visitBtn");
+            Assert.True(game.Until(() => game.State == "Visit" && game.Tree().Contains("returnBtn"), 10), game.Tree());
+        }
+
+        static string Text(string group, string key) => Language.GetStr(group, key);
+
+        static void Friends(long a, long b)
+        {
+            Call("/buddy/apply", "u", a, "b", b);
+            Call("/buddy/agree", "u", b, "b", a);
+        }
+
+        static double Coin => Session.myUserData.coin;
+
+        [Fact]
+        public void RandomVisitShowsTheOtherSavedGardenFreeWithItsBonusCoinThenReturnsHome()
+        {
+            GameSession.StartServer();
+            GameServerHost.Start(GameServerHost.HttpPort, 0, 0);
+            Environment.SetEnvironmentVariable("GAME_SMTP_PORT", GameServerHost.SmtpPort.ToString());
+            Player("Bob", level: 12);
+            var (game, _) = Player("Alice", level: 10);
+            Assert.True(game.Until(() => VisitManager.visitDatas.Count > 0, 20));
+            double before = Coin;
+            game.Host.Run("click VisitButton/button");
+            Assert.True(game.Until(() => game.State == "Visit" && game.Tree().Contains("\"Bob\""), 10), game.Tree());
+            Assert.Contains("\"Lv.12\"", game.Tree());
+            Assert.Equal(before, Coin);
+            for (int i = 0; i < 12 && !game.Run("find FlowerGold").Contains("/"); i++)
+            {
+                game.Wait(5.5f);
+                game.Run("click VisitButton/button");
+                game.Wait(1.5f);
+            }
+            double gold = Garden.instance.GetPlantedFlowers().First(f => f.flowerGold != null).flowerGold.gold;
+            Assert.InRange(gold, 50, 100);
+            before = Coin;
+            game.Run("click FlowerGold");
+            Assert.True(Coin >= before + gold, Coin + " < " + before + " + " + gold);
+            game.Run("click returnBtn");
+            Assert.True(game.Until(() => game.State == "Garden" && game.Tree().Contains("\"Alice\""), 10), game.Tree());
+        }
+
+        [Fact]
+        public void VisitingAFriendChargesTheVisitCostAndShowsTheirGarden()
+        {
+            var bob = Player("Bob", level: 12);
+            var (game, alice) = Player("Alice", level: 10);
+            Friends(alice, bob.id);
+            game.Run("click friendBtn");
+            Assert.True(game.UntilText("FriendItem"), game.Tree());
+            double before = Coin;
+            game.Host.Run("click FriendItem/visitBtn");
+            Assert.Equal(before - 100, Coin);
+            Assert.True(game.Until(() => game.State == "Visit" && game.Tree().Contains("\"Bob\""), 10), game.Tree());
+            Assert.Contains("\"Lv.12\"", game.Tree());
+        }
+
+        [Fact]
+        public void PraiseCountsOnceOnTheVisitedGardenAndShowsAtItsOwnerHome()
+        {
+            var bob = Player("Bob", level: 12);
+            var (game, alice) = Player("Alice", level: 10);
+            Friends(alice, bob.id);
+            VisitFirstFriend(game);
+            Assert.True(game.Until(() => game.Tree().Contains("praiseBtn [button]")), game.Tree());
+            game.Run("click praiseBtn");
+            string tree = game.Tree();
+            Assert.Contains("praiseBtn [button, disabled]", tree);
+            Assert.Contains("praiseTxt \"1\"", tree);
+            Assert.True(game.Until(() => Call("/praise/target", "u", alice, "t", bob.id).Contains("\"i\":1"), 2));
+            Assert.Contains("\"p\":1", Call("/user/load", "u", bob.id));
+            var home = GameSession.Boot(bob.game.Account, bob.game.DataDir);
+            Assert.Contains("praiseTxt \"1\"", home.Tree());
+        }
+
+        [Fact]
+        public void GardenCommentIgnoresAnEmptyMessageThenPostsOnceAndTheOwnerSeesIt()
+        {
+            string alice = Nick("Alice");
+            var bob = Player(Nick("Bob"));
+            var (game, aliceId) = Player(alice);
+            Friends(aliceId, bob.id);
+            VisitFirstFriend(game);
+            game.Run("click commentBtn");
+            Assert.True(game.UntilText("inputcomment"), game.Tree());
+            game.Run("click CommentPanel/inputField/commentBtn");
+            Assert.DoesNotContain("AlertPanel", game.Tree());
+            Assert.Contains("\"l\":[]", Call("/comment/index", "u", bob.id, "p", 0, "t", 0));
+            game.Run("type inputcomment Lovely garden!");
+            game.Run("click CommentPanel/inputField/commentBtn");
+            Assert.True(game.UntilText("Comment posted."), game.Tree());
+            Assert.True(game.UntilText("Lovely garden!"), game.Tree());
+            Assert.Contains(">Me<", game.Tree());
+            game.Run("click AlertPanel/yesBtn");
+            game.Run("type inputcomment Again");
+            game.Run("click CommentPanel/inputField/commentBtn");
+            Assert.Contains(Text("UI", "Q_CommentTip"), game.Tree());
+            var home = GameSession.Boot(bob.game.Account, bob.game.DataDir);
+            home.Run("click commentBtn");
+            Assert.True(home.UntilText("Lovely garden!"), home.Tree());
+            Assert.Contains("sendername \"" + alice + "\"", home.Tree());
+            Assert.DoesNotContain("inputcomment", home.Tree());
+        }
+
+        [Fact]
+        public void FriendListShowsLastOnlineAndDeleteOnlyHidesTheRow()
+        {
+            string alice = Nick("Alice"), bob = Nick("Bob");
+            var b = Player(bob);
+            var (game, aliceId) = Player(alice);
+            Friends(aliceId, b.id);
+            game.Run("click friendBtn");
+            Assert.True(game.UntilText("FriendItem"), game.Tree());
+            string tree = game.Tree();
+            Assert.Contains("nameTxt \"" + bob + "\"", tree);
+            Assert.Matches("lastonlineTex \"\\d+ seconds ago\"", tree);
+            Assert.Contains("friendamountText \"1/25\"", tree);
+            game.Run("click FriendItem/DeleteBtn");
+            Assert.True(game.UntilText(Text("FriendItem", "DeleteWarning")), game.Tree());
+            game.Run("click AlertPanel/yesBtn");
+            Assert.DoesNotContain("FriendItem", game.Tree());
+            Assert.Contains(bob, Call("/buddy/index", "u", aliceId));
+            game.Run("click FriendPanel/closeBtn");
+            game.Run("click friendBtn");
+            Assert.True(game.UntilText("FriendItem"), game.Tree());
+            var home = GameSession.Boot(b.game.Account, b.game.DataDir);
+            home.Run("click friendBtn");
+            Assert.True(home.UntilText(alice), home.Tree());
+        }
+
+        [Fact]
+        public void FriendRequestGoesToTheRecommendedOrSearchedPlayerWhoSeesItFlagged()
+        {
+            string bob = Nick("Bob");
+            var b = Player(bob);
+            var (game, aliceId) = Player(Nick("Alice"));
+            game.Run("click friendBtn");
+            game.Run("click FriendPanel/addfriendBtn");
+            Assert.True(game.UntilText(bob), game.Tree());
+            game.Run("type AddFriendPanel/inputField " + bob);
+            game.Run("click AddFriendPanel/searchBtn");
+            Assert.True(game.UntilText(Text("UI", "AG_TipTitle2")), game.Tree());
+            Assert.Contains("nicknametext \"" + bob + "\"", game.Tree());
+            game.Run("click AddFriendPanel/applyBtn");
+            Assert.True(game.UntilText(Text("UI", "AG_SendApplySucceed")), game.Tree());
+            Assert.Contains("\"" + aliceId + "\"", Call("/buddy/blist", "u", b.id));
+            var home = GameSession.Boot(b.game.Account, b.game.DataDir);
+            home.Run("click friendBtn");
+            Assert.True(home.UntilText("newmessageText"), home.Tree());
+        }
+
+        [Fact]
+        public void ApplicantsAreRefusedOnTheServerOrAcceptedAsFriendsOnBothSides()
+        {
+            string alice = Nick("Alice"), carol = Nick("Carol");
+            long aliceId = Account(alice), carolId = Account(carol);
+            var (game, bobId) = Player(Nick("Bob"));
+            Call("/buddy/apply", "u", aliceId, "b", bobId);
+            Call("/buddy/apply", "u", carolId, "b", bobId);
+            game.Run("click friendBtn");
+            game.Run("click FriendPanel/applicantToggle");
+            Assert.True(game.UntilText(carol), game.Tree());
+            Assert.Contains("nameTxt \"" + carol + "\"", game.Run("tree ApplicantItem#2"));
+            game.Run("click ApplicantItem#2/RefuseBtn");
+            Assert.DoesNotContain(carol, game.Tree());
+            Assert.True(game.Until(() => !Call("/buddy/blist", "u", bobId).Contains(carol), 2));
+            game.Run("click ApplicantItem/AcceptBtn");
+            Assert.True(game.Until(() => Call("/buddy/index", "u", aliceId).Contains("\"" + bobId + "\""), 2));
+            game.Run("click FriendPanel/applicantToggle");
+            Assert.True(game.UntilText(alice), game.Tree());
+            Assert.Contains("friendamountText \"1/25\"", game.Tree());
+        }
+
+        [Fact]
+        public void PrivateMessagesRefuseAnEmptyTextAndReachTheFriendWhoReplies()
+        {
+            string alice = Nick("Alice"), bob = Nick("Bob");
+            var b = Player(bob);
+            var (game, aliceId) = Player(alice);
+            Friends(aliceId, b.id);
+            game.Run("click friendBtn");
+            Assert.True(game.UntilText("FriendItem"), game.Tree());
+            game.Run("click FriendItem/sendMessageBtn");
+            game.Run("click PrivateMessagePanel/SendMessageBtn");
+            Assert.True(game.UntilText(Text("UI", "AH_PrivateMessageEmpty")), game.Tree());
+            game.Run("click AlertPanel/yesBtn");
+            game.Run("type PrivateMessagePanel/inputField Hi there");
+            game.Run("click PrivateMessagePanel/SendMessageBtn");
+            Assert.True(game.UntilText("Hi there"), game.Tree());
+            var home = GameSession.Boot(b.game.Account, b.game.DataDir);
+            home.Run("click friendBtn");
+            Assert.True(home.UntilText("FriendItem"), home.Tree());
+            home.Run("click FriendItem/sendMessageBtn");
+            Assert.True(home.UntilText("Hi there"), home.Tree());
+            Assert.Contains("sendername \"" + alice + "\"", home.Tree());
+            home.Run("type PrivateMessagePanel/inputField Hello back");
+            home.Run("click PrivateMessagePanel/SendMessageBtn");
+            Assert.True(home.UntilText("Hello back"), home.Tree());
+            Assert.Equal(2, Call("/comment/find", "u", aliceId, "c", b.id, "p", 0, "t", 1).Split("\"c\":").Length - 1);
+        }
+
+        [Fact]
+        public void MailShowsNothingSinceItsQueueIsNeverFilled()
+        {
+            var (game, _) = Player(Nick("Alice"));
+            game.Wait(2);
+            Assert.DoesNotContain("AlertPanel", game.Tree());
+            Assert.DoesNotContain(Text("UI", "Bd_Title"), game.Tree());
+        }
+
+        [Fact]
+        public void AnnouncementsListTheServedItemsInTheCurrentLanguage()
+        {
+            var (game, _) = Player(Nick("Alice"));
+            game.Run("click announceBtn");
+            Assert.True(game.UntilText("Server notice"), game.Tree());
+            string first = game.Run("tree NotifyItem"), second = game.Run("tree NotifyItem#2");
+            Assert.Contains("title \"Welcome\"", first);
+            Assert.Contains("content \"Welcome to the garden.\\nHave fun!\"", first);
+            Assert.Contains("date \"" + DateTime.Now.ToString("yyyy-MM-dd") + "\"", first);
+            Assert.Contains("image", first);
+            Assert.Contains("title \"Server notice\"", second);
+            Assert.DoesNotContain("image", second);
+        }
+
+        [Fact]
+        public void VisitsNeedAQueuedGardenOrTheCoinsAndAFailedLoadKeepsThePayment()
+        {
+            GameSession.StartServer();
+            GameServerHost.Start(GameServerHost.HttpPort, 0, 0);
+            Environment.SetEnvironmentVariable("GAME_SMTP_PORT", GameServerHost.SmtpPort.ToString());
+            long bobId = Account(Nick("Bob"));
+            var (game, aliceId) = Player(Nick("Alice"), coins: 150);
+            Friends(aliceId, bobId);
+            game.Wait(6);
+            System.IO.File.WriteAllText("/tmp/h10/dbg.txt", VisitManager.visitDatas.Count + " " + string.Join(",", VisitManager.visitDatas.Select(v => v.userId)) + " me=" + aliceId + " bob=" + bobId + " " + Call("/user/load", "u", bobId));
+            game.Run("click VisitButton/button");
+            Assert.Equal("Garden", game.State);
+            Assert.DoesNotContain("visitTxt", game.Tree());
+            game.Run("click friendBtn");
+            Assert.True(game.UntilText("FriendItem"), game.Tree());
+            double before = Coin;
+            game.Host.Run("click FriendItem/visitBtn");
+            Assert.Equal(before - 100, Coin);
+            game.Wait(2);
+            Assert.Equal("Garden", game.State);
+            game.Run("click friendBtn");
+            Assert.True(game.UntilText("FriendItem"), game.Tree());
+            before = Coin;
+            game.Host.Run("click FriendItem/visitBtn");
+            Assert.Equal(before, Coin);
+            game.Wait(2);
+            Assert.Equal("Garden", game.State);
+        }
+
+        [Fact]
+        public void FullFriendListsAnswerWithTheirAlerts()
+        {
+            string bob = Nick("Bob"), carol = Nick("Carol");
+            long bobId = Account(bob), carolId = Account(carol);
+            for (int i = 0; i < 25; i++) Friends(Account(Nick("Pal")), bobId);
+            var (game, aliceId) = Player(Nick("Alice"));
+            game.Run("click friendBtn");
+            game.Run("click FriendPanel/addfriendBtn");
+            game.Run("type AddFriendPanel/inputField " + bob);
+            game.Run("click AddFriendPanel/searchBtn");
+            Assert.True(game.UntilText(bob), game.Tree());
+            game.Run("click AddFriendPanel/applyBtn");
+            Assert.True(game.UntilText(Text("ApplicantItem", "FriendFullOther")), game.Tree());
+            game.Run("click AlertPanel/yesBtn");
+            for (int i = 0; i < 25; i++) Friends(Account(Nick("Pal")), aliceId);
+            game.Run("click FriendPanel/addfriendBtn");
+            game.Run("type AddFriendPanel/inputField " + carol);
+            game.Run("click AddFriendPanel/searchBtn");
+            Assert.True(game.UntilText(carol), game.Tree());
+            game.Run("click AddFriendPanel/applyBtn");
+            Assert.True(game.UntilText(Text("ApplicantItem", "FriendFullSelf")), game.Tree());
+            Assert.DoesNotContain("\"" + aliceId + "\"", Call("/buddy/blist", "u", carolId));
+        }
+    }
+}

@@ -232,8 +232,8 @@ public class MainPanel
 
 		returnBtn.gameObject.SetActive (true);
 
-		// The add-friend button is shown only when IsFriend returns true for the visited user.
-		addFriendBtn.gameObject.SetActive (FriendManager.GetInstance().IsFriend(visitData.userId));
+		// The add-friend button is shown only when the visited user is not yet a friend.
+		addFriendBtn.gameObject.SetActive (!FriendManager.GetInstance().IsFriend(visitData.userId));
 
 		partyBtn.gameObject.SetActive (false);
 

@@ -65,9 +65,9 @@ namespace Game.Tests
         static void OpenFirstShow(GameSession game, string tile = "tile0")
         {
             game.Run("click dressShowBtn");
-            Assert.True(game.Until(() => game.Tree().Contains("praiseTxt \""), 10), game.Tree());
-            game.Run("click DressShowItemRenderer/" + tile);
-            Assert.True(game.UntilText("$RateBtn", 10), game.Tree());
+            Assert.True(game.Until(() => game.Tree().Contains(tile + " <DressShowItemTile>"), 10), game.Tree());
+            string click = game.Run("click DressShowItemRenderer/" + tile);
+            Assert.True(game.UntilText("$RateBtn", 10), click);
         }
 
         static void Rate(GameSession game, params int[] scores)

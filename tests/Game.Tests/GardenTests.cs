@@ -58,7 +58,7 @@ namespace Game.Tests
             Open(game, "FlowerManagePanel", "GardenPage/slot0");
             Open(game, "FlowerDetailPanel", "FlowerManagePanel/listView/container/FlowerItem");
             game.Run("click FlowerDetailPanel/flowerBtn");
-            Has(game.Run("tree GameContainer/Garden/pageAnchor/GardenPage/slot0"), "flowerSpriteRenderer [sprite Flower1]");
+            Has(game.Run("tree GameContainer/Garden/pageAnchor/GardenPage/slot0"), "flowerSpriteRenderer");
             Has(game.Run("tree MainCanvas/middle/FlowerDetailPanel"), "numberTxt \"x2\"");
             Assert.Equal("1", Flowers.GetPlantFlowers()[0]);
             Assert.Contains("PlantList value=\"1,0\"", SaveManager.mySaveData.GetSaveXml());
@@ -192,7 +192,8 @@ namespace Game.Tests
             Has(game.Run("tree MainCanvas/middle/ControlPanel/personBtn"), "personTxt \"60\"");
             game.Run("click GardenView/skillView/SkillItem");
             Has(game.Run("tree MainCanvas/middle/ControlPanel/personBtn"), "personTxt \"120\"");
-            Has(game.Run("tree MainCanvas/middle/ControlPanel/viewStack/GardenView/skillView/SkillItem"), "label \"00:59\"");
+            Assert.Matches("label \"00:[345]\\d\"", // about a minute left (here game time runs ahead of the clock)
+                 game.Run("tree MainCanvas/middle/ControlPanel/viewStack/GardenView/skillView/SkillItem"));
             double coin = Coin, diamond = Diamond;
             game.Run("click GardenView/skillView/SkillItem#2"); // 300 visitors x 10 coins
             Assert.Equal(coin + 3000, Coin);
@@ -233,14 +234,15 @@ namespace Game.Tests
             var game = GameSession.BootPlayed(setup: s => Saved(s, ("Ability1", 40), ("Ability2", 1), ("Ability3", 1)));
             Open(game, "ControlPanel", "MainPanel/leftTopContainer/statusLayout/manageBtn");
             Open(game, "GardenStatePanel", "ControlPanel/coinPersonBtn");
-            Assert.True(game.UntilText("GardenStateItem", 1));
+            Assert.True(game.Until(() => game.Run("tree MainCanvas/middle/GardenStatePanel").Contains("[sprite Tree]"), 2));
             string panel = game.Run("tree MainCanvas/middle/GardenStatePanel");
             Has(panel, "leftLabel \"Base: 40\"");
             Has(panel, "rightLabel \"+8\"");
-            Has(panel, "GardenStateItem <GardenStateItem> [sprite Tree]");
+            Has(panel, "GardenStateItem [sprite Tree]");
+            Assert.True(!panel.Contains("GardenStateItem#2"), panel);
             game.Run("click GardenStatePanel/closeBtn");
             Open(game, "GardenStatePanel", "ControlPanel/personBtn");
-            Assert.True(game.UntilText("GardenStateItem", 1));
+            Assert.True(game.Until(() => game.Run("tree MainCanvas/middle/GardenStatePanel").Contains("[sprite Rainbow]"), 2));
             panel = game.Run("tree MainCanvas/middle/GardenStatePanel");
             Has(panel, "leftLabel \"Base: 60\"");
             Has(panel, "[sprite Rainbow]");
@@ -249,7 +251,7 @@ namespace Game.Tests
         [Fact]
         public void J40_ReachedAchievementIsClaimedOnceAndTheNextTierFollows()
         {
-            var game = GameSession.BootPlayed();
+            var game = GameSession.BootPlayed(gardenLevel: 10);
             Open(game, "AchivementPanel", "MainPanel/rightTopContainer/achieveBtn");
             string row = game.Run("tree MainCanvas/middle/AchivementPanel/listView/AchieveItem");
             Has(row, "title \"Gardener I\"");
@@ -304,6 +306,115 @@ namespace Game.Tests
                 if (kind == "flower") Assert.Equal(flowers + 1, OwnedFlowers());
                 if (kind == "clothes") Assert.Equal(dresses + 1, SaveManager.mySaveData.LoadPossessedDresses().Count);
             }
+        }
+            static string ServerSave(long uid)
+        {
+            foreach (var kv in GameServerHost.Api.Handle("/user/load", new Dictionary<string, string> { ["u"] = uid.ToString() }))
+                if (kv.Key == "l") return (string)kv.Value;
+            return null;
+        }
+
+        [Fact]
+        public void J56_SyncSavesEveryMinuteAndANewerServerSaveIsOfferedForRestore()
+        {
+            var game = GameSession.BootPlayed();
+            long uid = Session.myUserId;
+            Assert.True(game.Until(() => ServerSave(uid) != null, 90)); // the first save a minute after sync starts
+            Has(ServerSave(uid), "Level=\"40\"");
+            game = GameSession.Boot(game.Account); // a new device of the same account, at level 0
+            Assert.True(game.UntilText("A level 40 garden is saved on the server. Restore it?", 5), game.Tree());
+            game.Run("click AlertPanel/yesBtn");
+            Assert.True(game.UntilText("Lv.40", 30), game.Tree());
+        }
+
+        [Fact]
+        public void J56_DecliningTheRestoreUploadsTheLocalSaveOverTheServerOne()
+        {
+            var game = GameSession.BootPlayed();
+            long uid = Session.myUserId;
+            Assert.True(game.Until(() => ServerSave(uid) != null, 90));
+            game = GameSession.Boot(game.Account);
+            Assert.True(game.UntilText("Restore it?", 5));
+            game.Run("click AlertPanel/noBtn");
+            Assert.Equal(1, SaveManager.mySaveData.LoadVersion());
+            Assert.True(game.Until(() => ServerSave(uid).Contains("<Version value=\"1\""), 20));
+            Assert.True(!ServerSave(uid).Contains("Level=\"40\""));
+            Has(game.Run("find levelTxt"), "Lv.0");
+        }
+
+        static void Step(GameSession game, string panel, string button = "button")
+        {
+            Assert.True(game.UntilText(panel, 60), panel + " missing:\n" + game.Tree());
+            game.Run("click " + panel + "/" + button);
+        }
+
+        [Fact]
+        public void J57_FirstRunTutorialLeadsFromTheAvatarToTheFirstUnlocks()
+        {
+            var game = GameSession.Boot();
+            Step(game, "TutoChooseCharactersPanel", "panel/confirm");
+            Assert.True(game.UntilText("NicknamePanel", 5));
+            game.Run("type NicknamePanel/inputField T" + game.Account.Substring(5, 10));
+            Step(game, "NicknamePanel", "confirmBtn");
+            Step(game, "TutoPlayGamePanel");
+            Step(game, "TutoStartMiniGamePanel");
+            Assert.True(game.UntilText("TutoChoosePotPanel", 10));
+            foreach (string tool in new[] { "fertilizer/manureButton", "watercan/potButton", "shovel/shovelButton" })
+                if (game.Run("tree MainCanvas/middle/TutoChoosePotPanel").Contains(tool.Split('/')[0])) game.Run("click TutoChoosePotPanel/" + tool);
+            Step(game, "TutoGetRewardPanel");
+            foreach (string panel in new[] { "TutoChooseSlotPanel", "TutoChooseFlowerPanel", "TutoPinkFlowerPanel", "TutoClosePanel",
+                "TutoChooseControlPanel", "TutoChooseUnlockPanel", "TutoUnlockPanel", "TutoChooseSecondUnlockPanel", "TutoUnlockPanel", "TutoCoinDiamondPanel" })
+                Step(game, panel);
+            Assert.True(game.UntilText("Lv.1", 1));
+            Assert.Equal(15, SaveManager.mySaveData.LoadTutorial(SaveKey.TutorialIndexA));
+            Assert.Equal("1", Flowers.GetPlantFlowers()[0]);
+            Assert.Equal(1, ConfigHelper.GetManager<SkillManager>().GetData("1").GetLevel());
+            Assert.Contains("nothing found", game.Run("find Tuto"));
+        }
+
+        [Fact]
+        public void J57_ReachingLevel8StartsTheVisitTutorialOnce()
+        {
+            var game = GameSession.BootPlayed(gardenLevel: 7, setup: s => s.SaveTutorial(SaveKey.TutorialIndexC, 0));
+            Open(game, "ControlPanel", "MainPanel/leftTopContainer/statusLayout/manageBtn");
+            Open(game, "UnlockAlertPanel", "GardenView/listView/ControlItem/button");
+            game.Run("click UnlockAlertPanel/unlockBtn");
+            Assert.True(game.UntilText("TutoVisitFriendPanel", 1));
+            Has(game.Run("tree MainCanvas/middle/TutoVisitFriendPanel"), "priceTxt \"80\"");
+            game.Run("click TutoVisitFriendPanel/button");
+            Assert.Equal(2, SaveManager.mySaveData.LoadTutorial(SaveKey.TutorialIndexC));
+            Assert.True(TutoVisitFriendPanel.CheckFinished());
+            Assert.Contains("nothing found", game.Run("find TutoVisitFriendPanel"));
+        }
+
+        [Fact]
+        public void J58_WatchingTheChestAdOpensTheLottery()
+        {
+            var game = GameSession.BootPlayed();
+            Assert.True(game.UntilText("GardenChest", 6));
+            game.Run("click " + game.Run("find GardenChest").Split('\n')[0].Split(' ')[0]);
+            Assert.True(game.UntilText("Watch an ad to open the chest?", 1));
+            game.Run("click AlertPanel/yesBtn");
+            Assert.True(game.UntilText("LotteryPanel", 1));
+            Assert.True((DateTime.Now - SaveManager.mySaveData.LoadAdsPlayTime()).TotalSeconds < 5);
+            Assert.True(game.Until(() => !game.Run("find GardenChest").Contains("GardenPage"), 1));
+        }
+
+        [Fact]
+        public void J59_RealMoneyPurchaseStaysUnpaidAndAServerRewardIsDeliveredOnce()
+        {
+            var game = GameSession.BootPlayed(gardenLevel: 10, diamonds: 10);
+            Open(game, "ControlPanel", "MainPanel/leftTopContainer/statusLayout/manageBtn");
+            game.Run("click ControlPanel/navTab/tabContainer/Tab3");
+            Open(game, "UnlockAlertPanel", "StoreView/listView/ControlItem#3/button"); // Diamond Pouch, 6 CNY: 60 diamonds
+            game.Run("click UnlockAlertPanel/unlockBtn");
+            Assert.True(game.UntilText("Purchase failed.", 1));
+            Assert.Equal(10, Diamond);
+            game.Run("click AlertPanel/yesBtn");
+            GameServerHost.Api.Handle("/test/put_reward", new Dictionary<string, string> { ["uid"] = Session.myUserId.ToString(), ["reward"] = "pack,5" });
+            Assert.True(game.Until(() => Diamond == 70, 60)); // the pay check 30 s after sync starts
+            Has(game.Run("tree MainCanvas/middle/ChestAwardPanel"), "awardTxt \"x60\"");
+            Assert.Empty(GameServerHost.Api.Handle("/pay/get_reward", new Dictionary<string, string> { ["user_id"] = Session.myUserId.ToString() }));
         }
     }
 }

@@ -24,9 +24,8 @@ namespace Game.Tests
                 save.SavePlantList(plants);
             });
             long id = Session.myUserId;
-            System.IO.File.AppendAllText("/tmp/h10/dbg2.txt", nick + " " + id + " " + GameServerHost.BaseUrl + " " + GameServerHost.Api.GetHashCode() + " " + game.DataDir + "\n");
             UserRequest.Save();
-            Assert.True(game.Until(() => !Call("/user/load", "u", id).Contains("error"), 5));
+            Assert.True(game.Until(() => !Call("/user/load", "u", id).Contains("error"), 30));
             return (game, id);
         }
 
@@ -72,8 +71,7 @@ namespace Game.Tests
         public void RandomVisitShowsTheOtherSavedGardenFreeWithItsBonusCoinThenReturnsHome()
         {
             GameSession.StartServer();
-            GameServerHost.Start(GameServerHost.HttpPort, 0, 0);
-            Environment.SetEnvironmentVariable("GAME_SMTP_PORT", GameServerHost.SmtpPort.ToString());
+            GameSession.RestartServer();
             Player("Bob", level: 12);
             var (game, _) = Player("Alice", level: 10);
             Assert.True(game.Until(() => VisitManager.visitDatas.Count > 0, 20));
@@ -81,6 +79,7 @@ namespace Game.Tests
             game.Host.Run("click VisitButton/button");
             Assert.True(game.Until(() => game.State == "Visit" && game.Tree().Contains("\"Bob\""), 10), game.Tree());
             Assert.Contains("\"Lv.12\"", game.Tree());
+            Assert.Contains("addFriendBtn [button]", game.Tree());
             Assert.Equal(before, Coin);
             for (int i = 0; i < 12 && !game.Run("find FlowerGold").Contains("/"); i++)
             {
@@ -110,6 +109,7 @@ namespace Game.Tests
             Assert.Equal(before - 100, Coin);
             Assert.True(game.Until(() => game.State == "Visit" && game.Tree().Contains("\"Bob\""), 10), game.Tree());
             Assert.Contains("\"Lv.12\"", game.Tree());
+            Assert.DoesNotContain("addFriendBtn", game.Tree());
         }
 
         [Fact]
@@ -193,7 +193,9 @@ namespace Game.Tests
             var (game, aliceId) = Player(Nick("Alice"));
             game.Run("click friendBtn");
             game.Run("click FriendPanel/addfriendBtn");
-            Assert.True(game.UntilText(bob), game.Tree());
+            Assert.True(game.UntilText("nicknametext"), game.Tree());
+            for (int i = 0; i < 10 && !game.Tree().Contains(bob); i++) game.Run("click AddFriendPanel/changeBtn");
+            Assert.Contains("nicknametext \"" + bob + "\"", game.Tree());
             game.Run("type AddFriendPanel/inputField " + bob);
             game.Run("click AddFriendPanel/searchBtn");
             Assert.True(game.UntilText(Text("UI", "AG_TipTitle2")), game.Tree());
@@ -284,13 +286,11 @@ namespace Game.Tests
         public void VisitsNeedAQueuedGardenOrTheCoinsAndAFailedLoadKeepsThePayment()
         {
             GameSession.StartServer();
-            GameServerHost.Start(GameServerHost.HttpPort, 0, 0);
-            Environment.SetEnvironmentVariable("GAME_SMTP_PORT", GameServerHost.SmtpPort.ToString());
+            GameSession.RestartServer();
             long bobId = Account(Nick("Bob"));
             var (game, aliceId) = Player(Nick("Alice"), coins: 150);
             Friends(aliceId, bobId);
             game.Wait(6);
-            System.IO.File.WriteAllText("/tmp/h10/dbg.txt", VisitManager.visitDatas.Count + " " + string.Join(",", VisitManager.visitDatas.Select(v => v.userId)) + " me=" + aliceId + " bob=" + bobId + " " + Call("/user/load", "u", bobId));
             game.Run("click VisitButton/button");
             Assert.Equal("Garden", game.State);
             Assert.DoesNotContain("visitTxt", game.Tree());

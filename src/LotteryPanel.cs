@@ -160,8 +160,9 @@ public class LotteryPanel
 		GetComponent<Animator>().Play("Finish", 0, 0f);
 		box.PlayFlip ();
 		SoundManager.PlayEffect ("CurrentClip", 1f);
-		// Clearing onClick on every remaining box stops a second prize being granted; the clicked
-		// box is no longer in this list.
+		// Clearing onClick on the clicked box and every remaining box stops a second prize being
+		// granted.
+		box.onClick = null;
 		foreach (LotteryBox b in lotteryBoxes) {
 			b.onClick = null;
 			if (b == box) {

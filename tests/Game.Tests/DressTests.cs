@@ -59,15 +59,15 @@ namespace Game.Tests
         static void OpenDressRoom(GameSession game)
         {
             game.Run("click dressRoomBtn");
-            Assert.True(game.Until(() => DressRoomPanel.instance != null && DressRoomPanel.instance.listView.GetItemRendererList().Count == 5, 10), game.Tree());
+            Assert.True(game.Until(() => DressRoomPanel.instance != null && DressRoomPanel.instance.listView.GetItemRendererList().Count == 5), game.Tree());
         }
 
         static void OpenFirstShow(GameSession game, string tile = "tile0")
         {
             game.Run("click dressShowBtn");
-            Assert.True(game.Until(() => game.Tree().Contains(tile + " <DressShowItemTile>"), 10), game.Tree());
+            Assert.True(game.Until(() => game.Tree().Contains(tile + " <DressShowItemTile>")), game.Tree());
             string click = game.Run("click DressShowItemRenderer/" + tile);
-            Assert.True(game.UntilText("$RateBtn", 10), click);
+            Assert.True(game.UntilText("$RateBtn"), click);
         }
 
         static void Rate(GameSession game, params int[] scores)
@@ -85,7 +85,7 @@ namespace Game.Tests
             var game = Played();
             OpenDressRoom(game);
             game.Run("click DressRoomPanel/listView/container/DressItem#4");
-            Assert.True(game.Until(() => Tree(game, "GameContainer/DressRoomBackground").Contains("Hair4"), 5));
+            Assert.True(game.Until(() => Tree(game, "GameContainer/DressRoomBackground").Contains("Hair4")));
             game.Run("click sidePanel/saveBtn");
             Assert.Contains(DressUtil.GetName("25"), Tree(game, "MainCanvas/middle/DressRoomDetailPanel"));
             double coins = Session.myUserData.coin;
@@ -98,7 +98,7 @@ namespace Game.Tests
             Assert.Equal("Hair4", SaveManager.mySaveData.LoadAvatarData().head);
 
             game = GameSession.Boot(game.Account, game.DataDir);
-            Assert.True(game.Until(() => Tree(game, "GameContainer/Garden/playerAnchor").Contains("Hair4"), 10));
+            Assert.True(game.Until(() => Tree(game, "GameContainer/Garden/playerAnchor").Contains("Hair4")));
         }
 
         [Fact]
@@ -126,7 +126,7 @@ namespace Game.Tests
         {
             var game = Played();
             game.Run("click GameContainer/Garden/playerAnchor/Player");
-            Assert.True(game.UntilText("EyeAndMousePanel", 5));
+            Assert.True(game.UntilText("EyeAndMousePanel"));
             game.Run("click EyeAndMousePanel/itemContainer/listView/container/DressItem#2");
             game.Run("click mouseBtn");
             game.Run("click EyeAndMousePanel/itemContainer/listView/container/DressItem#3");
@@ -143,7 +143,7 @@ namespace Game.Tests
             var face = SaveManager.mySaveData.LoadAvatarData();
             Assert.Equal(("眼睛2", "嘴巴3"), (face.eyes, face.mouth));
             Assert.Contains("8", Owned);
-            Assert.True(game.Until(() => Tree(game, "GameContainer/Garden/playerAnchor").Contains("嘴巴3"), 5));
+            Assert.True(game.Until(() => Tree(game, "GameContainer/Garden/playerAnchor").Contains("嘴巴3")));
         }
 
         [Fact]
@@ -161,7 +161,7 @@ namespace Game.Tests
             var game = Played();
             OpenDressRoom(game);
             game.Run("click shareContainer/shareBtn");
-            Assert.True(game.UntilText(Text("Common", "ShareSuccess"), 5), game.Tree());
+            Assert.True(game.UntilText(Text("Common", "ShareSuccess")), game.Tree());
             Assert.True(File.Exists(Path.Combine(game.DataDir, "dressshot.png")));
             Assert.Equal("1", SaveManager.mySaveData.LoadAchieveData().GetAttribute("Share"));
         }
@@ -175,7 +175,7 @@ namespace Game.Tests
             {
                 cn.sharesdk.unity3d.ShareSDK.Result = cn.sharesdk.unity3d.ResponseState.Fail;
                 game.Run("click shareContainer/shareBtn");
-                Assert.True(game.UntilText(Text("Common", "ShareFail"), 5), game.Tree());
+                Assert.True(game.UntilText(Text("Common", "ShareFail")), game.Tree());
                 game.Run("click AlertPanel/yesBtn");
                 cn.sharesdk.unity3d.ShareSDK.Result = cn.sharesdk.unity3d.ResponseState.Cancel;
                 game.Run("click shareContainer/shareBtn");
@@ -200,14 +200,14 @@ namespace Game.Tests
             var game = Played();
             game.Run("click dressShowBtn");
             var shows = DressShowManager.GetInstance();
-            Assert.True(game.Until(() => shows.GetShowList(DressShowData.Sort.Total).Count == 10, 10));
+            Assert.True(game.Until(() => shows.GetShowList(DressShowData.Sort.Total).Count == 10));
             Assert.Equal("Look3", shows.GetShowList(DressShowData.Sort.Total).GetValueByIndex(0).title);
             Assert.DoesNotContain("DressShowItemRenderer#3", game.Host.Run("find DressShowItemRenderer").Output);
             for (int i = 0; i < 3; i++) { game.Run("swipe left"); game.Wait(1); }
-            Assert.True(game.Until(() => game.Host.Run("find DressShowItemRenderer").Output.Contains("DressShowItemRenderer#3"), 5));
+            Assert.True(game.Until(() => game.Host.Run("find DressShowItemRenderer").Output.Contains("DressShowItemRenderer#3")));
             Assert.Equal(12, shows.GetShowList(DressShowData.Sort.Total).Count);
             game.Run("click Tab1");
-            Assert.True(game.Until(() => shows.GetShowList(DressShowData.Sort.Cute).Count == 10, 10));
+            Assert.True(game.Until(() => shows.GetShowList(DressShowData.Sort.Cute).Count == 10));
             Assert.Equal("Look5", shows.GetShowList(DressShowData.Sort.Cute).GetValueByIndex(0).title);
         }
 
@@ -222,18 +222,18 @@ namespace Game.Tests
             OpenFirstShow(game);
             Assert.Contains("Ivy's outfit", Tree(game, "$RecommendTxt"));
             Rate(game, 5, 4, 3, 2, 2);
-            Assert.True(game.Until(() => Call("/show/show", "u", other, "s", show).Contains("\"sa1\":5.0,\"sa2\":4.0,\"sa3\":3.0,\"sa4\":2.0,\"sa5\":2.0"), 5),
+            Assert.True(game.Until(() => Call("/show/show", "u", other, "s", show).Contains("\"sa1\":5.0,\"sa2\":4.0,\"sa3\":3.0,\"sa4\":2.0,\"sa5\":2.0")),
                 Call("/show/show", "u", other, "s", show) + game.Tree());
             Assert.Contains("$CuteValueTxt \"5.0\"", Tree(game, "DressShowDetailPanel/rates"));
             game.Run("click $PraiseBtn");
             Assert.Contains("$PraiseTxt \"1\"", Tree(game, "$PraiseBtn"));
-            Assert.True(game.Until(() => Call("/show/show", "u", other, "s", show).Contains("\"likes\":1"), 5));
+            Assert.True(game.Until(() => Call("/show/show", "u", other, "s", show).Contains("\"likes\":1")));
             game.Run("click $CommentBtn");
-            Assert.True(game.UntilText("Thanks for looking", 5), game.Tree());
+            Assert.True(game.UntilText("Thanks for looking"), game.Tree());
             Assert.Contains("$NicknameTxt \"Ivy\"", Tree(game, "DressShowCommentPanel/$ScrollRect"));
             game.Run("type $InputField Lovely colours");
             game.Run("click $SendBtn");
-            Assert.True(game.Until(() => Call("/show/comment_list", "s", show, "p", 1).Contains("Lovely colours"), 5));
+            Assert.True(game.Until(() => Call("/show/comment_list", "s", show, "p", 1).Contains("Lovely colours")));
             Assert.Contains("$ContentTxt \"Lovely colours\"", Tree(game, "DressShowCommentPanel/$ScrollRect"));
         }
 
@@ -251,9 +251,9 @@ namespace Game.Tests
             game.Run("click AlertPanel/yesBtn");
             game.Run("type $GlorySlider 3");
             game.Run("click $SubmitBtn");
-            Assert.True(game.Until(() => Call("/show/show", "u", other, "s", show).Contains("\"num_scored\":1"), 5));
+            Assert.True(game.Until(() => Call("/show/show", "u", other, "s", show).Contains("\"num_scored\":1")));
             Rate(game, 2, 2, 2, 2, 2);
-            Assert.True(game.UntilText(Text("UI", "Pg_RepeatScore"), 5), game.Tree());
+            Assert.True(game.UntilText(Text("UI", "Pg_RepeatScore")), game.Tree());
             Assert.Contains("\"sa1\":5.0", Call("/show/show", "u", other, "s", show));
         }
 
@@ -291,7 +291,7 @@ namespace Game.Tests
             game.Run("type $TitleInputField Spring walk");
             game.Run("type $ContentInputField Pink and green");
             game.Run("click $SaveBtn");
-            Assert.True(game.Until(() => Call("/show/show_list_user", "mu", me, "u", me, "p", 1).Contains("Spring walk"), 5));
+            Assert.True(game.Until(() => Call("/show/show_list_user", "mu", me, "u", me, "p", 1).Contains("Spring walk")));
             Assert.Contains("\"content\":\"Pink and green\",", Call("/show/show_list_user", "mu", me, "u", me, "p", 1));
             Assert.Contains("\"head\":\"13\",\"headwear\":\"5\",\"eyes\":\"7\",\"mouth\":\"10\",\"clothes\":\"16\",\"skirt\":\"19\",\"shoes\":\"22\",\"wing\":\"6\"",
                 Call("/show/show_list_user", "mu", me, "u", me, "p", 1));
@@ -302,7 +302,7 @@ namespace Game.Tests
             game.Wait(1);
             game.Run("click Tab6");
             var mine = DressShowManager.GetInstance().GetShowList(DressShowData.Sort.Mine);
-            Assert.True(game.Until(() => mine.Count == 1, 5));
+            Assert.True(game.Until(() => mine.Count == 1));
             Assert.Equal("Spring walk", mine.GetValueByIndex(0).title);
             Assert.StartsWith("shareBtn", Tree(game, "DressShowPanel/shareBtn"));
         }

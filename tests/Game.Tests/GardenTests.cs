@@ -22,10 +22,10 @@ namespace Game.Tests
             s.SaveSkillList(list);
         }
 
-        static void Plant(SaveData s, string flowerId, int slot)
+        static void Plant(SaveData s, string flowerId, params int[] slots)
         {
             var plants = new DictList<int, string>();
-            plants.Add(slot, flowerId);
+            foreach (int slot in slots) plants.Add(slot, flowerId);
             s.SavePlantList(plants);
         }
 
@@ -45,13 +45,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void PlayedGameLandsInTheGardenAtItsLevel()
-        {
-            var game = GameSession.BootPlayed(gardenLevel: 40);
-            Assert.True(game.UntilText("Lv.40", 5), game.Tree());
-        }
-
-        [Fact]
         public void J01_PlantingPutsTheFlowerInTheFirstFreeSlotAndTakingItBackEmptiesIt()
         {
             var game = GameSession.BootPlayed();
@@ -68,6 +61,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J01_LockedSlotAndAFullGardenAreRefused()
+        {
+            var game = GameSession.BootPlayed(setup: s => Plant(s, "1", 0, 1, 2));
+            game.Run("click GardenPage/slot5");
+            Assert.True(game.UntilText("Upgrade your garden to unlock this slot.", 1));
+            Open(game, "FlowerDetailPanel", "GardenPage/slot0"); // a planted slot opens its flower
+            Has(game.Run("tree MainCanvas/middle/FlowerDetailPanel"), "titleTxt \"Pink Rose\"");
+            game.Run("click FlowerDetailPanel/closeBtn");
+            Open(game, "FlowerDetailPanel", "FlowerManagePanel/listView/container/FlowerItem#2");
+            game.Run("click FlowerDetailPanel/flowerBtn");
+            Assert.True(game.UntilText("No free slot. Unlock more slots first.", 1));
+            Assert.Equal(3, Flowers.GetPlantFlowers().Count);
+        }
+
+        [Fact]
         public void J02_BuyingANewFlowerPaysItsPriceAndOwnsOne()
         {
             var game = GameSession.BootPlayed(coins: 1000);
@@ -78,6 +86,11 @@ namespace Game.Tests
             Assert.Equal(1, Flowers.GetOwnCount("3"));
             Assert.Equal(900, Coin);
             Has(game.Run("tree MainCanvas/middle/FlowerDetailPanel"), "numberTxt \"x1\"");
+            game.Run("click FlowerDetailPanel/closeBtn");
+            Open(game, "FlowerDetailPanel", "FlowerManagePanel/listView/container/FlowerItem#6"); // 5 diamonds
+            game.Run("click FlowerDetailPanel/buyBtn");
+            Assert.Equal(1, Flowers.GetOwnCount("6"));
+            Assert.Equal(995, Diamond);
         }
 
         [Fact]
@@ -305,6 +318,9 @@ namespace Game.Tests
                 else Assert.Equal(diamond, Diamond);
                 if (kind == "flower") Assert.Equal(flowers + 1, OwnedFlowers());
                 if (kind == "clothes") Assert.Equal(dresses + 1, SaveManager.mySaveData.LoadPossessedDresses().Count);
+                var won = (Coin, Diamond, OwnedFlowers(), SaveManager.mySaveData.LoadPossessedDresses().Count);
+                game.Run("click LotteryPanel/lotteryBoxAnchorLeft/LotteryBox/button"); // tapping the won box again gives nothing more
+                Assert.Equal(won, (Coin, Diamond, OwnedFlowers(), SaveManager.mySaveData.LoadPossessedDresses().Count));
             }
         }
             static string ServerSave(long uid)

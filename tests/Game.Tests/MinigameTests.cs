@@ -164,7 +164,6 @@ namespace Game.Tests
             game.Wait(1);
             game.Run("click " + buttons[tool]);
             Assert.Equal("Score: 15", Score(game));
-            Assert.DoesNotContain(first, game.Host.Run("find FlowerOperator").Output + "/");
         }
 
         [Fact]

@@ -162,6 +162,9 @@ namespace Game.Tests
             Assert.True(bob.Until(game, () => bob.Got.Any(g => g.Cmd == 4 && g.P.GetInt("tu") == bob.Id), 30));
             Assert.Equal("Tester", bob.LastInfo(2).GetUtfString("6"));
             Assert.Equal(Session.myUserId.ToString(), bob.LastInfo(2).GetUtfString("8"));
+            int me = Session.connection.userId;
+            game.Run("click quitBtn");
+            Assert.True(bob.Until(game, () => game.State == "Garden" && bob.Last(16)?.GetInt("ui") == me, 30), game.Tree());
         }
 
         [Fact]

@@ -224,7 +224,7 @@ namespace Game.Tests
             Rate(game, 5, 4, 3, 2, 2);
             Assert.True(game.Until(() => Call("/show/show", "u", other, "s", show).Contains("\"sa1\":5.0,\"sa2\":4.0,\"sa3\":3.0,\"sa4\":2.0,\"sa5\":2.0")),
                 Call("/show/show", "u", other, "s", show) + game.Tree());
-            Assert.Contains("$CuteValueTxt \"5.0\"", Tree(game, "DressShowDetailPanel/rates"));
+            Assert.True(game.Until(() => Tree(game, "DressShowDetailPanel/rates").Contains("$CuteValueTxt \"5.0\"")));
             game.Run("click $PraiseBtn");
             Assert.Contains("$PraiseTxt \"1\"", Tree(game, "$PraiseBtn"));
             Assert.True(game.Until(() => Call("/show/show", "u", other, "s", show).Contains("\"likes\":1")));

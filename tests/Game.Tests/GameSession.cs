@@ -115,8 +115,16 @@ namespace Game.Tests
 
         static object Copy(object o, Dictionary<object, object> seen)
         {
-            if (o == null || o is string || o is Type || o is Delegate || o is UnityEngine.Object || o.GetType().IsPrimitive || o.GetType().IsEnum) return o;
+            if (o == null || o is string || o is Type || o is UnityEngine.Object || o.GetType().IsPrimitive || o.GetType().IsEnum) return o;
             if (seen.TryGetValue(o, out var done)) return done;
+            if (o is Delegate d)
+            {
+                // A handler on a copied object must reach the copy.
+                Delegate copy = null;
+                foreach (var h in d.GetInvocationList())
+                    copy = Delegate.Combine(copy, h.Target == null ? h : Delegate.CreateDelegate(h.GetType(), Copy(h.Target, seen), h.Method));
+                return seen[o] = copy;
+            }
             if (o is Array a)
             {
                 var arr = (Array)a.Clone();

@@ -95,11 +95,7 @@ namespace Game.Tests
         /// <summary>A played game at the party level (28) in the garden, its party connection bound to this boot.</summary>
         static GameSession Boot(double diamonds = 1000)
         {
-            var game = GameSession.BootPlayed(28, 100000, diamonds);
-            // The statics copy keeps the first SmartFox's listeners on the first ServerConnection: rebuild the client
-            // so its events reach this boot's connection.
-            Session.connection.Reset();
-            return game;
+            return GameSession.BootPlayed(28, 100000, diamonds);
         }
 
         /// <summary>Boots and joins the permanent system room (first row of the party list).</summary>

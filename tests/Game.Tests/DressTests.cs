@@ -45,13 +45,6 @@ namespace Game.Tests
             return int.Parse(r.Split(':')[1].TrimEnd('}'));
         }
 
-        static void FreshServer()
-        {
-            GameSession.StartServer();
-            GameServerHost.Start(GameServerHost.HttpPort, 0, 0);
-            Environment.SetEnvironmentVariable("GAME_SMTP_PORT", GameServerHost.SmtpPort.ToString());
-        }
-
         static string Text(string group, string key) => Language.GetStr(group, key);
         static string Tree(GameSession game, string path) => game.Host.Run("tree " + path).Output;
         static List<string> Owned => SaveManager.mySaveData.LoadPossessedDresses();
@@ -192,7 +185,7 @@ namespace Game.Tests
         [Fact]
         public void DressShowListsPagesWhenSwipedToTheEndAndSortsByTheChosenTab()
         {
-            FreshServer();
+            GameSession.RestartServer();
             long other = OtherPlayer("Ivy"), judge = OtherPlayer("Judge");
             for (int i = 1; i <= 12; i++) Post(other, "Look" + i);
             Call("/show/score", "u", judge, "s", 3, "s1", 1, "s2", 5, "s3", 5, "s4", 5, "s5", 5);
@@ -214,7 +207,7 @@ namespace Game.Tests
         [Fact]
         public void RatingLikingAndCommentingAShowOfAnotherPlayerReachTheServer()
         {
-            FreshServer();
+            GameSession.RestartServer();
             long other = OtherPlayer("Ivy");
             int show = Post(other, "Garden party");
             Call("/show/comment", "u", other, "s", show, "t", other, "c", "Thanks for looking");
@@ -240,7 +233,7 @@ namespace Game.Tests
         [Fact]
         public void RatingNeedsEveryScoreAndIsTakenOncePerPlayer()
         {
-            FreshServer();
+            GameSession.RestartServer();
             long other = OtherPlayer("Ivy");
             int show = Post(other, "Rainy day");
             var game = Played();
@@ -260,7 +253,7 @@ namespace Game.Tests
         [Fact]
         public void BuyingFromAShowPaysOnePieceThenTheRestInBothCurrencies()
         {
-            FreshServer();
+            GameSession.RestartServer();
             int show = Post(OtherPlayer("Ivy"), "Night out", hair: 25, coat: 28);
             var game = Played();
             OpenFirstShow(game);

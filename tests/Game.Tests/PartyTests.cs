@@ -267,6 +267,32 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void UnclaimedChestOfAnEndedRoomIsRefundedAtTheNextJoin()
+        {
+            var game = Boot();
+            game.Run("click partyBtn");
+            Assert.True(game.UntilText("Garden Plaza", 60), game.Tree());
+            game.Run("click createBtn");
+            game.Run("type CreatePartyPanel/inputField Tea time");
+            game.Run("click CreatePartyPanel/confirmBtn");
+            Assert.True(game.UntilText("Your party is ready!", 60), game.Tree());
+            game.Run("click AlertPanel/yesBtn");
+            Assert.True(game.Until(() => game.State == "Party" && PartyBackground.instance?.myPlayer != null, 60), game.Tree());
+            game.Run("click chestBtn");
+            game.Run("type ChestCreatePanel/inputField 30");
+            game.Run("click ChestCreatePanel/confirmBtn");
+            double left = Diamond;
+            PartyServer.EndRooms();
+            game.Run("click quitBtn");
+            Assert.True(game.Until(() => game.State == "Garden", 30));
+            game.Run("click partyBtn");
+            Assert.True(game.UntilText("Garden Plaza", 60), game.Tree());
+            game.Run("click PartyItem/joinBtn");
+            Assert.True(game.UntilText("returned", 60), game.Tree());
+            Assert.Equal(left + 30, Diamond);
+        }
+
+        [Fact]
         public void OpeningEachKindOfChestCreditsTheDiamondsItGives()
         {
             var game = InParty();

@@ -17,12 +17,16 @@ public class DressShowDetailCreatePanel : DressShowDetailPanel
         // shown.
         resetTextBtn.gameObject.SetActive(true);
         saveBtn.gameObject.SetActive(true);
-        saveBtn.onClick.AddListener(() => ShowRequest.Add(originTitle, originContent, avatarData));
 
         titleInputField.interactable = true;
         contentInputField.interactable = true;
 
         RefreshTotalValue();
+    }
+    public override void OnClickSave()
+    {
+        base.OnClickSave();
+        ShowRequest.Add(originTitle, originContent, avatarData);
     }
     // Override
     public override void SetRateValue()

@@ -21,26 +21,19 @@ namespace Game.Tests
                 save.SaveNick(nick);
             });
 
-        static string Call(string path, params object[] kv)
-        {
-            var p = new Dictionary<string, string>();
-            for (int i = 0; i < kv.Length; i += 2) p[(string)kv[i]] = kv[i + 1].ToString();
-            return GameServerHost.Api.Handle(path, p).ToString();
-        }
-
         /// <summary>Another player (server side only, as its client makes it): signed in, nickname set.</summary>
         static long OtherPlayer(string nick)
         {
-            string login = Call("/user/sdk_login", "e", "dress-" + Guid.NewGuid().ToString("N"));
+            string login = GameSession.Call("/user/sdk_login", "e", "dress-" + Guid.NewGuid().ToString("N"));
             long id = long.Parse(login.Split("\"i\":\"")[1].Split('"')[0]);
-            Call("/user/nickname", "u", id, "n", nick);
+            GameSession.Call("/user/nickname", "u", id, "n", nick);
             return id;
         }
 
         /// <summary>A show that player posts as /show/add of its client: the default outfit with this hair and coat.</summary>
         static int Post(long owner, string title, int hair = 13, int coat = 16)
         {
-            string r = Call("/show/add", "user_id", owner, "title", title, "content", "about " + title, "head", hair, "headwear", 5,
+            string r = GameSession.Call("/show/add", "user_id", owner, "title", title, "content", "about " + title, "head", hair, "headwear", 5,
                 "eyes", 7, "mouth", 10, "clothes", coat, "skirt", 19, "shoes", 22, "wing", 6);
             return int.Parse(r.Split(':')[1].TrimEnd('}'));
         }
@@ -188,8 +181,8 @@ namespace Game.Tests
             GameSession.RestartServer();
             long other = OtherPlayer("Ivy"), judge = OtherPlayer("Judge");
             for (int i = 1; i <= 12; i++) Post(other, "Look" + i);
-            Call("/show/score", "u", judge, "s", 3, "s1", 1, "s2", 5, "s3", 5, "s4", 5, "s5", 5);
-            Call("/show/score", "u", judge, "s", 5, "s1", 5, "s2", 1, "s3", 1, "s4", 1, "s5", 1);
+            GameSession.Call("/show/score", "u", judge, "s", 3, "s1", 1, "s2", 5, "s3", 5, "s4", 5, "s5", 5);
+            GameSession.Call("/show/score", "u", judge, "s", 5, "s1", 5, "s2", 1, "s3", 1, "s4", 1, "s5", 1);
             var game = Played();
             game.Run("click dressShowBtn");
             var shows = DressShowManager.GetInstance();
@@ -210,23 +203,23 @@ namespace Game.Tests
             GameSession.RestartServer();
             long other = OtherPlayer("Ivy");
             int show = Post(other, "Garden party");
-            Call("/show/comment", "u", other, "s", show, "t", other, "c", "Thanks for looking");
+            GameSession.Call("/show/comment", "u", other, "s", show, "t", other, "c", "Thanks for looking");
             var game = Played(nick: "Rater");
             OpenFirstShow(game);
             Assert.Contains("Ivy's outfit", Tree(game, "$RecommendTxt"));
             Rate(game, 5, 4, 3, 2, 2);
-            Assert.True(game.Until(() => Call("/show/show", "u", other, "s", show).Contains("\"sa1\":5.0,\"sa2\":4.0,\"sa3\":3.0,\"sa4\":2.0,\"sa5\":2.0")),
-                Call("/show/show", "u", other, "s", show) + game.Tree());
+            Assert.True(game.Until(() => GameSession.Call("/show/show", "u", other, "s", show).Contains("\"sa1\":5.0,\"sa2\":4.0,\"sa3\":3.0,\"sa4\":2.0,\"sa5\":2.0")),
+                GameSession.Call("/show/show", "u", other, "s", show) + game.Tree());
             Assert.True(game.Until(() => Tree(game, "DressShowDetailPanel/rates").Contains("$CuteValueTxt \"5.0\"")));
             game.Run("click $PraiseBtn");
             Assert.Contains("$PraiseTxt \"1\"", Tree(game, "$PraiseBtn"));
-            Assert.True(game.Until(() => Call("/show/show", "u", other, "s", show).Contains("\"likes\":1")));
+            Assert.True(game.Until(() => GameSession.Call("/show/show", "u", other, "s", show).Contains("\"likes\":1")));
             game.Run("click $CommentBtn");
             Assert.True(game.UntilText("Thanks for looking"), game.Tree());
             Assert.Contains("$NicknameTxt \"Ivy\"", Tree(game, "DressShowCommentPanel/$ScrollRect"));
             game.Run("type $InputField Lovely colours");
             game.Run("click $SendBtn");
-            Assert.True(game.Until(() => Call("/show/comment_list", "s", show, "p", 1).Contains("Lovely colours")));
+            Assert.True(game.Until(() => GameSession.Call("/show/comment_list", "s", show, "p", 1).Contains("Lovely colours")));
             Assert.Contains("$ContentTxt \"Lovely colours\"", Tree(game, "DressShowCommentPanel/$ScrollRect"));
         }
 
@@ -240,14 +233,14 @@ namespace Game.Tests
             OpenFirstShow(game);
             Rate(game, 5, 4, 3, 2);
             Assert.Contains(Text("UI", "Pg_RateDidntChange"), Tree(game, "MainCanvas/top/AlertPanel"));
-            Assert.Contains("\"num_scored\":0", Call("/show/show", "u", other, "s", show));
+            Assert.Contains("\"num_scored\":0", GameSession.Call("/show/show", "u", other, "s", show));
             game.Run("click AlertPanel/yesBtn");
             game.Run("type $GlorySlider 3");
             game.Run("click $SubmitBtn");
-            Assert.True(game.Until(() => Call("/show/show", "u", other, "s", show).Contains("\"num_scored\":1")));
+            Assert.True(game.Until(() => GameSession.Call("/show/show", "u", other, "s", show).Contains("\"num_scored\":1")));
             Rate(game, 2, 2, 2, 2, 2);
             Assert.True(game.UntilText(Text("UI", "Pg_RepeatScore")), game.Tree());
-            Assert.Contains("\"sa1\":5.0", Call("/show/show", "u", other, "s", show));
+            Assert.Contains("\"sa1\":5.0", GameSession.Call("/show/show", "u", other, "s", show));
         }
 
         [Fact]
@@ -284,10 +277,10 @@ namespace Game.Tests
             game.Run("type $TitleInputField Spring walk");
             game.Run("type $ContentInputField Pink and green");
             game.Run("click $SaveBtn");
-            Assert.True(game.Until(() => Call("/show/show_list_user", "mu", me, "u", me, "p", 1).Contains("Spring walk")));
-            Assert.Contains("\"content\":\"Pink and green\",", Call("/show/show_list_user", "mu", me, "u", me, "p", 1));
+            Assert.True(game.Until(() => GameSession.Call("/show/show_list_user", "mu", me, "u", me, "p", 1).Contains("Spring walk")));
+            Assert.Contains("\"content\":\"Pink and green\",", GameSession.Call("/show/show_list_user", "mu", me, "u", me, "p", 1));
             Assert.Contains("\"head\":\"13\",\"headwear\":\"5\",\"eyes\":\"7\",\"mouth\":\"10\",\"clothes\":\"16\",\"skirt\":\"19\",\"shoes\":\"22\",\"wing\":\"6\"",
-                Call("/show/show_list_user", "mu", me, "u", me, "p", 1));
+                GameSession.Call("/show/show_list_user", "mu", me, "u", me, "p", 1));
             game.Run("click $ReturnBtn");
             game.Run("click sidePanel/returnBtn");
             Assert.True(game.Until(() => game.State == "Garden"));

@@ -38,6 +38,14 @@ namespace Game.Tests
             GameServerHost.Start(GameServerHost.HttpPort, GameServerHost.SmtpPort, 0, bundleDir, Path.Combine(Path.GetTempPath(), "game-tests-mail-" + Environment.ProcessId));
         }
 
+        /// <summary>The server stand-in's answer to a call, as the account named in the parameters (name, value, ...) would make it.</summary>
+        public static string Call(string path, params object[] kv)
+        {
+            var p = new Dictionary<string, string>();
+            for (int i = 0; i < kv.Length; i += 2) p[(string)kv[i]] = kv[i + 1].ToString();
+            return GameServerHost.Api.Handle(path, p).ToString();
+        }
+
         public static string NewDataDir()
         {
             string dir = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId + "-" + (++accounts));

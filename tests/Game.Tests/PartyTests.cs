@@ -117,13 +117,6 @@ namespace Game.Tests
 
         static double Diamond => Session.myUserData.diamond;
 
-        static string Api(string path, params object[] kv)
-        {
-            var p = new Dictionary<string, string>();
-            for (int i = 0; i < kv.Length; i += 2) p[(string)kv[i]] = kv[i + 1].ToString();
-            return GameServerHost.Api.Handle(path, p).ToString();
-        }
-
         /// <summary>Taps the chest of that kind as a player does (its pointer handler, the mouse over it).</summary>
         static PartyChest Tap<T>(GameSession game) where T : PartyChest
         {
@@ -217,7 +210,7 @@ namespace Game.Tests
         {
             var game = InParty();
             long bobId = NewUser("Bob");
-            Api("/user/save", "u", bobId, "l", SaveManager.mySaveData.GetSaveXml().Replace("Tester", "Bob"), "n", "Bob");
+            GameSession.Call("/user/save", "u", bobId, "l", SaveManager.mySaveData.GetSaveXml().Replace("Tester", "Bob"), "n", "Bob");
             var bob = new Guest(bobId);
             bob.Enter(game, 1, "Bob");
             Assert.True(bob.Until(game, () => PartyController.GetInstance().GetPlayerDatas().Count == 2));
@@ -225,10 +218,10 @@ namespace Game.Tests
             Assert.Contains("$NicknameTxt \"Bob\"", game.Tree());
             game.Run("click RootCommentItem#2/$AddFriendBtn");
             Assert.True(game.UntilText("Friend request sent.", 30), game.Tree());
-            Assert.Contains(Session.myUserId.ToString(), Api("/buddy/blist", "u", bobId));
+            Assert.Contains(Session.myUserId.ToString(), GameSession.Call("/buddy/blist", "u", bobId));
             game.Run("click AlertPanel/yesBtn");
 
-            Api("/buddy/agree", "u", bobId, "b", Session.myUserId);
+            GameSession.Call("/buddy/agree", "u", bobId, "b", Session.myUserId);
             FriendManager.GetInstance().ResetRequestTime();
             FriendManager.GetInstance().RequestFriendList();
             Assert.True(game.Until(() => FriendManager.GetInstance().IsFriend(bobId), 30));

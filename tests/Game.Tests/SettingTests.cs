@@ -13,13 +13,6 @@ namespace Game.Tests
     {
         const string Alert = "MainCanvas/top/AlertPanel";
 
-        static string Api(string path, params string[] kv)
-        {
-            var p = new Dictionary<string, string>();
-            for (int i = 0; i + 1 < kv.Length; i += 2) p[kv[i]] = kv[i + 1];
-            return GameServerHost.Api.Handle(path, p).ToString();
-        }
-
         static string Top(GameSession game) => game.Host.Run("tree MainCanvas/top").Output;
 
         /// <summary>The sink's port as it is now (a test that restarts the server stand-in gets a new one).</summary>
@@ -38,8 +31,8 @@ namespace Game.Tests
         static string OtherAccountOnServer(int level, string nick)
         {
             GameSession.BootPlayed(gardenLevel: level, setup: s => s.SaveNick(nick));
-            Api("/user/save", "u", SaveManager.mySaveData.LoadSerialNumber().ToString(), "n", nick, "v", "0", "l", SaveManager.mySaveData.GetSaveXml());
-            Api("/user/nickname", "u", SaveManager.mySaveData.LoadSerialNumber().ToString(), "n", nick);
+            GameSession.Call("/user/save", "u", SaveManager.mySaveData.LoadSerialNumber().ToString(), "n", nick, "v", "0", "l", SaveManager.mySaveData.GetSaveXml());
+            GameSession.Call("/user/nickname", "u", SaveManager.mySaveData.LoadSerialNumber().ToString(), "n", nick);
             return SaveManager.mySaveData.LoadID();
         }
 
@@ -70,7 +63,7 @@ namespace Game.Tests
             Assert.True(game.Until(() => Session.myUserData.nick == random, 5), game.Tree());
             Assert.Contains("nicknameTxt \"" + random + "\"", game.Tree());
             Assert.Equal(coins - price, Session.myUserData.coin);
-            Assert.Contains("\"n\":\"" + random + "\"", Api("/buddy/like", "u", "0", "n", random));
+            Assert.Contains("\"n\":\"" + random + "\"", GameSession.Call("/buddy/like", "u", "0", "n", random));
             Assert.NotEqual(nick, random);
         }
 
@@ -170,8 +163,8 @@ namespace Game.Tests
             string phone = "139" + new Random().Next(10000000, 99999999), nick = Unique("Anna");
             OtherAccountOnServer(12, nick);
             string other = SaveManager.mySaveData.LoadSerialNumber().ToString();
-            Api("/sms/code", "p", phone, "z", "86", "c", "1234");
-            Api("/user/phone", "u", other, "p", phone, "z", "86", "c", "1234");
+            GameSession.Call("/sms/code", "p", phone, "z", "86", "c", "1234");
+            GameSession.Call("/user/phone", "u", other, "p", phone, "z", "86", "c", "1234");
             var game = GameSession.BootPlayed(gardenLevel: 40);
             BindPhone(game, phone);
             Assert.True(game.UntilText("A level 12 garden is saved on the server. Restore it?", 5), game.Tree());
@@ -298,7 +291,7 @@ namespace Game.Tests
             game.Run("click NicknamePanel/confirmBtn");
             Assert.Equal(nick, Session.myUserData.nick);
             Assert.Equal(coins, Session.myUserData.coin);
-            Assert.Contains("\"l\":[]", Api("/buddy/like", "u", "0", "n", nick));
+            Assert.Contains("\"l\":[]", GameSession.Call("/buddy/like", "u", "0", "n", nick));
         }
 
         [Fact]

@@ -25,16 +25,8 @@ namespace Game.Tests
             });
             long id = Session.myUserId;
             UserRequest.Save();
-            Assert.True(game.Until(() => !Call("/user/load", "u", id).Contains("error"), 30));
+            Assert.True(game.Until(() => !GameSession.Call("/user/load", "u", id).Contains("error"), 30));
             return (game, id);
-        }
-
-        /// <summary>The server stand-in's answer to a call, as the account named in the parameters would make it.</summary>
-        static string Call(string path, params object[] kv)
-        {
-            var p = new Dictionary<string, string>();
-            for (int i = 0; i < kv.Length; i += 2) p[(string)kv[i]] = kv[i + 1].ToString();
-            return GameServerHost.Api.Handle(path, p).ToString();
         }
 
         /// <summary>A nickname no other account of the test run has.</summary>
@@ -43,9 +35,9 @@ namespace Game.Tests
         /// <summary>An account that exists on the server only (signed in once, nickname set), as its client makes it.</summary>
         static long Account(string nick)
         {
-            string login = Call("/user/sdk_login", "e", "soc-" + Guid.NewGuid().ToString("N"));
+            string login = GameSession.Call("/user/sdk_login", "e", "soc-" + Guid.NewGuid().ToString("N"));
             long id = long.Parse(login.Split("\"i\":\"")[1].Split('"')[0]);
-            Call("/user/nickname", "u", id, "n", nick);
+            GameSession.Call("/user/nickname", "u", id, "n", nick);
             return id;
         }
 
@@ -61,8 +53,8 @@ namespace Game.Tests
 
         static void Friends(long a, long b)
         {
-            Call("/buddy/apply", "u", a, "b", b);
-            Call("/buddy/agree", "u", b, "b", a);
+            GameSession.Call("/buddy/apply", "u", a, "b", b);
+            GameSession.Call("/buddy/agree", "u", b, "b", a);
         }
 
         static double Coin => Session.myUserData.coin;
@@ -124,8 +116,8 @@ namespace Game.Tests
             string tree = game.Tree();
             Assert.Contains("praiseBtn [button, disabled]", tree);
             Assert.Contains("praiseTxt \"1\"", tree);
-            Assert.True(game.Until(() => Call("/praise/target", "u", alice, "t", bob.id).Contains("\"i\":1"), 2));
-            Assert.Contains("\"p\":1", Call("/user/load", "u", bob.id));
+            Assert.True(game.Until(() => GameSession.Call("/praise/target", "u", alice, "t", bob.id).Contains("\"i\":1"), 2));
+            Assert.Contains("\"p\":1", GameSession.Call("/user/load", "u", bob.id));
             var home = GameSession.Boot(bob.game.Account, bob.game.DataDir);
             Assert.Contains("praiseTxt \"1\"", home.Tree());
         }
@@ -142,7 +134,7 @@ namespace Game.Tests
             Assert.True(game.UntilText("inputcomment"), game.Tree());
             game.Run("click CommentPanel/inputField/commentBtn");
             Assert.DoesNotContain("AlertPanel", game.Tree());
-            Assert.Contains("\"l\":[]", Call("/comment/index", "u", bob.id, "p", 0, "t", 0));
+            Assert.Contains("\"l\":[]", GameSession.Call("/comment/index", "u", bob.id, "p", 0, "t", 0));
             game.Run("type inputcomment Lovely garden!");
             game.Run("click CommentPanel/inputField/commentBtn");
             Assert.True(game.UntilText("Comment posted."), game.Tree());
@@ -176,7 +168,7 @@ namespace Game.Tests
             Assert.True(game.UntilText(Text("FriendItem", "DeleteWarning")), game.Tree());
             game.Run("click AlertPanel/yesBtn");
             Assert.DoesNotContain("FriendItem", game.Tree());
-            Assert.Contains(bob, Call("/buddy/index", "u", aliceId));
+            Assert.Contains(bob, GameSession.Call("/buddy/index", "u", aliceId));
             game.Run("click FriendPanel/closeBtn");
             game.Run("click friendBtn");
             Assert.True(game.UntilText("FriendItem"), game.Tree());
@@ -202,7 +194,7 @@ namespace Game.Tests
             Assert.Contains("nicknametext \"" + bob + "\"", game.Tree());
             game.Run("click AddFriendPanel/applyBtn");
             Assert.True(game.UntilText(Text("UI", "AG_SendApplySucceed")), game.Tree());
-            Assert.Contains("\"" + aliceId + "\"", Call("/buddy/blist", "u", b.id));
+            Assert.Contains("\"" + aliceId + "\"", GameSession.Call("/buddy/blist", "u", b.id));
             var home = GameSession.Boot(b.game.Account, b.game.DataDir);
             home.Run("click friendBtn");
             Assert.True(home.UntilText("newmessageText"), home.Tree());
@@ -214,17 +206,17 @@ namespace Game.Tests
             string alice = Nick("Alice"), carol = Nick("Carol");
             long aliceId = Account(alice), carolId = Account(carol);
             var (game, bobId) = Player(Nick("Bob"));
-            Call("/buddy/apply", "u", aliceId, "b", bobId);
-            Call("/buddy/apply", "u", carolId, "b", bobId);
+            GameSession.Call("/buddy/apply", "u", aliceId, "b", bobId);
+            GameSession.Call("/buddy/apply", "u", carolId, "b", bobId);
             game.Run("click friendBtn");
             game.Run("click FriendPanel/applicantToggle");
             Assert.True(game.UntilText(carol), game.Tree());
             Assert.Contains("nameTxt \"" + carol + "\"", game.Run("tree ApplicantItem#2"));
             game.Run("click ApplicantItem#2/RefuseBtn");
             Assert.DoesNotContain(carol, game.Tree());
-            Assert.True(game.Until(() => !Call("/buddy/blist", "u", bobId).Contains(carol), 2));
+            Assert.True(game.Until(() => !GameSession.Call("/buddy/blist", "u", bobId).Contains(carol), 2));
             game.Run("click ApplicantItem/AcceptBtn");
-            Assert.True(game.Until(() => Call("/buddy/index", "u", aliceId).Contains("\"" + bobId + "\""), 2));
+            Assert.True(game.Until(() => GameSession.Call("/buddy/index", "u", aliceId).Contains("\"" + bobId + "\""), 2));
             game.Run("click FriendPanel/applicantToggle");
             Assert.True(game.UntilText(alice), game.Tree());
             Assert.Contains("friendamountText \"1/25\"", game.Tree());
@@ -255,7 +247,7 @@ namespace Game.Tests
             home.Run("type PrivateMessagePanel/inputField Hello back");
             home.Run("click PrivateMessagePanel/SendMessageBtn");
             Assert.True(home.UntilText("Hello back"), home.Tree());
-            Assert.Equal(2, Call("/comment/find", "u", aliceId, "c", b.id, "p", 0, "t", 1).Split("\"c\":").Length - 1);
+            Assert.Equal(2, GameSession.Call("/comment/find", "u", aliceId, "c", b.id, "p", 0, "t", 1).Split("\"c\":").Length - 1);
         }
 
         [Fact]
@@ -332,7 +324,7 @@ namespace Game.Tests
             Assert.True(game.UntilText(carol), game.Tree());
             game.Run("click AddFriendPanel/applyBtn");
             Assert.True(game.UntilText(Text("ApplicantItem", "FriendFullSelf")), game.Tree());
-            Assert.DoesNotContain("\"" + aliceId + "\"", Call("/buddy/blist", "u", carolId));
+            Assert.DoesNotContain("\"" + aliceId + "\"", GameSession.Call("/buddy/blist", "u", carolId));
         }
     }
 }

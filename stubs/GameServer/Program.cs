@@ -26,13 +26,15 @@ namespace GameServer
         public static void Start(int httpPort = 0, int smtpPort = 0, int partyPort = -1, string bundleDir = null, string mailDir = null)
         {
             Stop();
-            HttpPort = httpPort > 0 ? httpPort : FreePort();
-            PartyPort = partyPort == 0 ? FreePort() : partyPort > 0 ? partyPort : EnvInt("GAME_PARTY_PORT", 9933);
             Bundles = new BundleSet(bundleDir ?? DefaultBundleDir());
             Mail = new MailSink(smtpPort, mailDir ?? Env("GAME_MAIL_DIR") ?? "mail");
             SmtpPort = Mail.Port;
-            Api = new GameApi { HttpPort = HttpPort, PartyPort = PartyPort, SmtpPort = SmtpPort };
+            // Each free port is taken as soon as it is picked, so a later pick cannot hand out the same one.
+            HttpPort = httpPort > 0 ? httpPort : FreePort();
+            Api = new GameApi { HttpPort = HttpPort, SmtpPort = SmtpPort };
             http = new HttpServer(HttpPort, Api, Bundles, Mail);
+            PartyPort = partyPort == 0 ? FreePort() : partyPort > 0 ? partyPort : EnvInt("GAME_PARTY_PORT", 9933);
+            Api.PartyPort = PartyPort;
             if (partyPort >= 0) PartyServer.Start(PartyPort);
         }
 

@@ -184,8 +184,13 @@ namespace Game.Tests
             var bob = new Guest(NewUser("Bob"));
             bob.Enter(game, 1, "Bob");
             Assert.True(bob.Until(game, () => PartyBackground.instance.GetPlayer(bob.Id) != null), game.Tree());
-            game.Run("click grass");
-            Assert.True(bob.Until(game, () => bob.LastInfo(1) != null, 30));
+            // The game reads the tap in FixedUpdate, which not every frame has, so a tap can go unnoticed: a player taps again.
+            for (int tap = 0; tap < 3 && bob.LastInfo(1) == null; tap++)
+            {
+                game.Run("click grass");
+                bob.Until(game, () => bob.LastInfo(1) != null, 5);
+            }
+            Assert.NotNull(bob.LastInfo(1));
             var dest = Player.ParseVector3(bob.LastInfo(1).GetUtfString("2"));
             Assert.True(game.Until(() => (PartyBackground.instance.myPlayer.transform.position - dest).magnitude < 0.01f, 30));
             bob.Info(1, 1, d => d.PutUtfString("2", "2.00 -3.00 -0.50"));

@@ -81,14 +81,18 @@ namespace Game.Tests
         /// <summary>Lets game time pass; each frame also gives the server stand-in a moment to answer.</summary>
         public void Wait(float seconds) => Until(null, seconds);
 
+        /// <summary>Steps until done() holds or `seconds` of game time have passed. While it waits on something, game
+        /// time runs at most four times faster than the wall clock, so the servers' answers get their real time.</summary>
         public bool Until(Func<bool> done, float seconds = 30)
         {
             int frames = Math.Max(1, (int)(seconds / Host.FrameSeconds));
+            var clock = System.Diagnostics.Stopwatch.StartNew();
             for (int i = 0; i < frames; i++)
             {
                 if (done != null && done()) return true;
                 Host.Frame();
-                System.Threading.Thread.Sleep(1);
+                double ahead = done == null ? 0 : (i + 1) * Host.FrameSeconds / 4 - clock.Elapsed.TotalSeconds;
+                System.Threading.Thread.Sleep(ahead > 0.001 ? TimeSpan.FromSeconds(ahead) : TimeSpan.FromMilliseconds(1));
             }
             return done == null || done();
         }

@@ -55,7 +55,9 @@ namespace cn.SMSSDK.Unity
             string root = Environment.GetEnvironmentVariable("GAME_SERVER");
             if (string.IsNullOrEmpty(root)) root = "http://127.0.0.1:8090";
             string url = root.TrimEnd('/') + "/sms/code?p=" + Uri.EscapeDataString(phone ?? "") + "&z=" + Uri.EscapeDataString(zone ?? "") + "&c=" + code;
-            http.GetAsync(url).ContinueWith(t => { if (t.IsFaulted) Console.WriteLine("[SMS] server not told: " + t.Exception.GetBaseException().Message); else t.Result.Dispose(); });
+            // Told before getCode answers, so a code typed after the answer is always known to the server.
+            try { http.GetAsync(url).GetAwaiter().GetResult().Dispose(); }
+            catch (Exception e) { Console.WriteLine("[SMS] server not told: " + e.GetBaseException().Message); }
         }
 
         static readonly System.Net.Http.HttpClient http = new System.Net.Http.HttpClient { Timeout = TimeSpan.FromSeconds(5) };

@@ -54,10 +54,12 @@ public class CommentItem : ItemRenderer
 				// Add-friend shows only for senders who are neither friends nor the viewer.
 				AddfriendBtn.gameObject.SetActive(!flag && commentData.senderId != Session.myUserId);
 			}
-			// Listeners are added on every data assignment, so a reused item collects one more
-			// handler per assignment and a click fires the callback that many times.
+			// Removing first keeps one listener when a reused item gets its data again.
+			SendMessageBtn.onClick.RemoveListener(new UnityAction(OnClickSendMessage));
 			SendMessageBtn.onClick.AddListener(new UnityAction(OnClickSendMessage));
+			visitBtn.onClick.RemoveListener(new UnityAction(OnClickvisit));
 			visitBtn.onClick.AddListener(new UnityAction(OnClickvisit));
+			AddfriendBtn.onClick.RemoveListener(new UnityAction(OnClickAddfriend));
 			AddfriendBtn.onClick.AddListener(new UnityAction(OnClickAddfriend));
 		}
 	}

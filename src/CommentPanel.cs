@@ -178,6 +178,9 @@ public class CommentPanel : PopUpPanel
 
 	private void OnClickvisit(CommentItem commentItem)
 	{
+		CommentData commentData = commentItem.data as CommentData;
+		VisitManager.Visit(commentData.senderId);
+		Close();
 	}
 
 	private void OnCommentClick()

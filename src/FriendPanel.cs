@@ -201,7 +201,7 @@ public class FriendPanel : PopUpPanel
             // Detail 1 is the OK choice of the OK_CANCEL alert; cancelling leaves the item in
             // place.
             if (evt.detail == 1)
-                ResourceManager.Recycle(friendItem.gameObject);
+                FriendManager.GetInstance().Delete((friendItem.data as FriendData).id);
         });
     }
 

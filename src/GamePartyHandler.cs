@@ -15,7 +15,7 @@ public class GamePartyHandler : GameHandler
         MainPanel.instance.Close();
         PartyController partyController = PartyController.GetInstance();
         partyController.RoomJoined.AddListener(OnRoomJoined);
-        partyController.RoomJoinFailed.AddListener(OnRoomJoined);
+        partyController.RoomJoinFailed.AddListener(OnRoomJoinFailed);
         partyController.Start();
         MessageManager.GetInstance().MessageGot.AddListener(OnMessageGot);
 
@@ -28,6 +28,7 @@ public class GamePartyHandler : GameHandler
     }
     void OnRoomJoinFailed()
     {
+        AlertPanel.Show(Language.GetStr("UI", "JoinRoomFailed"), AlertPanel.BTN_OK, OnAlertClose);
     }
     void OnMessageGot(CommandReceive cmd, Message msg)
     {
@@ -94,7 +95,7 @@ public class GamePartyHandler : GameHandler
         MessageManager.GetInstance().MessageGot.RemoveListener(OnMessageGot);
         PartyController partyController = PartyController.GetInstance();
         partyController.RoomJoined.RemoveListener(OnRoomJoined);
-        partyController.RoomJoinFailed.RemoveListener(OnRoomJoined);
+        partyController.RoomJoinFailed.RemoveListener(OnRoomJoinFailed);
         partyController.Reset();
         var manager = ThemeSoundManager.GetInstance();
         manager.Play();

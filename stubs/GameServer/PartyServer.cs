@@ -92,13 +92,13 @@ public static class PartyServer
         }) { IsBackground = true, Name = "party server" }.Start();
     }
 
-    /// <summary>Stops listening, closes every connection and forgets all rooms and chests.</summary>
     /// <summary>Test hook: every player's room runs out of time now.</summary>
     public static void EndRooms()
     {
         lock (gate) foreach (var r in rooms.Values) if (!r.IsSystem) r.end = NowMs() - 1;
     }
 
+    /// <summary>Stops listening, closes every connection and forgets all rooms and chests.</summary>
     public static void Stop()
     {
         lock (gate)

@@ -22,9 +22,10 @@ namespace PlayerHost
     //       and arrays of them) take paths relative to that object: "." itself, "a/b" children, ".." its
     //       parent, "@<prefab path>" another prefab; "null" keeps the field empty (no automatic wiring).
     //       Other fields take a literal: number, true/false, enum name, x,y[,z], text.
-    //   <indent>.state <name> <seconds> [loop] [<Method>@<time>[:<arg>] ...]
-    //       An Animator state of the object above (an Animator is added) with its length and its
-    //       animation events: Method is sent to the object's behaviours at that time into the state.
+    //   <indent>.state <name> <seconds> [loop] [<path>=on|off ...] [<Method>@<time>[:<arg>] ...]
+    //       An Animator state of the object above (an Animator is added) with its length, the objects
+    //       (paths from it) it shows or hides as it starts, and its animation events: Method is sent to
+    //       the object's behaviours at that time into the state.
     //   <indent>.default <state>
     //       The state the Animator enters when it first runs.
     //   <indent>.transition <from|*> <to> [<parameter>[=true|false]] [exit]
@@ -55,6 +56,7 @@ namespace PlayerHost
         public float Length;
         public bool Loop;
         public List<ViewEvent> Events = new List<ViewEvent>();
+        public List<KeyValuePair<string, bool>> Actives = new List<KeyValuePair<string, bool>>();
     }
 
     public class ViewTransition
@@ -167,7 +169,8 @@ namespace PlayerHost
                     for (int i = 3; i < t.Count; i++)
                     {
                         if (t[i] == "loop") { st.Loop = true; continue; }
-                        int at = t[i].IndexOf('@');
+                        int at = t[i].IndexOf('@'), eq = t[i].IndexOf('=');
+                        if (at < 0 && eq > 0) { st.Actives.Add(new KeyValuePair<string, bool>(t[i].Substring(0, eq), t[i].Substring(eq + 1) == "on")); continue; }
                         if (at <= 0) throw new FormatException("event needs Method@time");
                         string rest = t[i].Substring(at + 1);
                         int colon = rest.IndexOf(':');

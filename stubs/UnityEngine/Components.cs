@@ -93,7 +93,11 @@ namespace UnityEngine
             if (float.IsNegativeInfinity(normalizedTime) && s == m_State) return;
             Enter(s, float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime);
         }
-        void Enter(AnimState s, float normalizedTime) { m_State = s; m_Time = normalizedTime * s.length; m_Fresh = true; }
+        void Enter(AnimState s, float normalizedTime)
+        {
+            m_State = s; m_Time = normalizedTime * s.length; m_Fresh = true;
+            foreach (var a in s.actives) transform.Find(a.Key)?.gameObject.SetActive(a.Value);
+        }
 
         public void SetTrigger(string name) => m_Triggers.Add(name);
         public void SetBool(string name, bool value) => m_Params[name] = value;
@@ -448,6 +452,8 @@ namespace UnityEngine.Headless
         public float length;
         public bool loop;
         public readonly List<AnimEvent> events = new List<AnimEvent>();
+        /// <summary>Objects (paths from the animator's GameObject) the state's clip shows (true) or hides as it starts.</summary>
+        public readonly List<KeyValuePair<string, bool>> actives = new List<KeyValuePair<string, bool>>();
         /// <summary>At `time` seconds into the state, SendMessage(function, parameter) on the animator's GameObject.</summary>
         public AnimState AddEvent(float time, string function, object parameter = null)
         {

@@ -403,7 +403,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ListMarksFullRoomsAndMineShowsOnlyOwnRooms()
+        public void AJoinRefusedForARoomThatFilledAlertsThenTheListMarksItFullAndMineShowsOnlyOwnRooms()
         {
             var game = Boot();
             var bob = new Guest(NewUser("Bob"));
@@ -411,13 +411,21 @@ namespace Game.Tests
             bob.Send(2, o => { o.PutUtfString("rn", "Mine"); o.PutLong("ui", Session.myUserId); o.PutInt("d", 1); o.PutInt("m", 1); o.PutInt("cv", 0); });
             Assert.True(bob.Until(game, () => bob.Last(3) != null, 30));
             int room = bob.Last(3).GetInt("i");
-            bob.Send(1, o => o.PutInt("di", room));
-            Assert.True(bob.Until(game, () => bob.Last(1) != null, 30));
             game.Run("click partyBtn");
             Assert.True(game.UntilText("Garden Plaza", 60), game.Tree());
-            string row = game.Tree().Split("PartyItem").First(r => r.Contains("idTxt \"" + room + "\""));
-            Assert.Contains("peopleTxt \"Full\"", row);
-            Assert.Contains("joinBtn [button, disabled]", row);
+            Assert.DoesNotContain("Loading...", game.Tree());
+            int row = game.Tree().Split("PartyItem").Skip(1).ToList().FindIndex(r => r.Contains("idTxt \"" + room + "\""));
+            bob.Send(1, o => o.PutInt("di", room));
+            Assert.True(bob.Until(game, () => bob.Last(1) != null, 30));
+            game.Run("click PartyItem" + (row > 0 ? "#" + (row + 1) : "") + "/joinBtn");
+            Assert.True(game.UntilText("Could not join the party.", 30), game.Tree());
+            game.Run("click AlertPanel/yesBtn");
+            Assert.True(game.Until(() => game.State == "Garden" && Garden.instance != null, 30), game.Tree());
+            game.Run("click partyBtn");
+            Assert.True(game.UntilText("Garden Plaza", 60), game.Tree());
+            string full = game.Tree().Split("PartyItem").First(r => r.Contains("idTxt \"" + room + "\""));
+            Assert.Contains("peopleTxt \"Full\"", full);
+            Assert.Contains("joinBtn [button, disabled]", full);
             game.Run("click selfToggle");
             Assert.True(game.Until(() => !game.Tree().Contains("Garden Plaza"), 30), game.Tree());
             Assert.Contains("idTxt \"" + room + "\"", game.Tree());

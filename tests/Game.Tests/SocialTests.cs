@@ -123,7 +123,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void GardenCommentIgnoresAnEmptyMessageThenPostsOnceAndTheOwnerSeesIt()
+        public void GardenCommentIgnoresAnEmptyMessageThenPostsOnceAndTheOwnerVisitsTheSenderFromIt()
         {
             string alice = Nick("Alice");
             var bob = Player(Nick("Bob"));
@@ -145,14 +145,26 @@ namespace Game.Tests
             game.Run("click CommentPanel/inputField/commentBtn");
             Assert.Contains(Text("UI", "Q_CommentTip"), game.Tree());
             var home = GameSession.Boot(bob.game.Account, bob.game.DataDir);
+            home.Run("click friendBtn");
+            Assert.True(home.UntilText("FriendItem"), home.Tree());
+            home.Run("click FriendPanel/closeBtn");
             home.Run("click commentBtn");
             Assert.True(home.UntilText("Lovely garden!"), home.Tree());
             Assert.Contains("sendername \"" + alice + "\"", home.Tree());
             Assert.DoesNotContain("inputcomment", home.Tree());
+            home.Run("click friendfilterToggle");
+            home.Wait(1);
+            home.Run("click CommentItem/SendMessageBtn");
+            Assert.Single(System.Text.RegularExpressions.Regex.Matches(home.Tree(), @"^\s*PrivateMessagePanel\b(?!/)", System.Text.RegularExpressions.RegexOptions.Multiline));
+            home.Run("click PrivateMessagePanel/CloseBtn");
+            double before = Coin;
+            home.Host.Run("click CommentItem/visitBtn");
+            Assert.Equal(before - 100, Coin);
+            Assert.True(home.Until(() => home.State == "Visit" && home.Tree().Contains("\"" + alice + "\""), 10), home.Tree());
         }
 
         [Fact]
-        public void FriendListShowsLastOnlineAndDeleteOnlyHidesTheRow()
+        public void FriendListShowsLastOnlineAndDeleteEndsTheFriendshipOnBothSides()
         {
             string alice = Nick("Alice"), bob = Nick("Bob");
             var b = Player(bob);
@@ -168,13 +180,15 @@ namespace Game.Tests
             Assert.True(game.UntilText(Text("FriendItem", "DeleteWarning")), game.Tree());
             game.Run("click AlertPanel/yesBtn");
             Assert.DoesNotContain("FriendItem", game.Tree());
-            Assert.Contains(bob, GameSession.Call("/buddy/index", "u", aliceId));
+            Assert.Contains("friendamountText \"0/25\"", game.Tree());
             game.Run("click FriendPanel/closeBtn");
             game.Run("click friendBtn");
-            Assert.True(game.UntilText("FriendItem"), game.Tree());
+            game.Wait(2);
+            Assert.DoesNotContain("FriendItem", game.Tree());
             var home = GameSession.Boot(b.game.Account, b.game.DataDir);
             home.Run("click friendBtn");
-            Assert.True(home.UntilText(alice), home.Tree());
+            Assert.True(home.UntilText("friendamountText \"0/25\""), home.Tree());
+            Assert.DoesNotContain(alice, home.Tree());
         }
 
         [Fact]

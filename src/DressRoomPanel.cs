@@ -231,14 +231,13 @@ public class DressRoomPanel : PopUpPanel
 
     void OnClickDressShow()
     {
-        AvatarData avatarData = ValsaNor.ConfigHelper.GetManager<DressManager>().currentAvatar;
-        DressShowDetailCreatePanel.Create().Show(avatarData);
+        DressShowDetailCreatePanel.Create().Show(originAvatarData);
     }
 
     public void SaveAvatarData()
     {
         // This only moves the working copy into the in-panel baseline. Writing to the save file
-        // happens in OnClickReturn.
+        // happens on leaving, in OnClickReturn or its alert.
         originAvatarData = currentAvatarData.Copy();
     }
 
@@ -373,6 +372,7 @@ public class DressRoomPanel : PopUpPanel
         if (evt.detail == 1)
         {
             ResetCloses();
+            SaveManager.mySaveData.SaveAvatarData(originAvatarData);
             BackToGarden();
         }
     }

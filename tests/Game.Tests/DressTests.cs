@@ -48,6 +48,14 @@ namespace Game.Tests
             Assert.True(game.Until(() => DressRoomPanel.instance != null && DressRoomPanel.instance.listView.GetItemRendererList().Count == 5), game.Tree());
         }
 
+        /// <summary>Tries on hair 25 (Hair4, 200 coins) and saves, which buys it and saves the outfit in the panel.</summary>
+        static void BuyAndSaveHair4(GameSession game)
+        {
+            game.Run("click DressRoomPanel/listView/container/DressItem#4");
+            game.Run("click sidePanel/saveBtn");
+            game.Run("click DressRoomDetailPanel/buyBtn");
+        }
+
         static void OpenFirstShow(GameSession game, string tile = "tile0")
         {
             game.Run("click dressShowBtn");
@@ -88,23 +96,24 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void DressRoomRefusesAPieceTheMoneyDoesNotCoverAndAsksBeforeLeavingWithIt()
+        public void DressRoomRefusesAPieceTheMoneyDoesNotCoverAndLeavingWithItKeepsTheOutfitSavedBefore()
         {
             var game = Played(diamonds: 5);
             OpenDressRoom(game);
+            BuyAndSaveHair4(game);
             game.Run("click DressRoomPanel/listView/container/DressItem#5");
             game.Run("click DressItem#5/buyBtn");
             game.Run("click DressRoomDetailPanel/buyBtn");
             Assert.Contains(Text("Common", "ShortDiamond"), Tree(game, "MainCanvas/top/AlertPanel"));
             Assert.Equal(5, Session.myUserData.diamond);
             Assert.DoesNotContain("26", Owned);
-            game.Run("click AlertPanel/noBtn");
+            game.Run("click AlertPanel/cancelBtn");
             game.Run("click DressRoomDetailPanel/closeBtn");
             game.Run("click sidePanel/returnBtn");
-            Assert.Contains(Text("UI", "P_Return"), Tree(game, "MainCanvas/top"));
+            Assert.Contains(Text("UI", "P_Return"), Tree(game, "MainCanvas/top/AlertPanel"));
             game.Run("click AlertPanel/yesBtn");
             Assert.True(game.Until(() => game.State == "Garden"));
-            Assert.Equal("Hair1", SaveManager.mySaveData.LoadAvatarData().head);
+            Assert.Equal("Hair4", SaveManager.mySaveData.LoadAvatarData().head);
         }
 
         [Fact]
@@ -267,19 +276,21 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void PostingAShowFromTheDressRoomReachesTheServerAndTheMineTab()
+        public void PostingAShowFromTheDressRoomSendsTheOutfitJustSavedToTheServerAndTheMineTab()
         {
             var game = Played();
             long me = Session.myUserId;
             OpenDressRoom(game);
+            BuyAndSaveHair4(game);
             game.Run("click sidePanel/dressShowBtn");
-            Assert.Contains("$GoldCostTxt \"200\"", Tree(game, "DressShowDetailPanel"));
+            Assert.Contains("Hair4", Tree(game, "DressShowDetailPanel/$AvatarAnchor"));
+            Assert.Contains("$GoldCostTxt \"350\"", Tree(game, "DressShowDetailPanel"));
             game.Run("type $TitleInputField Spring walk");
             game.Run("type $ContentInputField Pink and green");
             game.Run("click $SaveBtn");
             Assert.True(game.Until(() => GameSession.Call("/show/show_list_user", "mu", me, "u", me, "p", 1).Contains("Spring walk")));
             Assert.Contains("\"content\":\"Pink and green\",", GameSession.Call("/show/show_list_user", "mu", me, "u", me, "p", 1));
-            Assert.Contains("\"head\":\"13\",\"headwear\":\"5\",\"eyes\":\"7\",\"mouth\":\"10\",\"clothes\":\"16\",\"skirt\":\"19\",\"shoes\":\"22\",\"wing\":\"6\"",
+            Assert.Contains("\"head\":\"25\",\"headwear\":\"5\",\"eyes\":\"7\",\"mouth\":\"10\",\"clothes\":\"16\",\"skirt\":\"19\",\"shoes\":\"22\",\"wing\":\"6\"",
                 GameSession.Call("/show/show_list_user", "mu", me, "u", me, "p", 1));
             game.Run("click $ReturnBtn");
             game.Run("click sidePanel/returnBtn");

@@ -179,9 +179,10 @@ public class DressShowCommentPanel : PopUpPanel
             string str = StringFilter.ReplaceSensitiveWord(inputField.text);
             
             ShowRequest.Comment(detailData.dressShowId, Session.myUserData.id, inputField.text);
-            // Appends a local row right away without waiting for a server reply; it has no id or
-            // userId set.
+            // Appends a local row right away without waiting for a server reply; it has no id, and
+            // the player's own userId hides the row's friend, message and visit buttons.
             DressShowCommentData data = new DressShowCommentData();
+            data.userId = Session.myUserId;
             data.showId = detailData.dressShowId.ToString();
             data.nickname = Session.myUserData.nick;
             data.content = str;

@@ -207,7 +207,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void RatingLikingAndCommentingAShowOfAnotherPlayerReachTheServer()
+        public void RatingLikingAndCommentingAShowOfAnotherPlayerReachTheServerAndTheOwnCommentHasNoButtons()
         {
             GameSession.RestartServer();
             long other = OtherPlayer("Ivy");
@@ -216,10 +216,10 @@ namespace Game.Tests
             var game = Played(nick: "Rater");
             OpenFirstShow(game);
             Assert.Contains("Ivy's outfit", Tree(game, "$RecommendTxt"));
-            Rate(game, 5, 4, 3, 2, 2);
-            Assert.True(game.Until(() => GameSession.Call("/show/show", "u", other, "s", show).Contains("\"sa1\":5.0,\"sa2\":4.0,\"sa3\":3.0,\"sa4\":2.0,\"sa5\":2.0")),
+            Rate(game, 1, 2, 3, 4, 5);
+            Assert.True(game.Until(() => GameSession.Call("/show/show", "u", other, "s", show).Contains("\"sa1\":1.0,\"sa2\":2.0,\"sa3\":3.0,\"sa4\":4.0,\"sa5\":5.0")),
                 GameSession.Call("/show/show", "u", other, "s", show) + game.Tree());
-            Assert.True(game.Until(() => Tree(game, "DressShowDetailPanel/rates").Contains("$CuteValueTxt \"5.0\"")));
+            Assert.True(game.Until(() => Tree(game, "DressShowDetailPanel/rates").Contains("$CuteValueTxt \"1.0\"")));
             game.Run("click $PraiseBtn");
             Assert.Contains("$PraiseTxt \"1\"", Tree(game, "$PraiseBtn"));
             Assert.True(game.Until(() => GameSession.Call("/show/show", "u", other, "s", show).Contains("\"likes\":1")));
@@ -229,7 +229,9 @@ namespace Game.Tests
             game.Run("type $InputField Lovely colours");
             game.Run("click $SendBtn");
             Assert.True(game.Until(() => GameSession.Call("/show/comment_list", "s", show, "p", 1).Contains("Lovely colours")));
-            Assert.Contains("$ContentTxt \"Lovely colours\"", Tree(game, "DressShowCommentPanel/$ScrollRect"));
+            string own = Tree(game, "DressShowCommentPanel/$ScrollRect/$ListView/RootCommentItem#2");
+            Assert.Contains("$ContentTxt \"Lovely colours\"", own);
+            Assert.DoesNotContain("[button]", own); // no friend, message or visit button on the own row
         }
 
         [Fact]

@@ -345,9 +345,8 @@ public class ControlManager
             }
             if (data.diamondOnce > 0)
             {
-                // The diamond reward is not copied into diamondNumber, so only the coin reward
-                // decides whether the award panel appears.
-                Session.myUserData.diamond += data.diamondOnce;
+                diamondNumber = data.diamondOnce;
+                Session.myUserData.diamond += diamondNumber;
             }
 
             SoundManager.PlayEffect("SkillClip");

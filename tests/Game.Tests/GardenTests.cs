@@ -214,6 +214,7 @@ namespace Game.Tests
             game.Run("click ChestAwardPanel/confirmBtn");
             game.Run("click GardenView/skillView/SkillItem#4");
             Assert.Equal(diamond + 5, Diamond);
+            Has(game.Run("tree MainCanvas/middle/ChestAwardPanel"), "awardTxt \"x5\"");
             game.Run("click GardenView/skillView/SkillItem#2"); // still cooling down: nothing
             Assert.Equal(coin + 3000, Coin);
         }

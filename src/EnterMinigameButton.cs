@@ -233,11 +233,11 @@ public class EnterMinigameButton : PopUpPanel
         }
     }
     /// <summary>
-    /// Cuts only the local timer; the stored time is changed through ReduceCD.
+    /// Cuts the wait through ReduceCD, so the stored time and the local timer move together.
     /// </summary>
     void OnUseCool(float time)
     {
-        cdTimer -= time;
+        ReduceCD(time);
         isCdPanelUsed = true;
         button.interactable = false;
     }

@@ -254,7 +254,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void CooldownIsClearedWithTheDiamondsShownOrCutByTheAdWhichLocksTheButton()
+        public void CooldownIsClearedWithTheDiamondsShownForGoodOrCutByTheAdWhichLocksTheButton()
         {
             var game = GameSession.BootPlayed(gardenLevel: 10);
             PlayAndQuit(game);
@@ -270,6 +270,8 @@ namespace Game.Tests
             Assert.Equal(shown, (diamond - Diamond).ToString("0"));
             game.Wait(0.1f);
             Has(Tree(game, "EnterMinigameButton"), "button [button]");
+            Assert.Null(Last(Tree(game, "EnterMinigameButton"), "text \"(\\d+)\""));
+            game = GameSession.Boot(game.Account, game.DataDir); // the garden's button is built anew
             Assert.Null(Last(Tree(game, "EnterMinigameButton"), "text \"(\\d+)\""));
             PlayAndQuit(game);
 

@@ -1,4 +1,4 @@
-// Stand-in for the game's server: the asset-bundle download set (server-protocol.md §5.3) built from one folder.
+// Stand-in for the game's server: the asset-bundle download set built from one folder.
 //
 // The list / MD5 rule (the shipped Resources/Bundles/Android.xml index is written by the same rule):
 //  * one <f p="..." m="..." s="..."/> per file under the folder, in ordinal order of p, inside <assetbundle>;

@@ -1,4 +1,4 @@
-// Stand-in for the game's server (a game's server is not rebuilt): the HTTP API of server-protocol.md §3, with
+// Stand-in for the game's server (a game's server is not rebuilt): the HTTP API, with
 // accounts, saves, friends, comments, dress shows, praise and rewards kept in memory for the run only.
 using System;
 using System.Collections.Generic;

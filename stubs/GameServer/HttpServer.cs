@@ -141,7 +141,7 @@ namespace GameServer
             }
         }
 
-        /// <summary>The announcement list in the XML form NotifyManager reads (jobs-and-data.md §10.4).</summary>
+        /// <summary>The announcement list in the XML form NotifyManager reads.</summary>
         string AnnounceXml()
         {
             string img = "http://127.0.0.1:" + port + "/announce/1.png";

@@ -1,4 +1,4 @@
-// Stand-in for the mail server the game's feedback/backup mails go to (server-protocol.md §5.4): a minimal SMTP
+// Stand-in for the mail server the game's feedback/backup mails go to: a minimal SMTP
 // sink on 127.0.0.1 that accepts any sender and credentials, keeps each message and writes it as <n>.eml.
 using System;
 using System.Collections.Generic;

@@ -11,7 +11,7 @@ namespace PlayerHost
 {
     /// <summary>
     /// The game host. Boot() resets the engine, installs the prefab builder (Prefabs) and the Android side
-    /// (AndroidSide), and builds the scene roots (engine-api.md G.1); the first Frame() runs
+    /// (AndroidSide), and builds the scene roots; the first Frame() runs
     /// GameController.Start, which starts the game. Frame(dt) runs one engine frame; Step(s) advances game
     /// time in 1/60 s frames without sleeping (Paced: at wall-clock speed, for HTTP); StepUntil(done, s)
     /// stops early when done() holds; Run(line) runs a typed command (Commands) and Execute(line) also lets

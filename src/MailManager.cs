@@ -14,7 +14,16 @@ public class MailManager
     List<MailData> list = new List<MailData>();
 
     public void Request() {
-        CheckMail();
+        MailRequest.GetList().ResultEvent.AddListener((success, json) =>
+        {
+            if (success)
+            {
+                JsonData jsonData = json["l"];
+                for (int i = 0; i < jsonData.Count; i++)
+                    list.Add(new MailData(jsonData[i]));
+            }
+            CheckMail();
+        });
     }
 
     /// <summary>
@@ -28,6 +37,8 @@ public class MailManager
         list.RemoveAt(0);
         var alert = AlertPanel.Show(data.title, AlertPanel.enumAlertPanelButton.OK, (evt) =>
         {
+            Session.myUserData.AddCoin(data.coin);
+            Session.myUserData.diamond += data.diamond;
             DelayCall.Call(CheckMail, 0.3f);
         });
         alert.titleText.gameObject.SetActive(true);
@@ -81,8 +92,9 @@ public class MailData
     public DateTime endTime;
 
     public MailData(JsonData json) {
-        title = "春节签到奖励-第2天";
-        coin = UnityEngine.Random.Range(100,999);
-        diamond = UnityEngine.Random.Range(0, 3);
+        title = JsonUtil.ToString(json, "title");
+        coin = JsonUtil.ToInt(json, "coin");
+        diamond = JsonUtil.ToInt(json, "diamond");
+        endTime = JsonUtil.ToDateTime(json, "end_time");
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the game's server (a game's server is not rebuilt): the HTTP API, with
-// accounts, saves, friends, comments, dress shows, praise and rewards kept in memory for the run only.
+// accounts, saves, friends, comments, dress shows, praise, rewards and mail kept in memory for the run only.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -24,6 +24,7 @@ namespace GameServer
             public readonly HashSet<long> Friends = new HashSet<long>();
             public readonly List<long> Applicants = new List<long>(); // users who applied to this one
             public readonly Queue<string> Rewards = new Queue<string>();
+            public readonly List<JObj> Mails = new List<JObj>();
         }
 
         class Comment { public long From, To; public int Type; public string Text; public DateTime Time; }
@@ -99,7 +100,9 @@ namespace GameServer
                     case "/show/like": return Like(L(p, "u"), (int)L(p, "s"));
                     case "/show/comment": return AddShowComment(L(p, "u"), (int)L(p, "s"), S(p, "c"));
                     case "/show/comment_list": return ShowComments((int)L(p, "s"), (int)L(p, "p"));
+                    case "/mail/index": return TakeMails(L(p, "u"));
                     case "/test/put_reward": return PutReward(p);
+                    case "/test/put_mail": return PutMail(p);
                 }
                 return null;
             }
@@ -411,6 +414,26 @@ namespace GameServer
             if (reward == "") reward = (S(p, "type") != "" ? S(p, "type") : "pack") + "," + S(p, "value");
             if (reward.IndexOf(',') < 0) return JObj.Error(ErrBadParam);
             u.Rewards.Enqueue(reward);
+            return new JObj();
+        }
+
+        /// <summary>The player's mail (title, coin, diamond, end_time), each handed out once.</summary>
+        JObj TakeMails(long me)
+        {
+            var u = Find(me);
+            if (u == null) return JObj.Error(ErrNoUser);
+            var list = u.Mails.ToList();
+            u.Mails.Clear();
+            return new JObj { { "l", list } };
+        }
+
+        /// <summary>Test hook: puts a mail for uid with title, coin, diamond and end (default a week from now).</summary>
+        JObj PutMail(Dictionary<string, string> p)
+        {
+            var u = Find(L(p, "uid"));
+            if (u == null) return JObj.Error(ErrNoUser);
+            u.Mails.Add(new JObj { { "title", S(p, "title") }, { "coin", (int)L(p, "coin") }, { "diamond", (int)L(p, "diamond") },
+                { "end_time", S(p, "end") != "" ? S(p, "end") : Time(DateTime.Now.AddDays(7)) } });
             return new JObj();
         }
 

@@ -251,12 +251,25 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void MailShowsNothingSinceItsQueueIsNeverFilled()
+        public void MailPutOnTheServerShowsAtTheNextLoadingAndOkCreditsItOnceThenTheNextFollows()
         {
-            var (game, _) = Player(Nick("Alice"));
-            game.Wait(2);
+            var (game, id) = Player(Nick("Alice"), coins: 1000);
+            GameSession.Call("/test/put_mail", "uid", id, "title", "Spring gift", "coin", 300, "diamond", 2);
+            GameSession.Call("/test/put_mail", "uid", id, "title", "Summer gift", "coin", 50);
+            game = GameSession.Boot(game.Account, game.DataDir);
+            Assert.True(game.UntilText("Spring gift"), game.Tree());
+            string alert = game.Run("tree AlertPanel");
+            Assert.Contains(Text("UI", "Bd_Title"), alert);
+            Assert.Contains("iconLabel1 \"300\"", alert);
+            Assert.Contains("iconLabel2 \"2\"", alert);
+            game.Run("click AlertPanel/yesBtn");
+            Assert.Equal((1300, 102), (Coin, Session.myUserData.diamond));
+            Assert.True(game.UntilText("Summer gift", 2), game.Tree());
+            Assert.Contains("iconLabel1 \"50\"", game.Run("tree AlertPanel"));
+            game.Run("click AlertPanel/yesBtn");
+            game.Wait(1);
+            Assert.Equal((1350, 102), (Coin, Session.myUserData.diamond));
             Assert.DoesNotContain("AlertPanel", game.Tree());
-            Assert.DoesNotContain(Text("UI", "Bd_Title"), game.Tree());
         }
 
         [Fact]

@@ -427,13 +427,13 @@ namespace GameServer
             return new JObj { { "l", list } };
         }
 
-        /// <summary>Test hook: puts a mail for uid with title, coin, diamond and end (default a week from now).</summary>
+        /// <summary>Test hook: puts a mail for uid with title, coin and diamond, ending a week from now.</summary>
         JObj PutMail(Dictionary<string, string> p)
         {
             var u = Find(L(p, "uid"));
             if (u == null) return JObj.Error(ErrNoUser);
             u.Mails.Add(new JObj { { "title", S(p, "title") }, { "coin", (int)L(p, "coin") }, { "diamond", (int)L(p, "diamond") },
-                { "end_time", S(p, "end") != "" ? S(p, "end") : Time(DateTime.Now.AddDays(7)) } });
+                { "end_time", Time(DateTime.Now.AddDays(7)) } });
             return new JObj();
         }
 

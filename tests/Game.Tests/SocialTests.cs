@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using GameServer;
 using ValsaNor;
 using Xunit;
@@ -155,7 +156,7 @@ namespace Game.Tests
             home.Run("click friendfilterToggle");
             home.Wait(1);
             home.Run("click CommentItem/SendMessageBtn");
-            Assert.Single(System.Text.RegularExpressions.Regex.Matches(home.Tree(), @"^\s*PrivateMessagePanel\b(?!/)", System.Text.RegularExpressions.RegexOptions.Multiline));
+            Assert.Single(Regex.Matches(home.Tree(), @"^\s*PrivateMessagePanel\b(?!/)", RegexOptions.Multiline));
             home.Run("click PrivateMessagePanel/CloseBtn");
             double before = Coin;
             home.Host.Run("click CommentItem/visitBtn");

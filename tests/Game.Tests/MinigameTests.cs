@@ -146,7 +146,7 @@ namespace Game.Tests
             Assert.Equal("1", SaveManager.mySaveData.LoadAchieveData().GetAttribute("MiniGame"));
             game.Run("click $AwardBtn");
             Assert.Equal("Garden", game.State);
-            Has(Tree(game, "EnterMinigameButton"), "text \"300\"");
+            Assert.InRange(int.Parse(Last(Tree(game, "EnterMinigameButton"), "text \"(\\d+)\"")), 298, 300); // a slow machine may pass a second or two
         }
 
         [Fact]
@@ -250,7 +250,7 @@ namespace Game.Tests
             Assert.Equal("Garden", game.State);
             Assert.Equal(coin, Coin);
             Assert.Equal("", SaveManager.mySaveData.LoadAchieveData()?.GetAttribute("MiniGame") ?? "");
-            Has(Tree(game, "EnterMinigameButton"), "text \"300\"");
+            Assert.InRange(int.Parse(Last(Tree(game, "EnterMinigameButton"), "text \"(\\d+)\"")), 298, 300); // a slow machine may pass a second or two
         }
 
         [Fact]

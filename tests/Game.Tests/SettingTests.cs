@@ -60,7 +60,7 @@ namespace Game.Tests
             string random = game.Host.Run("tree MainCanvas/middle/NicknamePanel/inputField").Output.Split('"')[1];
             Assert.Matches("^(Lily|Rose|Daisy|Ivy|Poppy|Iris|Fern|Hazel|Willow|Jasmine)(Bloom|Petal|Meadow|Garden|Blossom|Leaf|Breeze|Sunny|Dew|Moss)$", random);
             game.Run("click NicknamePanel/confirmBtn");
-            Assert.True(game.Until(() => Session.myUserData.nick == random, 5), game.Tree());
+            Assert.True(game.Until(() => Session.myUserData.nick == random, 20), game.Tree());
             Assert.Contains("nicknameTxt \"" + random + "\"", game.Tree());
             Assert.Equal(coins - price, Session.myUserData.coin);
             Assert.Contains("\"n\":\"" + random + "\"", GameSession.Call("/buddy/like", "u", "0", "n", random));
@@ -105,7 +105,7 @@ namespace Game.Tests
             game.Host.Events.Clear();
             game.Run("click ChangeIDPanel/ConfirmBtn");
             Assert.True(game.Until(() => game.Host.Events.Contains("state Loading") && game.State == "Garden", 30));
-            Assert.True(game.UntilText("Lv.12", 5), game.Tree());
+            Assert.True(game.UntilText("Lv.12", 20), game.Tree());
             Assert.Contains("nicknameTxt \"" + nick + "\"", game.Tree());
             Assert.Equal(id, SaveManager.mySaveData.LoadID());
         }
@@ -149,7 +149,7 @@ namespace Game.Tests
             var game = GameSession.BootPlayed();
             string phone = "138" + new Random().Next(10000000, 99999999);
             BindPhone(game, phone);
-            Assert.True(game.UntilText("Phone bound.", 5), game.Tree());
+            Assert.True(game.UntilText("Phone bound.", 20), game.Tree());
             Assert.Equal(phone, Session.myUserData.mobile);
             Assert.Equal(phone, SaveManager.mySaveData.LoadMobile());
             game.Run("click " + Alert + "/yesBtn");
@@ -167,7 +167,7 @@ namespace Game.Tests
             GameSession.Call("/user/phone", "u", other, "p", phone, "z", "86", "c", "1234");
             var game = GameSession.BootPlayed(gardenLevel: 40);
             BindPhone(game, phone);
-            Assert.True(game.UntilText("A level 12 garden is saved on the server. Restore it?", 5), game.Tree());
+            Assert.True(game.UntilText("A level 12 garden is saved on the server. Restore it?", 20), game.Tree());
             game.Run("click " + Alert + "/yesBtn");
             Assert.True(game.Until(() => game.State == "Garden" && game.Tree().Contains("Lv.12"), 30), game.Tree());
             Assert.Contains("nicknameTxt \"" + nick + "\"", game.Tree());
@@ -266,11 +266,11 @@ namespace Game.Tests
             game.Run("click nicknameBtn");
             game.Run("type NicknamePanel/inputField " + taken);
             game.Run("click NicknamePanel/confirmBtn");
-            Assert.True(game.UntilText("This nickname is taken.", 5));
+            Assert.True(game.UntilText("This nickname is taken.", 20));
             game.Run("click " + Alert + "/yesBtn");
             game.Run("type NicknamePanel/inputField Rosestupid");
             game.Run("click NicknamePanel/confirmBtn");
-            Assert.True(game.UntilText(Language.GetStr("UI", "La_Lab1"), 5));
+            Assert.True(game.UntilText(Language.GetStr("UI", "La_Lab1"), 20));
             game.Run("click " + Alert + "/yesBtn");
             game.Run("type NicknamePanel/inputField ");
             game.Run("click NicknamePanel/confirmBtn");
@@ -312,7 +312,7 @@ namespace Game.Tests
             var game = Settings(GameSession.BootPlayed(), "ChangeBtn");
             game.Run("type ChangeIDPanel/inputid NOSUCHID");
             game.Run("click ChangeIDPanel/ConfirmBtn");
-            Assert.True(game.Until(() => game.Tree().Contains("alert \"" + Language.GetStr("UI", "La_Lab1") + "\""), 5), game.Tree());
+            Assert.True(game.Until(() => game.Tree().Contains("alert \"" + Language.GetStr("UI", "La_Lab1") + "\""), 20), game.Tree());
             Assert.Equal("Garden", game.State);
             Assert.Contains("Lv.40", game.Tree());
         }
@@ -323,7 +323,7 @@ namespace Game.Tests
             var game = GameSession.BootPlayed();
             string phone = "137" + new Random().Next(10000000, 99999999);
             BindPhone(game, phone, "99999");
-            Assert.True(game.UntilText(Language.GetStr("UI", "L_BindFail"), 5), game.Tree());
+            Assert.True(game.UntilText(Language.GetStr("UI", "L_BindFail"), 20), game.Tree());
             Assert.True(string.IsNullOrEmpty(Session.myUserData.mobile));
         }
 

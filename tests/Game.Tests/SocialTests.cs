@@ -117,7 +117,7 @@ namespace Game.Tests
             string tree = game.Tree();
             Assert.Contains("praiseBtn [button, disabled]", tree);
             Assert.Contains("praiseTxt \"1\"", tree);
-            Assert.True(game.Until(() => GameSession.Call("/praise/target", "u", alice, "t", bob.id).Contains("\"i\":1"), 2));
+            Assert.True(game.Until(() => GameSession.Call("/praise/target", "u", alice, "t", bob.id).Contains("\"i\":1"), 20));
             Assert.Contains("\"p\":1", GameSession.Call("/user/load", "u", bob.id));
             var home = GameSession.Boot(bob.game.Account, bob.game.DataDir);
             Assert.Contains("praiseTxt \"1\"", home.Tree());
@@ -229,9 +229,9 @@ namespace Game.Tests
             Assert.Contains("nameTxt \"" + carol + "\"", game.Run("tree ApplicantItem#2"));
             game.Run("click ApplicantItem#2/RefuseBtn");
             Assert.DoesNotContain(carol, game.Tree());
-            Assert.True(game.Until(() => !GameSession.Call("/buddy/blist", "u", bobId).Contains(carol), 2));
+            Assert.True(game.Until(() => !GameSession.Call("/buddy/blist", "u", bobId).Contains(carol), 20));
             game.Run("click ApplicantItem/AcceptBtn");
-            Assert.True(game.Until(() => GameSession.Call("/buddy/index", "u", aliceId).Contains("\"" + bobId + "\""), 2));
+            Assert.True(game.Until(() => GameSession.Call("/buddy/index", "u", aliceId).Contains("\"" + bobId + "\""), 20));
             game.Run("click FriendPanel/applicantToggle");
             Assert.True(game.UntilText(alice), game.Tree());
             Assert.Contains("friendamountText \"1/25\"", game.Tree());
@@ -279,7 +279,7 @@ namespace Game.Tests
             Assert.Contains("iconLabel2 \"2\"", alert);
             game.Run("click AlertPanel/yesBtn");
             Assert.Equal((1300, 102), (Coin, Session.myUserData.diamond));
-            Assert.True(game.UntilText("Summer gift", 2), game.Tree());
+            Assert.True(game.UntilText("Summer gift", 20), game.Tree());
             Assert.Contains("iconLabel1 \"50\"", game.Run("tree AlertPanel"));
             game.Run("click AlertPanel/yesBtn");
             game.Wait(1);

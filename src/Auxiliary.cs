@@ -156,7 +156,7 @@ public class Auxiliary
             // end.
             if (flag2)
             {
-                if (str[i] == '+' || str[i] == '-' || str[i] == '*' || str[i] == '/')
+                if ((str[i] == '+' || str[i] == '-' || str[i] == '*' || str[i] == '/') && "+-*/".IndexOf(str[i - 1]) < 0)
                 {
                     str = str.Replace(index2, i - 1, FmlParse2(str[index1], str.Between(index2, index1 - 1), str.Between(index1 + 1, i - 1)));
                     // Restarts the scan on the rewritten string; the loop's increment resumes at
@@ -172,8 +172,9 @@ public class Auxiliary
             }
             else
             {
-                // Marks where the next left operand of '*' or '/' begins, just after this sign.
-                if (str[i] == '+' || str[i] == '-')
+                // Marks where the next left operand of '*' or '/' begins, just after this sign. A sign
+                // at the start or after another operator belongs to the number that follows.
+                if ((str[i] == '+' || str[i] == '-') && i > 0 && "+-*/".IndexOf(str[i - 1]) < 0)
                 {
                     flag1 = true;
                     index2 = i + 1;
@@ -199,7 +200,7 @@ public class Auxiliary
 
             if (flag2)
             {
-                if (str[i] == '+' || str[i] == '-')
+                if ((str[i] == '+' || str[i] == '-') && "+-*/".IndexOf(str[i - 1]) < 0)
                 {
                     str = str.Replace(0, i - 1, FmlParse2(str[index1], str.Between(0, index1 - 1), str.Between(index1 + 1, i - 1)));
                     i = -1;
@@ -212,7 +213,7 @@ public class Auxiliary
             }
             else
             {
-                if (str[i] == '+' || str[i] == '-')
+                if ((str[i] == '+' || str[i] == '-') && i > 0 && "+-*/".IndexOf(str[i - 1]) < 0)
                 {
                     index1 = i;
                     flag2 = true;

@@ -83,8 +83,7 @@ public class BackgroundSound : MonoBehaviour
         {
             ValsaNor.AssetBundleManager.LoadAudio("audio/" + path.ToLower(), path, audioSource).AddListener((success) =>
             {
-                // In asset-bundle mode playback resumes at the given time, but in the Resources
-                // branch it always starts from 0.
+                // Playback resumes at the given time, in both branches.
                 audioSource.time = time;
                 audioSource.Play();
             });
@@ -92,7 +91,7 @@ public class BackgroundSound : MonoBehaviour
         else
         {
             audioSource.clip = Resources.Load<AudioClip>("Audio/" + path);
-            audioSource.time = 0;
+            audioSource.time = time;
             audioSource.Play();
         }
         audioSource.loop = loop;

@@ -97,12 +97,16 @@ public class EffectSoundShoot : MonoBehaviour
         }
 
         EffectSoundShoot shoot;
-        // A pooled player is reused with the clip already loaded. Only its position is set again
-        // here.
+        // A pooled player is reused with the clip already loaded; this call's volume, blend,
+        // duration, loop and position are set again here.
         if (cache.Count > 0)
         {
             shoot = cache[0];
             shoot.gameObject.SetActive(true);
+            shoot.audioSource.volume = volume;
+            shoot.audioSource.spatialBlend = pos.Equals(Vector3.zero) ? 0 : 1;
+            shoot.duration = duration;
+            shoot.audioSource.loop = loop;
             shoot.transform.position = pos;
             shoot.Play();
             cache.RemoveAt(0);

@@ -77,7 +77,7 @@ public static class ExtensionString
         byte[] bytes = ascii.GetBytes(str);
         for (n = 0; n <= bytes.Length - 1; n++)
         {
-            if ((int)bytes[n] == 63)
+            if ((int)bytes[n] == 63 && str[n] != '?')
             {
                 length++;
             }

@@ -140,10 +140,14 @@ public class GameLoadingHandler : GameHandler
     {
         Debuger.Log("OnAssetBundleLoaderInit " + success);
         AssetBundleManager.GetLoadQueue().InitEvent.RemoveListener(OnAssetBundleLoaderInit);
-        // On failure, loading stays at InitBundle and nothing here moves it forward.
+        // On failure, the same alert as a failed login is shown, and closing it retries from Login.
         if (success)
         {
             LoadNewBundleFiles();
+        }
+        else
+        {
+            AlertPanel.Show(Language.GetStr("UI", "AJ_Login_Failed"), AlertPanel.BTN_OK, OnAlertClose);
         }
 
     }

@@ -224,12 +224,12 @@ public class ListView : MonoBehaviour
 		ItemRenderer temp = selectedItemRenderer;
 		selectedItemRenderer = itemRenderer;
 
-		// With no selection callback, or when clearing, the newly selected row is not reloaded
-		// here.
-		if (itemSelectedDelegate != null && itemRenderer != null)
+		// When clearing, there is no new row to reload; the callback runs only when one is set.
+		if (itemRenderer != null)
 		{
 			itemRenderer.Reload();
-			itemSelectedDelegate(itemRenderer);
+			if (itemSelectedDelegate != null)
+				itemSelectedDelegate(itemRenderer);
 		}
 
 		if (temp != null)

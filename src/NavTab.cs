@@ -73,8 +73,9 @@ public class NavTab : DGUI
 	protected virtual void OnEnabled()
 	{
 		// Resetting to -1 first defeats the same-index check so the stored tab is applied again.
+		int index = navTabIndex;
 		OnTabBtnClick(-1);
-		navTabIndex = navTabIndex;
+		navTabIndex = index;
 	}
 
 	public void SetTitles(string[] titleArr)

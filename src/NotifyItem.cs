@@ -37,11 +37,11 @@ public class NotifyItem : ItemRenderer
                 {
                     image.gameObject.SetActive(true);
                     URLRequest urlRequest = URLRequest.Enqueue(notifyData.imagepath);
-                    // The image loads asynchronously, so a recycled row can receive a texture for
-                    // data it no longer shows.
+                    // The image loads asynchronously, so a texture that arrives after the row was
+                    // recycled for other data is dropped.
                     urlRequest.ResultEvent.AddListener((URLRequestResult result) =>
                     {
-                        if (result.success)
+                        if (result.success && data == notifyData)
                         {
                             var texture = result.GetTexture2D();
                             image.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), Vector2.zero);

@@ -453,7 +453,7 @@ public class UnitUtil : MonoBehaviour
     /// </summary>
     private static string OmitNumberStr(int accuray, string str)
     {
-        var index = str.IndexOf('.');
+        var index = str.IndexOf(System.Globalization.NumberFormatInfo.CurrentInfo.NumberDecimalSeparator[0]);
         // Input with no decimal point, such as an integer ToString, is returned as it is.
         if (index == -1) return str;
         if (accuray == 0)

@@ -275,8 +275,9 @@ namespace ValsaNor
       // The slot is released before unpacking, whether the request failed or not.
       isRemoteLoading = false;
       var queueData = result.target.extra as AssetBundleLoadQueueData;
-      // currentURLRequestQueueData is cleared only when it still refers to this request.
-      if (currentURLRequestQueueData.extra == result.target.extra)
+      // currentURLRequestQueueData is cleared only when it still refers to this request; a later
+      // download that finished first may have cleared it already.
+      if (currentURLRequestQueueData != null && currentURLRequestQueueData.extra == result.target.extra)
       {
         currentURLRequestQueueData = null;
       }

@@ -161,6 +161,7 @@ namespace ValsaNor
         {
           Debuger.Log("DealLoaded" + data.obj);
           Debuger.LogException(e);  
+          success = false;
         }
       }
       // Listeners are removed after the call so a reused event cannot fire twice; preload entries

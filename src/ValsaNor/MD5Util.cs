@@ -44,7 +44,7 @@ namespace ValsaNor
                 string tmp = string.Empty;
                 foreach (byte i in hash)
                 {
-                    tmp += Convert.ToString(i, 16);
+                    tmp += i.ToString("x2");
                 }
                 return tmp;
             }
@@ -64,7 +64,7 @@ namespace ValsaNor
                 string tmp = string.Empty;
                 foreach (byte i in hash)
                 {
-                    tmp += Convert.ToString(i, 16);
+                    tmp += i.ToString("x2");
                 }
                 return tmp;
             }

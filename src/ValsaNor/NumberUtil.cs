@@ -141,14 +141,14 @@ namespace ValsaNor
             int m = t / 60;
             t = t % 60;
             int s = t;
-            string hs = enableHour? "00" + h : string.Empty;
-            string ms = "00" + m;
+            string hs = enableHour? h.ToString("00") : string.Empty;
+            string ms = m.ToString("00");
             string ss = "00" + s;
             string ts = string.Empty;
             if (enableHour)
-                ts = hs.Substring(hs.Length - 2, 2) + ":" + ms.Substring(ms.Length - 2, 2) + ":" + ss.Substring(ss.Length - 2, 2);
+                ts = hs + ":" + ms + ":" + ss.Substring(ss.Length - 2, 2);
             else
-                ts = ms.Substring(ms.Length - 2, 2) + ":" + ss.Substring(ss.Length - 2, 2);
+                ts = ms + ":" + ss.Substring(ss.Length - 2, 2);
             if (minus)
             {
                 ts = "-" + ts;

@@ -7,8 +7,8 @@
 //  * m = lowercase 32-char hex MD5 of the file's bytes (zero-padded, "x2" per byte); s = file size in bytes;
 //  * the text is what XmlDocument.Save writes for that document (no declaration, no BOM, two-space indent,
 //    "\n" line ends on Linux), so the client's re-saved copy (Remote.xml) hashes the same as the served text;
-//  * Android.txt = the MD5 of that xml text the way MD5Util.GetFileHash writes it: lowercase hex, one
-//    Convert.ToString(b, 16) per byte, NOT zero-padded.
+//  * Android.txt = the MD5 of that xml text the way MD5Util.GetFileHash writes it: lowercase hex, "x2" per
+//    byte (zero-padded).
 // Android/<p> is the file LZMA-compressed in the LZMA SDK stream format: 5 property bytes, the uncompressed size as
 // an 8-byte little-endian integer, then the compressed data.
 using System;
@@ -67,11 +67,11 @@ namespace GameServer
             return ms.ToArray();
         }
 
-        /// <summary>MD5 as MD5Util.GetFileHash writes it: lowercase hex per byte without zero padding.</summary>
+        /// <summary>MD5 as MD5Util.GetFileHash writes it: lowercase hex, zero-padded per byte.</summary>
         public static string ClientHash(byte[] data)
         {
             var sb = new StringBuilder();
-            foreach (byte b in MD5.HashData(data)) sb.Append(Convert.ToString(b, 16));
+            foreach (byte b in MD5.HashData(data)) sb.Append(b.ToString("x2"));
             return sb.ToString();
         }
 

@@ -49,6 +49,44 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void BundleCheckFailureShowsTheAlertWhoseOkRetries()
+        {
+            var game = GameSession.Boot(untilState: null);
+            Assert.True(game.Until(() => game.Tree().Contains("loadingTxt \"Checking resources...\"")), game.Tree());
+            GameServerHost.Stop();
+            try
+            {
+                Assert.True(game.UntilText("Login failed"), game.Tree());
+            }
+            finally
+            {
+                GameSession.RestartServer();
+            }
+            game.Run("click AlertPanel/yesBtn");
+            Assert.True(game.Until(() => game.State == "Garden"));
+        }
+
+        [Fact]
+        public void ServedFormulaWithANegativeBracketGivesTheVisitPrice()
+        {
+            GameSession.StartServer();
+            string changed = Path.Combine(Path.GetTempPath(), "game-tests-formula-" + Environment.ProcessId);
+            CopyFolder(GameServerHost.DefaultBundleDir(), changed);
+            string config = Path.Combine(changed, "xml", "config", "visit_config.xml");
+            File.WriteAllText(config, File.ReadAllText(config).Replace("cost=\"l*10\"", "cost=\"(20-l)*2+100\""));
+            GameSession.RestartServer(changed);
+            try
+            {
+                var game = GameSession.BootPlayed(gardenLevel: 40);
+                Assert.Contains("priceTxt \"60\"", game.Run("tree MainCanvas/middle/MainPanel/rightBottomContainer"));
+            }
+            finally
+            {
+                GameSession.RestartServer();
+            }
+        }
+
+        [Fact]
         public void ChangedBundleIsDownloadedOnceAndItsValuesUsed()
         {
             GameSession.StartServer();

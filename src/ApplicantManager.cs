@@ -34,9 +34,10 @@ public class ApplicantManager
 		else
 		{
 			lastRequestTime = GameTime.time;
-			// Clears before the fetch, so until the response arrives the cache is empty and any
-			// new application sets gotNew.
-			cache.Clear();
+			// Clears before the fetch, so until the response arrives the cache is empty; only an
+			// application not held before the fetch sets gotNew.
+			DictList<long, FriendData> seen = cache;
+			cache = new DictList<long, FriendData>();
 			BuddyRequest.GetApplyList().ResultEvent.AddListener(delegate(bool success, JsonData json)
 			{
 				if (success && JsonUtil.ContainKey(json, "l"))
@@ -47,7 +48,7 @@ public class ApplicantManager
 						FriendData friendData = new FriendData(jsonData[i]);
 						if (!cache.ContainsKey(friendData.id))
 						{
-							gotNew = true;
+							gotNew |= !seen.ContainsKey(friendData.id);
 							cache.Add(friendData.id, friendData);
 						}
 					}

@@ -17,8 +17,8 @@ public class ChestGuessPanel : PopUpPanel
     
     private void Awake()
     {
-        // The listener is added in Awake and removed in OnDestroy, so an award for any chest
-        // closes this panel.
+        // The listener is added in Awake and removed in OnDestroy; an award for this panel's chest
+        // closes it.
         PartyController.GetInstance().ChestAwarded.AddListener(OnChestAward);
     }
 
@@ -127,7 +127,10 @@ public class ChestGuessPanel : PopUpPanel
 
     private void OnChestAward(long chestId)
     {
-        Close();
+        if (chestId == chestData.chestId)
+        {
+            Close();
+        }
     }
 
     private void OnClickClose()

@@ -171,9 +171,11 @@ public class CreatePartyPanel : PopUpPanel
         }
         else if (cmd == CommandReceive.CreateRoomError)
         {
-            // Refunds the amount deducted in OnClickCreate and unlocks the panel so the player can
-            // try again.
+            // Refunds the amount deducted in OnClickCreate, takes it back off the spend achievement
+            // and unlocks the panel so the player can try again.
             Session.myUserData.diamond += costValue;
+            ConfigHelper.GetManager<AchieveManager>()
+                .AddAchieveValue(AchieveData.AchieveType.CostDiamond, -costValue);
             costValue = 0;
             GetComponent<CanvasGroup>().interactable = true;
             AlertPanel.Show(Language.GetStr("UI", "AA_CreateError"),1);

@@ -120,6 +120,9 @@ public class PartyBackground : PopUpPanel {
 	}
 
 	public void UpdateMouse(){
+		if (myPlayer == null) {
+			return;
+		}
 		if (Input.GetMouseButtonDown (0)) {
 			// Clicks on any raycast target, UI or otherwise, are ignored so they do not also move
 			// the player.
@@ -181,6 +184,9 @@ public class PartyBackground : PopUpPanel {
 
 	public void OnReceiveMessage(PartyMessageData messageData){
 		Player player = GetPlayer (messageData.playerId);
+		if (player == null) {
+			return;
+		}
 		// Emoji messages arrive with null content, and that is how they are told apart from chat
 		// text.
 		if (string.IsNullOrEmpty (messageData.content)) {

@@ -38,9 +38,8 @@ public class PartyItem : ItemRenderer
                     idTxt.gameObject.SetActive(true);
                     nameTxt.text = Language.GetStr("UI", "AA_DefaultName").Replace(Language.replaceLabel,
                         itemData.roomName);
-                    // maxTime is an int, so maxTime / 60 is integer division and already rounds
-                    // down. CeilToInt therefore rounds nothing up. For example, 150 shows 2.
-                    timeTxt.text = Mathf.CeilToInt(itemData.maxTime / 60) + Language.GetStr("UI", "AAa_Value");
+                    // maxTime is in minutes; the hours shown are rounded up, so 150 shows 3.
+                    timeTxt.text = Mathf.CeilToInt(itemData.maxTime / 60f) + Language.GetStr("UI", "AAa_Value");
                 }
 
                 if (itemData.isFull)
@@ -112,11 +111,8 @@ public class PartyItemData
         }
         else
         {
-            DateTime startTime = ParseDateTime(obj.GetLong("s"));
             DateTime endTime = ParseDateTime(obj.GetLong("e"));
-            // Computed as end minus start, so this is the room's total span, not the time
-            // remaining from now.
-            remainTime = (int) (endTime - startTime).TotalSeconds;
+            remainTime = (int) (endTime - DateTime.Now).TotalSeconds;
         }
     }
 

@@ -64,7 +64,6 @@ public class PartyListPanel : PopUpPanel
 		
 		partyItemDatas = new List<PartyItemData>();
 
-		// Unlike the button listeners, this subscription is not removed in OnWillClose.
 		MessageManager.GetInstance().MessageGot.AddListener(this.OnMessageGot);
 	}
 
@@ -77,6 +76,7 @@ public class PartyListPanel : PopUpPanel
 		selfToggle.onValueChanged.RemoveListener(OnClickSelfToggle);
 		createBtn.onClick.RemoveListener(OnClickCreate);
 		closeBtn.onClick.RemoveListener(OnClickClose);
+		MessageManager.GetInstance().MessageGot.RemoveListener(this.OnMessageGot);
 	}
 
 	public override void OnPanelShown()
@@ -202,8 +202,7 @@ public class PartyListPanel : PopUpPanel
 
 					if (itemData.roomId == roomId)
 					{
-						// The stored flag is the negation of the received bit.
-						itemData.isFull = !isFull;
+						itemData.isFull = isFull;
 						break;
 					}
 				}

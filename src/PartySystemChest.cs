@@ -211,8 +211,10 @@ public class PartySystemChest : PartyChest {
 
 	void Disable(){
 		// The current material is saved before the gray one replaces it, so Enable can restore it
-		// later.
-		defaultMaterial = icon.material;
+		// later; a chest already disabled keeps the material saved then.
+		if (!disabled) {
+			defaultMaterial = icon.material;
+		}
 		icon.material = ResourceManager.Get<Material> ("Effect","GraySpriteMaterial");
 		if (messageHUD != null) {
 			messageHUD.Close ();

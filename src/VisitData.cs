@@ -92,7 +92,7 @@ public class VisitManager:UnityEngine.MonoBehaviour
         var cost = ValsaNor.ConfigHelper.GetManager<VisitConfigManager>().GetVisitCost();
         Price price = new Price(Price.PriceType.Coin, cost);
 
-        // Coins are paid before loading; if the load fails the payment is not returned.
+        // Coins are paid before loading; if the load fails the payment is given back.
         if (!Session.myUserData.CheckAndPay(price, null))
         {
             return;
@@ -103,6 +103,7 @@ public class VisitManager:UnityEngine.MonoBehaviour
         {
             if (success == false)
             {
+                Session.myUserData.SpendCoin(-price.value);
                 return;
             }
 

@@ -92,10 +92,11 @@ public static class PartyServer
         }) { IsBackground = true, Name = "party server" }.Start();
     }
 
-    /// <summary>Test hook: every player's room runs out of time now.</summary>
-    public static void EndRooms()
+    /// <summary>Test hook: every player's room runs out of time now, or in that many seconds, as if it had started
+    /// that much earlier.</summary>
+    public static void EndRooms(int inSeconds = 0)
     {
-        lock (gate) foreach (var r in rooms.Values) if (!r.IsSystem) r.end = NowMs() - 1;
+        lock (gate) foreach (var r in rooms.Values) if (!r.IsSystem) { long end = NowMs() - 1 + inSeconds * 1000L; r.start -= r.end - end; r.end = end; }
     }
 
     /// <summary>Stops listening, closes every connection and forgets all rooms and chests.</summary>
@@ -237,8 +238,8 @@ public static class PartyServer
     static void RoomFullStatus(Client client, int[] ids)
     {
         ids = ids ?? new int[0];
-        // true = joinable (the client stores isFull = !bit)
-        var bits = ids.Select(id => rooms.TryGetValue(id, out var r) && !r.Expired && r.members.Count < r.maxPlayer).ToArray();
+        // true = full (gone, ended or at its player limit)
+        var bits = ids.Select(id => !(rooms.TryGetValue(id, out var r) && !r.Expired && r.members.Count < r.maxPlayer)).ToArray();
         Reply(client, 14, new JsonObject { ["da"] = new JsonArray("B", new JsonArray(bits.Select(b => (JsonNode)b).ToArray())), ["d"] = IA(ids) });
     }
 

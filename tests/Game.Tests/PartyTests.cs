@@ -134,6 +134,15 @@ namespace Game.Tests
             o.PutLong("ui", g.UserId); o.PutUtfString("p", "2.00 -3.00 -0.50");
         });
 
+        /// <summary>The guest asks for a one-hour room owned by the game's player; returns the room id.</summary>
+        static int GuestRoom(GameSession game, Guest g, string name, int maxPeople)
+        {
+            Assert.True(g.Until(game, () => g.Id > 0, 30));
+            g.Send(2, o => { o.PutUtfString("rn", name); o.PutLong("ui", Session.myUserId); o.PutInt("d", 1); o.PutInt("m", maxPeople); o.PutInt("cv", 0); });
+            Assert.True(g.Until(game, () => g.Last(3) != null, 30));
+            return g.Last(3).GetInt("i");
+        }
+
         [Fact]
         public void ListShowsTheRoomsAndJoiningShowsEveryoneInTheRoom()
         {
@@ -407,10 +416,7 @@ namespace Game.Tests
         {
             var game = Boot();
             var bob = new Guest(NewUser("Bob"));
-            Assert.True(bob.Until(game, () => bob.Id > 0, 30));
-            bob.Send(2, o => { o.PutUtfString("rn", "Mine"); o.PutLong("ui", Session.myUserId); o.PutInt("d", 1); o.PutInt("m", 1); o.PutInt("cv", 0); });
-            Assert.True(bob.Until(game, () => bob.Last(3) != null, 30));
-            int room = bob.Last(3).GetInt("i");
+            int room = GuestRoom(game, bob, "Mine", 1);
             game.Run("click partyBtn");
             Assert.True(game.UntilText("Garden Plaza", 60), game.Tree());
             Assert.DoesNotContain("Loading...", game.Tree());
@@ -429,6 +435,36 @@ namespace Game.Tests
             game.Run("click selfToggle");
             Assert.True(game.Until(() => !game.Tree().Contains("Garden Plaza"), 30), game.Tree());
             Assert.Contains("idTxt \"" + room + "\"", game.Tree());
+        }
+
+        [Fact]
+        public void AnOpenRoomAboutToEndIsListedAsOpenAndEnding()
+        {
+            var game = Boot();
+            int room = GuestRoom(game, new Guest(NewUser("Bob")), "Late", 5);
+            PartyServer.EndRooms(30);
+            game.Run("click partyBtn");
+            Assert.True(game.UntilText("Garden Plaza", 60), game.Tree());
+            string row = game.Tree().Split("PartyItem").First(r => r.Contains("idTxt \"" + room + "\""));
+            Assert.Contains("statusTxt \"Ending\"", row);
+            Assert.Contains("peopleTxt \"Open\"", row);
+        }
+
+        [Fact]
+        public void ChatAndEmojiFromAMemberNotYetShownLeaveThePartyRunning()
+        {
+            var game = InParty();
+            var bob = new Guest(NewUser("Bob"));
+            Assert.True(bob.Until(game, () => bob.Id > 0, 30));
+            bob.Send(1, o => o.PutInt("di", 1));
+            Assert.True(bob.Until(game, () => bob.Last(1) != null, 30));
+            bob.Info(1, 0, d => d.PutUtfString("1", "hi"));
+            Assert.True(bob.Until(game, () => game.Tree().Contains(":hi\""), 30), game.Tree());
+            bob.Info(1, 3, d => d.PutInt("7", (int)DBAvatar.Emoji.Cry));
+            Assert.True(bob.Until(game, () => game.Tree().Contains("smallMessageContentIcon [sprite Cry]"), 30), game.Tree());
+            game.Run("type messageContainer/inputField hello");
+            game.Run("click sendBtn");
+            Assert.True(game.UntilText("Me:hello", 30), game.Tree());
         }
 
         [Fact]

@@ -303,7 +303,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void VisitsNeedAQueuedGardenOrTheCoinsAndAFailedLoadKeepsThePayment()
+        public void VisitsNeedAQueuedGardenOrTheCoinsAndAFailedLoadGivesThePaymentBack()
         {
             GameSession.StartServer();
             GameSession.RestartServer();
@@ -319,8 +319,9 @@ namespace Game.Tests
             double before = Coin;
             game.Host.Run("click FriendItem/visitBtn");
             Assert.Equal(before - 100, Coin);
-            game.Wait(2);
+            Assert.True(game.Until(() => Coin == before, 20), Coin.ToString());
             Assert.Equal("Garden", game.State);
+            Session.myUserData.SpendCoin(100);
             game.Run("click friendBtn");
             Assert.True(game.UntilText("FriendItem"), game.Tree());
             before = Coin;

@@ -94,7 +94,7 @@ public class AchieveItemData
         for (int i = 0; i < dataList.Count; i++)
         {
             var achieve = dataList[i];
-            if (gotList.Contains(achieve.id) && achieve.delete)
+            if (gotList.Contains(achieve.id) && achieve.delete && i < dataList.Count - 1)
             {
                 continue;
             }

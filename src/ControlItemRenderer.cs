@@ -85,6 +85,7 @@ public class ControlItemRenderer : ItemRenderer {
                         break;
                     case ControlSaveData.Status.Buy:
                         cashLayout.SetActive(true);
+                        leftIcon.material = null;
                         // Skills with no upgrade price show a running duration first, then a
                         // cooldown. Either one disables the button and skips the price display.
                         if (controlData is SkillData && controlData.GetUpgradePrice().priceType == Price.PriceType.None) {

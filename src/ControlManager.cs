@@ -508,7 +508,8 @@ public class ControlManager
                 break;
             }
 
-            DateTime next = skillNearestStart < skillNearestEnd ? skillNearestStart : skillNearestEnd;
+            // A boundary equal to preTime means none of that kind remains, so the other one is next.
+            DateTime next = skillNearestStart > preTime && (skillNearestStart < skillNearestEnd || skillNearestEnd == preTime) ? skillNearestStart : skillNearestEnd;
 
             if (next >= currentTime)
             {

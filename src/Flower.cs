@@ -138,8 +138,8 @@ public class Flower : MonoBehaviour
         SoundManager.PlayEffect("CurrentClip", 1f);
         double gold = flowerGold.gold;
 
-        // The reward is credited when the gold is clicked, and flowerGold is cleared so a second
-        // click cannot pay again.
+        // The reward is credited when the gold is clicked, and its handler and flowerGold are
+        // cleared so a second click cannot pay again.
         IconFadeOutHUD fadeOut = IconFadeOutHUD.CreateGold(gold);
         fadeOut.transform.position = flowerGold.award.transform.position;
 
@@ -147,6 +147,7 @@ public class Flower : MonoBehaviour
         award.transform.position = flowerGold.award.transform.position;
         FlowerGoldAnim.Create(award);
 
+        flowerGold.onClick = null;
         flowerGold = null;
         Session.myUserData.AddCoin(gold);
         ConfigHelper.GetManager<AchieveManager>().AddAchieveValue(AchieveData.AchieveType.FlowerCoin, 1);

@@ -187,7 +187,7 @@ public class FlowerDetailPanel : PopUpPanel
         if (flowerData.GetOwnCount() == 1)
         {
             ResourceManager.Instantiate("Prefab/UI/Flower", "UIFlash", uiFlashAnchor);
-            flowerIcon.material = new Material(flowerIcon.material);
+            flowerIcon.material = new Material(ResourceManager.Get<Material>("Effect", "GrayImageMaterial"));
             unlockAnim = true;
             unlockTimer = 0;
             unlockDuration = 0.25f;

@@ -60,6 +60,7 @@ public class GardenStar : PopUpPanel
             if (this.flyTimer >= this.flyDuration)
             {
                 this.flying = false;
+                this.saving = true;
                 // Animator layer 1 is restarted from time 0.
                 this.GetComponent<Animator>().Play("Save",1,0);
             }

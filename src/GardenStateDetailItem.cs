@@ -13,10 +13,11 @@ public class GardenStateDetailItem : ItemRenderer {
             base.data = value;
             ControlData controlData = value as ControlData;
             if (controlData != null) {
-                // The sprite may arrive after this renderer has been given other data, so the last
-                // callback to finish sets the image.
+                // The sprite may arrive after this renderer has been given other data, so only the
+                // sprite of the data it still shows is set.
                 SpriteCache.GetSprite("Sprite/Icon/" + controlData.GetIcon(), controlData.GetIcon(), (Sprite sprite) => {
-                    GetComponent<Image>().sprite = sprite;
+                    if (base.data == controlData)
+                        GetComponent<Image>().sprite = sprite;
                 });
             }
         }

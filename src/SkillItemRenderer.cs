@@ -77,9 +77,13 @@ public class SkillItemRenderer : ItemRenderer {
                 maskImg.gameObject.SetActive(true);
                 icon.sprite = maskImg.sprite;
             } else {
-                // The mask hides only once the fill reads empty.
-                if(cdImag.fillAmount <= 0) {
+                // Once the cooldown is over the mask hides, the fill empties and the icon comes back.
+                if(maskImg.gameObject.activeSelf) {
                     maskImg.gameObject.SetActive(false);
+                    cdImag.fillAmount = 0;
+                    SpriteCache.GetSprite("Sprite/Icon/" + skillData.icon, skillData.icon, (sprite) => {
+                        icon.sprite = sprite;
+                    });
                 }
             }
         }

@@ -131,8 +131,7 @@ public class SkillManager : ConfigManager
     }
 
     /// <summary>
-    /// Starts at startTime and only accepts times strictly after it and before the current best, so
-    /// it always returns startTime.
+    /// The earliest last use strictly after startTime, or startTime itself when there is none.
     /// </summary>
     public System.DateTime GetNearestSkillStart(System.DateTime startTime)
     {
@@ -141,7 +140,7 @@ public class SkillManager : ConfigManager
         {
             var data = continuousSkillList[i];
             var skillLastUseTime = data.GetLastUseTime();
-            if (skillLastUseTime > startTime && skillLastUseTime < nearestTime)
+            if (skillLastUseTime > startTime && (nearestTime == startTime || skillLastUseTime < nearestTime))
                 nearestTime = skillLastUseTime;
         }
         return nearestTime;
@@ -154,7 +153,7 @@ public class SkillManager : ConfigManager
         {
             var data = continuousSkillList[i];
             System.DateTime skillLastEndTime = data.GetLastSkillEndTime();
-            if (skillLastEndTime > startTime && skillLastEndTime < nearestTime)
+            if (skillLastEndTime > startTime && (nearestTime == startTime || skillLastEndTime < nearestTime))
                 nearestTime = skillLastEndTime;
         }
         return nearestTime;

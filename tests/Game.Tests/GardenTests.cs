@@ -85,6 +85,7 @@ namespace Game.Tests
             game.Run("click FlowerDetailPanel/buyBtn");
             Assert.Equal(1, Flowers.GetOwnCount("3"));
             Assert.Equal(900, Coin);
+            Assert.Equal("GrayImageMaterial", FlowerDetailPanel.instance.flowerIcon.material.name); // the unlock fades a copy of the grey look
             Has(game.Run("tree MainCanvas/middle/FlowerDetailPanel"), "numberTxt \"x1\"");
             game.Run("click FlowerDetailPanel/closeBtn");
             Open(game, "FlowerDetailPanel", "FlowerManagePanel/listView/container/FlowerItem#6"); // 5 diamonds
@@ -217,6 +218,27 @@ namespace Game.Tests
             Has(game.Run("tree MainCanvas/middle/ChestAwardPanel"), "awardTxt \"x5\"");
             game.Run("click GardenView/skillView/SkillItem#2"); // still cooling down: nothing
             Assert.Equal(coin + 3000, Coin);
+        }
+
+        [Fact]
+        public void J09_WhenTheCooldownEndsTheMaskHidesAndTheIconReturns()
+        {
+            // Skill1 (60 s effect, 120 s cooldown) used 160 s ago: its cooldown ends 20 s from now.
+            DateTime end = DateTime.Now.AddSeconds(20);
+            var game = GameSession.BootPlayed(gardenLevel: 10, setup: s => s.SaveSkillList(new List<ControlSaveData>
+            {
+                new ControlSaveData("Ability1", ControlSaveData.SkillType.Ability) { status = ControlSaveData.Status.Upgrade, level = 10 },
+                new ControlSaveData("Skill1", ControlSaveData.SkillType.BigSkill) { status = ControlSaveData.Status.Buy, level = 1, useTime = end.AddSeconds(-180) },
+            }));
+            Open(game, "ControlPanel", "MainPanel/leftTopContainer/statusLayout/manageBtn");
+            const string item = "tree MainCanvas/middle/ControlPanel/viewStack/GardenView/skillView/SkillItem";
+            game.Wait(1);
+            Has(game.Run(item), "maskImg");
+            Assert.True(game.Until(() => DateTime.Now > end.AddSeconds(1), 200));
+            game.Wait(1);
+            string tree = game.Run(item);
+            Assert.DoesNotContain("maskImg", tree);
+            Has(tree, "icon [sprite SkillPerson]");
         }
 
         [Fact]

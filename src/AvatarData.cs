@@ -152,8 +152,7 @@ public class AvatarData
     }
 
     /// <summary>
-    /// Adds one entry per part, and an entry is null when its armature is not in the config, so
-    /// callers must check for null.
+    /// Adds one entry per part; a part whose armature is empty or not in the config is left out.
     /// </summary>
     public List<DressData> GetDressDatas()
     {
@@ -162,13 +161,16 @@ public class AvatarData
         foreach (var dress in dresses)
         {
             var data = ValsaNor.ConfigHelper.GetManager<DressManager>().GetDataByArmature(dress);
-            datas.Add(data);
+            if (data != null)
+            {
+                datas.Add(data);
+            }
         }
         return datas;
     }
 
     /// <summary>
-    /// Throws if any part's armature is unknown, because data.id is read without a null check.
+    /// A part whose armature is empty or unknown has nothing to buy and is skipped.
     /// </summary>
     public List<DressData> GetUnpossessedDressDatas()
     {
@@ -178,7 +180,7 @@ public class AvatarData
         foreach (var dress in dresses)
         {
             var data = ValsaNor.ConfigHelper.GetManager<DressManager>().GetDataByArmature(dress);
-            if (!possessed.Contains(data.id))
+            if (data != null && !possessed.Contains(data.id))
             {
                 datas.Add(data);
             }

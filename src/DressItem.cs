@@ -44,9 +44,12 @@ public class DressItem : ItemRenderer {
                 } else {
                     buyTxt.transform.SetAsLastSibling();
                     buyImg.transform.SetAsFirstSibling();
-                    // Free items skip the price display and keep whatever text and icon they had.
+                    // Free items show no price; the text and icon of a previous item are cleared.
                     if(dressData.price.priceType != Price.PriceType.Free) {
                         PriceUtil.Display(dressData.price, buyTxt, buyImg);
+                    } else {
+                        buyTxt.text = string.Empty;
+                        buyImg.sprite = null;
                     }
                     buyBtn.interactable = true;
                     buyBtn.interactable = true;

@@ -116,7 +116,8 @@ public class DressRoomPanel : PopUpPanel
         returnBtn.onClick.RemoveListener(OnClickReturn);
         openSidePanelBtn.onClick.RemoveListener(OnClickOpenSidePanel);
         closeSidePanelBtn.onClick.RemoveListener(OnClickCloseSidePanel);
-        hairBtn.onClick.RemoveListener(OnClickHairBtn);
+        // The hair tab's listener is an anonymous delegate, which cannot be removed by reference.
+        hairBtn.onClick.RemoveAllListeners();
         topBtn.onClick.RemoveListener(OnClickTopBtn);
         skirtBtn.onClick.RemoveListener(OnClickSkirtBtn);
         shoeBtn.onClick.RemoveListener(OnClickShoeBtn);
@@ -219,7 +220,7 @@ public class DressRoomPanel : PopUpPanel
         if (dressDatas.Count == 0)
         {
             SaveAvatarData();
-            SoundManager.PlayEffect("ErrorClip");
+            SoundManager.PlayEffect("BtnClip");
         }
         else
         {

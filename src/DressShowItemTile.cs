@@ -33,6 +33,7 @@ public class DressShowItemTile : MonoBehaviour {
 		if (avatar != null)
 		{
 			avatar.Remove();
+			avatar = null;
 		}
 		
 		if (data == null)
@@ -63,6 +64,9 @@ public class DressShowItemTile : MonoBehaviour {
 	/// </summary>
 	public void OnClick()
 	{
+		// A cleared tile (a short last row) has no outfit to open.
+		if (data == null)
+			return;
 		DressShowDetailData dressShowDetailData = new DressShowDetailData();
 		dressShowDetailData.dressShowId = data.id;
 		dressShowDetailData.title = data.title;
@@ -101,6 +105,8 @@ public class DressShowItemTile : MonoBehaviour {
 	/// </summary>
 	public void OnPraiseClick()
 	{
+		if (data == null)
+			return;
 		int showId=data.id;
 		Color32 color32_light = new Color32(0xF5, 0x7B, 0xA4, 0xff);
 		Color32 color32_shadow = new Color32(0xFF, 0xFF, 0xFF, 0xff);

@@ -92,7 +92,7 @@ public class DressShowPanel : PopUpPanel
         // content; e.g. 1280 + 900 = 2180 against a 2300-wide container leaves 120, so a page is
         // requested.
         var x = width + Mathf.Abs(container.anchoredPosition.x);
-        if (x - container.rect.width < 160)
+        if (container.rect.width - x >= 160)
         {
             return;
         }
@@ -125,9 +125,13 @@ public class DressShowPanel : PopUpPanel
     private void OnRequestCallback(int hashcode)
     {
         isRequest = false;
-        // Uses the sort from the event rather than the current tab, so the list shown is the one
-        // that was sent.
+        // An answer for another sort than the current tab's (a tab left while its page was
+        // pending) is not shown.
         var sort = (DressShowData.Sort)hashcode;
+        if (sort != GetSort())
+        {
+            return;
+        }
         dressShowDict = DressShowManager.GetInstance().GetShowList(sort);
         listView.Reload();
     }

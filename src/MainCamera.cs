@@ -96,6 +96,7 @@ public class MainCamera : MonoBehaviour
             texShot.Apply();
 
             byte[] bytes = texShot.EncodeToPNG();
+            Destroy(texShot);
             string fileName = Application.persistentDataPath + "/dressshot.png";
             System.IO.File.WriteAllBytes(fileName, bytes);
 

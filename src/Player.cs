@@ -141,7 +141,7 @@ public class Player: MonoBehaviour,IPointerClickHandler {
 
 	public static int[] PackClothes(AvatarData avatarData) {
 		DressManager dm = ConfigHelper.GetManager<DressManager>();
-		AvatarData data = dm.currentAvatar;
+		AvatarData data = avatarData;
 		int[] dressIds = new int[]{
 			StringUtil.ToInt(dm.GetDataByArmature(data.head).id),
 			StringUtil.ToInt(dm.GetDataByArmature(data.skirt).id),

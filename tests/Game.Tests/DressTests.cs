@@ -207,6 +207,43 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void DressShowListLoadsThePageAtItsEndAndKeepsTheChosenTabsListWhenAnotherTabAnswersLate()
+        {
+            GameSession.RestartServer();
+            long other = OtherPlayer("Ivy"), judge = OtherPlayer("Judge");
+            int top = Post(other, "Look1"), cute = Post(other, "Look2");
+            for (int i = 3; i <= 11; i++) Post(other, "Look" + i);
+            GameSession.Call("/show/score", "u", judge, "s", top, "s1", 1, "s2", 5, "s3", 5, "s4", 5, "s5", 5);
+            GameSession.Call("/show/score", "u", judge, "s", cute, "s1", 5, "s2", 1, "s3", 1, "s4", 1, "s5", 1);
+            GameSession.Call("/show/like", "u", judge, "s", top);
+            var game = Played();
+            game.Run("click dressShowBtn");
+            var shows = DressShowManager.GetInstance();
+            Assert.True(game.Until(() => shows.GetShowList(DressShowData.Sort.Total).Count == 10));
+            game.Run("swipe left"); // the list's end reaches the screen's edge
+            Assert.True(game.Until(() => shows.GetShowList(DressShowData.Sort.Total).Count == 11));
+            game.Host.Run("click Tab1");
+            game.Host.Run("click Tab0"); // back before the cute page answers
+            Assert.True(game.Until(() => shows.GetShowList(DressShowData.Sort.Cute).Count == 10));
+            game.Wait(1);
+            Assert.Contains("praiseTxt \"1\"", Tree(game, "DressShowItemRenderer/tile0")); // Look1 leads the total, not the cute list
+        }
+
+        [Fact]
+        public void AShowWithAPieceUnknownHereOpensWithTheCostOfTheRestAndAnEmptyTileDoesNothing()
+        {
+            GameSession.RestartServer();
+            Post(OtherPlayer("Ivy"), "Next season", hair: 25, coat: 999);
+            var game = Played();
+            game.Run("click dressShowBtn");
+            Assert.True(game.Until(() => game.Tree().Contains("tile1 <DressShowItemTile>")), game.Tree());
+            Assert.DoesNotContain("error", game.Run("click DressShowItemRenderer/tile1"));
+            string click = game.Run("click DressShowItemRenderer/tile0");
+            Assert.True(game.UntilText("$RateBtn"), click);
+            Assert.Contains("$GoldCostTxt \"200\"", Tree(game, "DressShowDetailPanel"));
+        }
+
+        [Fact]
         public void RatingLikingAndCommentingAShowOfAnotherPlayerReachTheServerAndTheOwnCommentHasNoButtons()
         {
             GameSession.RestartServer();

@@ -73,7 +73,7 @@ namespace Game.Tests
                 Assert.True(Until(game, () => Last(1) != null, 30));
                 Info(roomId, 2, d =>
                 {
-                    d.PutIntArray("3", Player.PackClothes(null));
+                    d.PutIntArray("3", Player.PackClothes(ValsaNor.ConfigHelper.GetManager<DressManager>().currentAvatar));
                     d.PutUtfString("4", "0.00 0.00 0.00");
                     d.PutInt("5", 0);
                     d.PutUtfString("6", nick);

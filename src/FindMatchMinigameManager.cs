@@ -167,7 +167,7 @@ public class FindMatchMinigameManager : MinigameManager
         {
             return;
         }
-        if (hasPenalty)
+        if (hasPenalty || operators.Count == 0)
         {
             return;
         }
@@ -188,7 +188,7 @@ public class FindMatchMinigameManager : MinigameManager
         {
             return;
         }
-        if (hasPenalty)
+        if (hasPenalty || operators.Count == 0)
         {
             return;
         }
@@ -207,7 +207,7 @@ public class FindMatchMinigameManager : MinigameManager
         {
             return;
         }
-        if (hasPenalty)
+        if (hasPenalty || operators.Count == 0)
         {
             return;
         }

@@ -113,11 +113,11 @@ public class FindMissingMinigameManager : MinigameManager
 
         wrongFlowers = new List<Flower>();
         var needAd = false;
-        // The first three slots each show a distinct id, with the award flower first when one is
-        // pending.
+        // The first three shuffled slots each show a distinct id, with the award flower first when
+        // one is pending.
         for (var i = 0; i < 3; i++)
         {
-            var slot = minigameBackground.slots[i];
+            var slot = minigameBackground.slots[posList[i]];
             var flowerId = plantFlowerIds[i];
             slot.PlantFlower(flowerId);
             slot.flower.PlayFadeIn();
@@ -140,7 +140,7 @@ public class FindMissingMinigameManager : MinigameManager
         }
         for (var i = 3; i < posList.Count; i++)
         {
-            var slot = minigameBackground.slots[i];
+            var slot = minigameBackground.slots[posList[i]];
             var flowerId = copyOfPlantFlowers.GetRandom();
             slot.PlantFlower(flowerId);
             slot.flower.PlayFadeIn();

@@ -193,6 +193,7 @@ public class RememberOrderMinigameManager : MinigameManager
       //所有花朵已出现
       if (disappearIndices.Count == 0)
       {
+        isRoundReady = false;
         // Each finished round shortens the interval: 1.5s, then 1.35s, then 1.215s.
         disappearLength *= disappearDump; //加速
         // The next round starts only after the last correct flower finishes fading in.

@@ -52,6 +52,7 @@ public class RememberOrderMinigamePanel : MinigamePanel
         listView.getItemCountDelegate = GetItemCount;
         listView.itemRendererForPositionDelegate = ItemRendererForPosition;
         listView.itemSelectedDelegate = ItemSelected;
+        minigameBoxes.Clear();
         listView.Reload();
     }
 
@@ -77,8 +78,7 @@ public class RememberOrderMinigamePanel : MinigamePanel
         var box = listView.CreateItemRenderer(string.Empty) as MinigameBox;
         box.transform.SetParent(minigameBoxAnchors[position]);
         box.data = flowerIds[position];
-        // Tiles are added on every render and this list is never cleared here, so a reload leaves
-        // the old tiles in it.
+        // Reload clears this list first, so it holds only the current tiles.
         minigameBoxes.Add(box);
         return box;
     }

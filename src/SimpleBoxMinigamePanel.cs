@@ -42,6 +42,7 @@ public class SimpleBoxMinigamePanel : MinigamePanel
         listView.itemRendererForPositionDelegate = ItemRendererForPosition;
         listView.itemSelectedDelegate = ItemSelected;
 
+        minigameBoxes.Clear();
         listView.Reload();
     }
 
@@ -78,8 +79,7 @@ public class SimpleBoxMinigamePanel : MinigamePanel
         itemRenderer.transform.localPosition = Vector3.zero;
         itemRenderer.transform.localEulerAngles = Vector3.zero;
         itemRenderer.data = flowerIds[position];
-        // minigameBoxes only grows here and is never cleared in this class, so boxes from earlier
-        // reloads stay in it.
+        // Reload clears minigameBoxes first, so it holds only this round's boxes.
         minigameBoxes.Add(itemRenderer);
         return itemRenderer;
     }

@@ -72,6 +72,17 @@ namespace Game.Tests
             Assert.Equal("Score: " + points, Score(game));
         }
 
+        /// <summary>Runs a command and returns the exceptions the game logged meanwhile.</summary>
+        static string Errors(GameSession game, string command)
+        {
+            string errors = "";
+            Action<UnityEngine.LogType, string> log = (type, message) => { if (type == UnityEngine.LogType.Exception) errors += message; };
+            UnityEngine.Headless.Engine.LogReceived += log;
+            game.Run(command);
+            UnityEngine.Headless.Engine.LogReceived -= log;
+            return errors;
+        }
+
         static void OwnFlowers(SaveData save, params string[] ids)
         {
             var flowers = new DictList<string, int>();
@@ -164,6 +175,9 @@ namespace Game.Tests
             game.Wait(1);
             game.Run("click " + buttons[tool]);
             Assert.Equal("Score: 15", Score(game));
+            Assert.Contains("nothing found", game.Host.Run("find outline").Output); // no request pending: a tool tap is ignored
+            Assert.Empty(Errors(game, "click " + buttons[tool]));
+            Assert.Equal("Score: 15", Score(game));
         }
 
         [Fact]
@@ -182,6 +196,8 @@ namespace Game.Tests
             Assert.Equal(6, Boxes(game, "RememberOrderMinigamePanel/boxes").Count);
             WrongThenRight(game, "boxes", Box(order[1]), Box(order[0]), 20);
             foreach (var slot in order.Skip(1)) game.Run("click boxes/" + Box(slot) + "/MinigameBox");
+            Assert.Equal("Score: 120", Score(game));
+            Assert.Empty(Errors(game, "click boxes/box0/MinigameBox")); // the last flower is still fading in
             Assert.Equal("Score: 120", Score(game));
         }
 

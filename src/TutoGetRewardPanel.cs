@@ -14,8 +14,8 @@ public class TutoGetRewardPanel : TutoPanel
     public override void OnPanelClosed()
     {
         base.OnPanelClosed();
-        // Saves 5. CheckFinished needs 6 or more, so it passes only after a later step.
-        SaveManager.mySaveData.SaveTutorial("TutorialIndexA", TUTO_INDEX);
+        // Saves 6, which is above 5, so closing this panel finishes the step.
+        SaveManager.mySaveData.SaveTutorial("TutorialIndexA", TUTO_INDEX + 1);
         button.onClick.RemoveAllListeners();
     }
 

@@ -117,14 +117,20 @@ public class TutoManager
         }
         else if(!TutoChooseUnlockPanel.CheckFinished())
         {
-            ShowChooseControlPanel();
-            ShowChooseUnlockPanel();
+            // The unlock prompts read the garden list, so they wait until the control panel is shown.
+            controlPanel = ControlPanel.Create();
+            controlPanel.Shown.AddListener(ShowChooseUnlockPanel);
         }
         else if(!TutoUnlockPanel.CheckFinished())
         {
-            ShowChooseControlPanel();
-            ShowChooseUnlockPanel();
-            ShowUnlockPanel();
+            controlPanel = ControlPanel.Create();
+            controlPanel.Shown.AddListener(() =>
+            {
+                ShowChooseUnlockPanel();
+                // The unlock prompt acts on the unlock alert, which the first list item opens.
+                (GardenView.instance.listView.GetItemRendererList()[0] as ControlItemRenderer).button.onClick.Invoke();
+                ShowUnlockPanel();
+            });
         }
         else if (!TutoChooseSecondUnlockPanel.CheckFinished())
         {
@@ -743,9 +749,12 @@ public class TutoManager
             panel.dialogTxt.text = text;
             panel.button.onClick.AddListener(() =>
             {
-                // This uses the show panel stored by ShowDressShowPanel, so that step must have
-                // run in this session.
-                dressShowPanel.Close();
+                // The show panel is stored by ShowDressShowPanel; after a resume that step did not
+                // run in this session, so there is no show panel to close.
+                if (dressShowPanel != null)
+                {
+                    dressShowPanel.Close();
+                }
                 MainPanel.instance.dressRoomBtn.onClick.Invoke();
                 panel.Close();
                 // The handler is removed before it is added, so opening the dress room several

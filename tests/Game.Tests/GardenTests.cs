@@ -379,6 +379,8 @@ namespace Game.Tests
             foreach (string tool in new[] { "fertilizer/manureButton", "watercan/potButton", "shovel/shovelButton" })
                 if (game.Run("tree MainCanvas/middle/TutoChoosePotPanel").Contains(tool.Split('/')[0])) game.Run("click TutoChoosePotPanel/" + tool);
             Step(game, "TutoGetRewardPanel");
+            Assert.True(game.UntilText("TutoChooseSlotPanel", 5));
+            game = GameSession.Boot(game.Account, game.DataDir); // a new session goes on from the step after the reward
             foreach (string panel in new[] { "TutoChooseSlotPanel", "TutoChooseFlowerPanel", "TutoPinkFlowerPanel", "TutoClosePanel",
                 "TutoChooseControlPanel", "TutoChooseUnlockPanel", "TutoUnlockPanel", "TutoChooseSecondUnlockPanel", "TutoUnlockPanel", "TutoCoinDiamondPanel" })
                 Step(game, panel);
@@ -387,6 +389,32 @@ namespace Game.Tests
             Assert.Equal("1", Flowers.GetPlantFlowers()[0]);
             Assert.Equal(1, ConfigHelper.GetManager<SkillManager>().GetData("1").GetLevel());
             Assert.Contains("nothing found", game.Run("find Tuto"));
+        }
+
+        [Fact]
+        public void J57_ANewSessionAtTheUnlockStepsBuildsTheControlPanelAndGoesOn()
+        {
+            foreach (int index in new[] { 11, 12 }) // the choose-unlock prompt, then the first unlock prompt, was closed
+            {
+                var game = GameSession.BootPlayed(gardenLevel: 0, setup: s => { s.SaveTutorial(SaveKey.TutorialIndexA, index); s.SaveSkillList(new List<ControlSaveData>()); });
+                if (index == 11) Step(game, "TutoChooseUnlockPanel");
+                foreach (string panel in new[] { "TutoUnlockPanel", "TutoChooseSecondUnlockPanel", "TutoUnlockPanel", "TutoCoinDiamondPanel" })
+                    Step(game, panel);
+                Assert.True(game.UntilText("Lv.1", 1));
+                Assert.Equal(15, SaveManager.mySaveData.LoadTutorial(SaveKey.TutorialIndexA));
+            }
+        }
+
+        [Fact]
+        public void J57_DressShowTutorialResumedAtTheShareStepOpensTheDressRoom()
+        {
+            var game = GameSession.BootPlayed(gardenLevel: 20, setup: s => s.SaveTutorial(SaveKey.FashionShowTutorialIndex, 3));
+            Open(game, "ControlPanel", "MainPanel/leftTopContainer/statusLayout/manageBtn");
+            Open(game, "UnlockAlertPanel", "GardenView/listView/ControlItem/button");
+            game.Run("click UnlockAlertPanel/unlockBtn");
+            Step(game, "TutoDressSharePanel");
+            Assert.True(game.UntilText("DressRoomPanel", 2), game.Tree());
+            Assert.True(game.UntilText("TutoDressRoomPanel", 2), game.Tree());
         }
 
         [Fact]

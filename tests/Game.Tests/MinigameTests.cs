@@ -244,6 +244,18 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void FindMissingTutorialStartsItsGameOnceTheFindDifferenceTutorialIsDone()
+        {
+            var game = GameSession.BootPlayed(gardenLevel: 31, setup: s => { OwnFlowers(s, "1", "2", "3", "4"); s.SaveTutorial(SaveKey.FindMissingMinigameTutorialIndex, 0); });
+            game.Run("click EnterMinigameButton/button");
+            Has(game.Host.Run("find gameDescriptionTxt").Output, "pick the one that went missing");
+            Begin(game);
+            Assert.True(game.UntilText("TutoRememberLostPanel", 8), game.Tree());
+            game.Run("click TutoRememberLostPanel/button");
+            Assert.Equal("Score: 60", Score(game));
+        }
+
+        [Fact]
         public void QuittingMidwayPausesTheGameAndLeavesWithoutRewards()
         {
             var game = GameSession.BootPlayed(gardenLevel: 10);

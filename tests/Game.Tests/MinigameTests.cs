@@ -72,6 +72,17 @@ namespace Game.Tests
             Assert.Equal("Score: " + points, Score(game));
         }
 
+        /// <summary>Runs a command and returns the exceptions the game logged meanwhile.</summary>
+        static string Errors(GameSession game, string command)
+        {
+            string errors = "";
+            Action<UnityEngine.LogType, string> log = (type, message) => { if (type == UnityEngine.LogType.Exception) errors += message; };
+            UnityEngine.Headless.Engine.LogReceived += log;
+            game.Run(command);
+            UnityEngine.Headless.Engine.LogReceived -= log;
+            return errors;
+        }
+
         static void OwnFlowers(SaveData save, params string[] ids)
         {
             var flowers = new DictList<string, int>();
@@ -164,6 +175,9 @@ namespace Game.Tests
             game.Wait(1);
             game.Run("click " + buttons[tool]);
             Assert.Equal("Score: 15", Score(game));
+            Assert.Contains("nothing found", game.Host.Run("find outline").Output); // no request pending: a tool tap is ignored
+            Assert.Empty(Errors(game, "click " + buttons[tool]));
+            Assert.Equal("Score: 15", Score(game));
         }
 
         [Fact]
@@ -182,6 +196,8 @@ namespace Game.Tests
             Assert.Equal(6, Boxes(game, "RememberOrderMinigamePanel/boxes").Count);
             WrongThenRight(game, "boxes", Box(order[1]), Box(order[0]), 20);
             foreach (var slot in order.Skip(1)) game.Run("click boxes/" + Box(slot) + "/MinigameBox");
+            Assert.Equal("Score: 120", Score(game));
+            Assert.Empty(Errors(game, "click boxes/box0/MinigameBox")); // the last flower is still fading in
             Assert.Equal("Score: 120", Score(game));
         }
 
@@ -225,6 +241,18 @@ namespace Game.Tests
             var shown = Regex.Matches(Tree(game, "ChooseMinigamePanel/textContainer"), "text \"([^\"]+)\"").Select(m => m.Groups[1].Value).Distinct();
             Assert.Empty(shown.Except(new[] { "Flower Care", "Remember the Order" }));
             Assert.Equal(new[] { MinigameType.FindMatch, MinigameType.RememberOrder }, ChooseMinigamePanel.availableMinigameTypes);
+        }
+
+        [Fact]
+        public void FindMissingTutorialStartsItsGameOnceTheFindDifferenceTutorialIsDone()
+        {
+            var game = GameSession.BootPlayed(gardenLevel: 31, setup: s => { OwnFlowers(s, "1", "2", "3", "4"); s.SaveTutorial(SaveKey.FindMissingMinigameTutorialIndex, 0); });
+            game.Run("click EnterMinigameButton/button");
+            Has(game.Host.Run("find gameDescriptionTxt").Output, "pick the one that went missing");
+            Begin(game);
+            Assert.True(game.UntilText("TutoRememberLostPanel", 8), game.Tree());
+            game.Run("click TutoRememberLostPanel/button");
+            Assert.Equal("Score: 60", Score(game));
         }
 
         [Fact]

@@ -75,9 +75,9 @@ public class BackupPanel : PopUpPanel
 		}
 
 		void BackupEvt(bool value) {
-			// The same message is shown whatever the result flag, and the panel closes when the
-			// alert is dismissed.
-			AlertPanel.Show (Language.GetStr ("UI", "Lb_Send0"), (uint)1, (AlertCloseEvent evt) => {
+			// A failed send shows the network error, and the panel closes when the alert is
+			// dismissed.
+			AlertPanel.Show (Language.GetStr ("UI", value ? "Lb_Send0" : "AG_ConnectError"), (uint)1, (AlertCloseEvent evt) => {
 				Close ();
 			});
 		}

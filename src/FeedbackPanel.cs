@@ -67,9 +67,8 @@ public class FeedbackPanel : PopUpPanel
 
 		private void SendFeedbackResult (bool success)
 		{
-			// The result flag is ignored; the same message appears and closing the alert closes
-			// the panel.
-			AlertPanel.Show (Language.GetStr ("UI", "Lb_Send0"), (uint)1, (AlertCloseEvent evt) => {
+			// A failed send shows the network error; closing the alert closes the panel.
+			AlertPanel.Show (Language.GetStr ("UI", success ? "Lb_Send0" : "AG_ConnectError"), (uint)1, (AlertCloseEvent evt) => {
 				Close();
 			});
 		}

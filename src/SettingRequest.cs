@@ -13,8 +13,9 @@ public class SettingRequest : HttpRequest
 
     static string SmtpHost => System.Environment.GetEnvironmentVariable("GAME_SMTP_HOST") ?? "127.0.0.1";
     static int SmtpPort => int.TryParse(System.Environment.GetEnvironmentVariable("GAME_SMTP_PORT"), out int port) ? port : 8025;
+    static bool SmtpSsl => System.Environment.GetEnvironmentVariable("GAME_SMTP_SSL") != "false";
     static string ReporterMailAccount = "reporter@mail.example";
-    static string ReporterMailPassword = "REPORTER_MAIL_PASSWORD";
+    static string ReporterMailPassword = System.Environment.GetEnvironmentVariable("GAME_SMTP_PASSWORD");
     public SettingRequest()
     {
         
@@ -37,16 +38,18 @@ public class SettingRequest : HttpRequest
         // grouped.
         mail.Subject = SaveManager.mySaveData.LoadID() + " MyLovelyGargen Issue";
         SmtpClient smtp = new SmtpClient(SmtpHost, SmtpPort);
+        smtp.EnableSsl = SmtpSsl;
         smtp.Credentials = new System.Net.NetworkCredential(ReporterMailAccount, ReporterMailPassword) as System.Net.ICredentialsByHost;
-        // SendAsync returns before the mail is delivered, and no SendCompleted handler is
-        // attached, so send errors are not reported here.
-        smtp.SendAsync(mail, "Async");
-
-        // The callback always gets true, even if the send later fails.
-        if (callBack != null)
+        // SendAsync returns before the mail is delivered; the callback gets the result once the
+        // send has completed.
+        smtp.SendCompleted += (sender, e) =>
         {
-            callBack.Invoke(true);
-        }
+            if (callBack != null)
+            {
+                callBack.Invoke(e.Error == null && !e.Cancelled);
+            }
+        };
+        smtp.SendAsync(mail, "Async");
 
     }
 
@@ -114,14 +117,17 @@ public class SettingRequest : HttpRequest
         mail.Body = content;
         mail.Subject = "MyLovelyGargen backup";
         SmtpClient smtp = new SmtpClient(SmtpHost, SmtpPort);
+        smtp.EnableSsl = SmtpSsl;
         smtp.Credentials = new System.Net.NetworkCredential(ReporterMailAccount, ReporterMailPassword) as System.Net.ICredentialsByHost;
-        smtp.SendAsync(mail, "Async");
-
-        // As in Feedback, success is reported once the send is queued, not when it is delivered.
-        if (callBack != null)
+        // As in Feedback, the callback gets the result once the send has completed.
+        smtp.SendCompleted += (sender, e) =>
         {
-            callBack.Invoke(true);
-        }
+            if (callBack != null)
+            {
+                callBack.Invoke(e.Error == null && !e.Cancelled);
+            }
+        };
+        smtp.SendAsync(mail, "Async");
     }
 
 

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.Headless;
@@ -45,6 +46,8 @@ namespace PlayerHost
             int sp = line.IndexOf(' ');
             string cmd = sp < 0 ? line : line.Substring(0, sp);
             string rest = sp < 0 ? "" : line.Substring(sp + 1).Trim();
+            var outer = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(Engine.MainThreadContext);
             try
             {
                 switch (cmd)
@@ -75,6 +78,10 @@ namespace PlayerHost
             {
                 Debug.LogException(e);
                 return Out("error: " + e.GetType().Name + ": " + e.Message);
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(outer);
             }
         }
 

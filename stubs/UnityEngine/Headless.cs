@@ -5,6 +5,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using System.Threading;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
@@ -19,6 +20,7 @@ namespace UnityEngine.Headless
         static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
         static readonly List<(Object obj, float due)> s_Pending = new List<(Object, float)>();
         static readonly ConcurrentQueue<(string go, string method, object arg)> s_Messages = new ConcurrentQueue<(string, string, object)>();
+        static readonly ConcurrentQueue<(SendOrPostCallback d, object state)> s_Posted = new ConcurrentQueue<(SendOrPostCallback, object)>();
         internal static readonly List<Graphic> s_DirtyGraphics = new List<Graphic>();
         static float s_FixedAccumulator;
 
@@ -37,6 +39,7 @@ namespace UnityEngine.Headless
             Time.BeginFrame(deltaTime);
             HeadlessInput.BeginFrame();
             DeliverMessages();
+            DeliverPosted();
             Canvas.UpdateRootCanvases();
             RunStarts();
             s_FixedAccumulator += Time.deltaTime;
@@ -120,6 +123,7 @@ namespace UnityEngine.Headless
             s_Coroutines.Clear();
             s_Pending.Clear();
             while (s_Messages.TryDequeue(out _)) { }
+            while (s_Posted.TryDequeue(out _)) { }
             s_DirtyGraphics.Clear();
             s_FixedAccumulator = 0;
             ResetAssets();
@@ -257,6 +261,25 @@ namespace UnityEngine.Headless
                 GameObject target = FindSceneObject(m.go);
                 if (target == null) { Debug.LogWarning("SendMessage: object " + m.go + " not found!"); continue; }
                 target.SendMessage(m.method, m.arg, SendMessageOptions.DontRequireReceiver);
+            }
+        }
+
+        /// <summary>The main thread's SynchronizationContext, as Unity has one: work posted to it (an async operation's
+        /// completion event) runs at the start of the next Tick. The host makes it current while it runs a command.</summary>
+        public static readonly SynchronizationContext MainThreadContext = new FrameSynchronizationContext();
+
+        sealed class FrameSynchronizationContext : SynchronizationContext
+        {
+            public override void Post(SendOrPostCallback d, object state) => s_Posted.Enqueue((d, state));
+            public override SynchronizationContext CreateCopy() => this;
+        }
+
+        static void DeliverPosted()
+        {
+            int n = s_Posted.Count;
+            while (n-- > 0 && s_Posted.TryDequeue(out var p))
+            {
+                try { p.d(p.state); } catch (Exception e) { Debug.LogException(e); }
             }
         }
 

@@ -29,6 +29,7 @@ namespace Game.Tests
             Environment.SetEnvironmentVariable("GAME_SERVER", GameServerHost.BaseUrl);
             Environment.SetEnvironmentVariable("GAME_SMTP_HOST", "127.0.0.1");
             Environment.SetEnvironmentVariable("GAME_SMTP_PORT", GameServerHost.SmtpPort.ToString());
+            Environment.SetEnvironmentVariable("GAME_SMTP_SSL", "false");
             serverStarted = true;
         }
 

@@ -119,7 +119,7 @@ namespace Game.Tests
             game.Wait(0.5f);
             game.Run("type BackupPanel/Mailaddress " + to);
             game.Run("click BackupPanel/ConfirmBtn");
-            Assert.Contains("\"Sent. Thank you!\"", game.Tree());
+            Assert.True(game.UntilText("Sent. Thank you!", 20), game.Tree());
             MailSink.Message mail = null;
             Assert.True(game.Until(() => (mail = GameServerHost.Mail.Messages().FirstOrDefault(m => m.To.Contains(to))) != null, 60));
             Assert.Equal("MyLovelyGargen backup", mail.Subject);
@@ -135,7 +135,7 @@ namespace Game.Tests
             game.Run("type FeedbackPanel/Mailaddress me@example.com");
             game.Run("type FeedbackPanel/Content " + text);
             game.Run("click FeedbackPanel/ConfirmBtn");
-            Assert.Contains("\"Sent. Thank you!\"", game.Tree());
+            Assert.True(game.UntilText("Sent. Thank you!", 20), game.Tree());
             MailSink.Message mail = null;
             Assert.True(game.Until(() => (mail = GameServerHost.Mail.Messages().FirstOrDefault(m => m.Body.Contains(text))) != null, 60));
             Assert.Equal(SaveManager.mySaveData.LoadID() + " MyLovelyGargen Issue", mail.Subject);
@@ -346,6 +346,34 @@ namespace Game.Tests
             game.Run("click FeedbackPanel/ConfirmBtn");
             game.Run("click FeedbackPanel/ConfirmBtn");
             Assert.Contains("\"" + Language.GetStr("UI", "Lb_Send1") + "\"", Top(game));
+        }
+
+        [Fact]
+        public void MailThatCannotBeSentShowsTheNetworkError()
+        {
+            var game = Settings(GameSession.BootPlayed(), "BackupBtn");
+            var closed = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            closed.Start();
+            Environment.SetEnvironmentVariable("GAME_SMTP_PORT", ((System.Net.IPEndPoint)closed.LocalEndpoint).Port.ToString());
+            closed.Stop();
+            try
+            {
+                game.Wait(0.5f);
+                game.Run("type BackupPanel/Mailaddress me@example.com");
+                game.Run("click BackupPanel/ConfirmBtn");
+                Assert.True(game.UntilText(Language.GetStr("UI", "AG_ConnectError"), 20), game.Tree());
+                game.Run("click " + Alert + "/yesBtn");
+                game.Run("click SettingPanel/ReportBtn");
+                game.Run("type FeedbackPanel/Mailaddress me@example.com");
+                game.Run("type FeedbackPanel/Content " + Unique("lost "));
+                game.Run("click FeedbackPanel/ConfirmBtn");
+                Assert.True(game.UntilText(Language.GetStr("UI", "AG_ConnectError"), 20), game.Tree());
+                Assert.DoesNotContain("Sent. Thank you!", game.Tree());
+            }
+            finally
+            {
+                MailToSink();
+            }
         }
 
         [Fact]

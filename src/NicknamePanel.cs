@@ -108,9 +108,9 @@ public class NicknamePanel : PopUpPanel {
 			return;
 		}
 			
-		// With a zero price the name is applied locally and no server request is made.
+		// With a zero price nothing is charged, but the server still checks and stores the name.
 		if (price.value.Equals (0)) {
-			OnNickChanged (true, null);
+			UserRequest.Nick (inputField.text).ResultEvent.AddListener (OnNickChanged);
 			return;
 		}
 			

@@ -280,7 +280,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void FirstNicknameIsFreeAndSetWithoutTheServer()
+        public void FirstNicknameIsFreeAndStoredOnTheServer()
         {
             var game = GameSession.BootPlayed(setup: s => s.SaveNick(""));
             string nick = Unique("Free");
@@ -289,9 +289,9 @@ namespace Game.Tests
             Assert.Contains("priceTxt \"0\"", game.Tree());
             game.Run("type NicknamePanel/inputField " + nick);
             game.Run("click NicknamePanel/confirmBtn");
-            Assert.Equal(nick, Session.myUserData.nick);
+            Assert.True(game.Until(() => Session.myUserData.nick == nick, 20), game.Tree());
             Assert.Equal(coins, Session.myUserData.coin);
-            Assert.Contains("\"l\":[]", GameSession.Call("/buddy/like", "u", "0", "n", nick));
+            Assert.Contains("\"n\":\"" + nick + "\"", GameSession.Call("/buddy/like", "u", "0", "n", nick));
         }
 
         [Fact]

@@ -266,9 +266,8 @@ public class SaveData
 	public void SaveSignTime(DateTime dateTime)
 	{
 		XmlElement element = SaveElement(SaveKey.SignTime);
-		// Written in the current culture's format and parsed back with Convert.ToDateTime. A
-		// culture change between the write and the read can break parsing or swap day and month.
-		element.SetAttribute(ATTR_VALUE, dateTime.ToString());
+		// Written as "yyyy-MM-dd HH:mm:ss", which reads back the same in any culture.
+		element.SetAttribute(ATTR_VALUE, dateTime.ToDateTimeString());
 		Save();
 	}
 
@@ -277,10 +276,10 @@ public class SaveData
 		XmlElement element = SelectElement(SaveKey.SignTime);
 		if (element != null)
 		{
-			return Convert.ToDateTime(element.GetAttribute(ATTR_VALUE));
+			return element.GetAttribute(ATTR_VALUE).ToDateTime(DateTime.Now.AddYears(-1));
 		}
-        // A missing sign time reads as a year ago, so the first sign-in is always treated as
-        // overdue.
+        // A missing (or unreadable) sign time reads as a year ago, so the first sign-in is always
+        // treated as overdue.
         return DateTime.Now.AddYears(-1);
 	}
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using GameServer;
 using ValsaNor;
 using Xunit;
@@ -295,6 +296,29 @@ namespace Game.Tests
             Has(game.Run("tree MainCanvas/top/SignInPanel/container/SignInItem"), "tick");
             game.Run("click SignInPanel/getBtn");
             Assert.Equal(1005, Diamond);
+        }
+
+        [Fact]
+        public void J41_SignInTimeIsReadBackAfterTheDeviceCultureChanges()
+        {
+            var culture = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("en-GB");
+                var game = GameSession.BootPlayed(setup: s => s.SaveSignTime(DateTime.Now.AddDays(-1)));
+                Assert.True(game.UntilText("SignInPanel", 2));
+                game.Run("click SignInPanel/getBtn");
+                game.Run("click SignInPanel/confirmBtn");
+                CultureInfo.CurrentCulture = new CultureInfo("en-US");
+                game = GameSession.Boot(game.Account, game.DataDir);
+                game.Wait(2);
+                Assert.DoesNotContain("SignInPanel", game.Tree());
+                Assert.Equal(DateTime.Now.Date, SaveManager.mySaveData.LoadSignTime().Date);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]

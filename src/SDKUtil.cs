@@ -29,8 +29,8 @@ public class SDKUtil : MonoBehaviour
 
     static SDKUtil instance;
 
-    // Use this for initialization
-    void Start()
+    // Use this for initialization (in Awake, so a call in the frame GetInstance creates this finds jc set)
+    void Awake()
     {
 
         AndroidJNIHelper.debug = true;

@@ -11,8 +11,9 @@ public class StringFilter
     public static void Initialize()
     {
         TextAsset text = ResourceManager.Get<TextAsset>("XML", "SensitiveWord");
-        // The word list is split on CRLF only; a file with LF line ends gives one long entry.
-        sensitiveWords = text.text.Split(new string[] { "\r\n" }, System.StringSplitOptions.None);
+        // The word list is split on CRLF only; a file with LF line ends gives one long entry. Blank
+        // lines are dropped, as an empty entry would match every string.
+        sensitiveWords = text.text.Split(new string[] { "\r\n" }, System.StringSplitOptions.RemoveEmptyEntries);
     }
 
     public static string ReplaceSensitiveWord(string str)

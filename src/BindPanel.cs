@@ -103,9 +103,8 @@ public class BindPanel : PopUpPanel
             return;
         }
 
-        // Sends the number currently in the input box, which can differ from the one the code was
-        // requested for.
-        SMSManager.GetInstance().CommitCode(mobileInput.text, "86", codeInput.text);
+        // Sends the number the code was requested for, even if the input box was edited since.
+        SMSManager.GetInstance().CommitCode(this.phoneNo, "86", codeInput.text);
 
         // Closes right after committing without waiting for a result.
         this.Close();

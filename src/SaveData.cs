@@ -693,7 +693,7 @@ public class SaveData
 			child.SetAttribute("ItemStatus", controlSaveData.status.ToString());
 			child.SetAttribute("BarStatus", controlSaveData.barStatus.ToString());
 			child.SetAttribute("Level", controlSaveData.level.ToString());
-			child.SetAttribute("UseTime", controlSaveData.useTime.ToString());
+			child.SetAttribute("UseTime", controlSaveData.useTime.ToDateTimeString());
 
 			element.AppendChild(child);
 		}
@@ -717,7 +717,7 @@ public class SaveData
 	public void SaveQuitTime(DateTime dateTime)
 	{
 		XmlElement element = SaveElement(SaveKey.QUIT_TIME);
-		element.SetAttribute(ATTR_VALUE, dateTime.ToString());
+		element.SetAttribute(ATTR_VALUE, dateTime.ToDateTimeString());
 		Save();
 	}
 
@@ -740,7 +740,7 @@ public class SaveData
     public void SaveAdsPlayTime()
     {
         XmlElement element = SaveElement(SaveKey.ADPlayTime);
-        element.SetAttribute(ATTR_VALUE, DateTime.Now.ToString());
+        element.SetAttribute(ATTR_VALUE, DateTime.Now.ToDateTimeString());
         Save();
     }
 

@@ -45,6 +45,14 @@ namespace Game.Tests
             Assert.True(game.UntilText(panel, 2), game.Tree());
         }
 
+        /// <summary>Upgrades the garden one level from its unlock alert in the control panel.</summary>
+        static void UpgradeGarden(GameSession game)
+        {
+            Open(game, "ControlPanel", "MainPanel/leftTopContainer/statusLayout/manageBtn");
+            Open(game, "UnlockAlertPanel", "GardenView/listView/ControlItem/button");
+            game.Run("click UnlockAlertPanel/unlockBtn");
+        }
+
         [Fact]
         public void J01_PlantingPutsTheFlowerInTheFirstFreeSlotAndTakingItBackEmptiesIt()
         {
@@ -181,9 +189,7 @@ namespace Game.Tests
         {
             var game = GameSession.BootPlayed(gardenLevel: 7, coins: 1000, diamonds: 10);
             Has(game.Run("find VisitButton"), "nothing found");
-            Open(game, "ControlPanel", "MainPanel/leftTopContainer/statusLayout/manageBtn");
-            Open(game, "UnlockAlertPanel", "GardenView/listView/ControlItem/button");
-            game.Run("click UnlockAlertPanel/unlockBtn"); // upgrade price 5 + 6 x 5 = 35
+            UpgradeGarden(game); // upgrade price 5 + 6 x 5 = 35
             Assert.True(game.UntilText("Lv.8", 1));
             Assert.Equal(965, Coin);
             Has(game.Run("find VisitButton"), "VisitButton");
@@ -455,9 +461,7 @@ namespace Game.Tests
         public void J57_DressShowTutorialResumedAtTheShareStepOpensTheDressRoom()
         {
             var game = GameSession.BootPlayed(gardenLevel: 20, setup: s => s.SaveTutorial(SaveKey.FashionShowTutorialIndex, 3));
-            Open(game, "ControlPanel", "MainPanel/leftTopContainer/statusLayout/manageBtn");
-            Open(game, "UnlockAlertPanel", "GardenView/listView/ControlItem/button");
-            game.Run("click UnlockAlertPanel/unlockBtn");
+            UpgradeGarden(game);
             Step(game, "TutoDressSharePanel");
             Assert.True(game.UntilText("DressRoomPanel", 2), game.Tree());
             Assert.True(game.UntilText("TutoDressRoomPanel", 2), game.Tree());
@@ -467,9 +471,7 @@ namespace Game.Tests
         public void J57_ReachingLevel8StartsTheVisitTutorialOnce()
         {
             var game = GameSession.BootPlayed(gardenLevel: 7, setup: s => s.SaveTutorial(SaveKey.TutorialIndexC, 0));
-            Open(game, "ControlPanel", "MainPanel/leftTopContainer/statusLayout/manageBtn");
-            Open(game, "UnlockAlertPanel", "GardenView/listView/ControlItem/button");
-            game.Run("click UnlockAlertPanel/unlockBtn");
+            UpgradeGarden(game);
             Assert.True(game.UntilText("TutoVisitFriendPanel", 1));
             Has(game.Run("tree MainCanvas/middle/TutoVisitFriendPanel"), "priceTxt \"80\"");
             game.Run("click TutoVisitFriendPanel/button");

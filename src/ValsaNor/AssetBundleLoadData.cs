@@ -6,15 +6,15 @@ namespace ValsaNor
   {
     public string path;
     public string name;
-    public object obj;
+    public object target;
 
     public GameBoolEvent resultEvent;
 
-    public AssetBundleLoadData(string path, string name, object obj)
+    public AssetBundleLoadData(string path, string name, object target)
     {
       this.path = path;
       this.name = name;
-      this.obj = obj;
+      this.target = target;
       resultEvent = new GameBoolEvent();
     }
 

@@ -40,7 +40,7 @@ namespace ValsaNor
     /// </summary>
     public void DealLoaded(bool success)
     {
-      AssetBundleManager.LogProcess(path, "loaded", success.ToString(), assetBundle, data.obj);
+      AssetBundleManager.LogProcess(path, "loaded", success.ToString(), assetBundle, data.target);
       // Failure, or a skipped bundle with no AssetBundle, goes straight to the result event.
       if (success && assetBundle != null)
       {
@@ -58,46 +58,46 @@ namespace ValsaNor
             }
             AssetBundleManager.LogProcess("AllAssetNames", allAssetNameStr);
           }
-          if (data.obj is Image)
+          if (data.target is Image)
           {
-            var img = data.obj as Image;
+            var img = data.target as Image;
             img.sprite = assetBundle.LoadAsset<Sprite>(data.name);
             AssetBundleManager.LogProcess("Image sprite set", img.sprite);
           }
-          else if (data.obj is CallBackUtil.GameObjectCallBack)
+          else if (data.target is CallBackUtil.GameObjectCallBack)
           {
-            var callBack = data.obj as CallBackUtil.GameObjectCallBack;
+            var callBack = data.target as CallBackUtil.GameObjectCallBack;
             var gameObject = assetBundle.LoadAsset<GameObject>(data.name);
             AssetBundleManager.LogProcess("GameObject callBack", gameObject);
             callBack.Invoke(gameObject);
           }
-          else if (data.obj is AudioSource)
+          else if (data.target is AudioSource)
           {
-            var audioSource = data.obj as AudioSource;
+            var audioSource = data.target as AudioSource;
             audioSource.clip = assetBundle.LoadAsset<AudioClip>(data.name);
             AssetBundleManager.LogProcess("AudioSource clip set", audioSource.clip);
           }
-          else if (data.obj is VideoPlayer)
+          else if (data.target is VideoPlayer)
           {
-            var videoPlayer = data.obj as VideoPlayer;
+            var videoPlayer = data.target as VideoPlayer;
             videoPlayer.clip = assetBundle.LoadAsset<VideoClip>(data.name);
             AssetBundleManager.LogProcess("VideoSource clip set", videoPlayer.clip);
           }
-          else if (data.obj is LensFlare)
+          else if (data.target is LensFlare)
           {
-            var lensFlare = data.obj as LensFlare;
+            var lensFlare = data.target as LensFlare;
             lensFlare.flare = assetBundle.LoadAsset<Flare>(data.name);
             AssetBundleManager.LogProcess("LensFlare flare set", lensFlare.flare);
           }
-          else if (data.obj is Skybox)
+          else if (data.target is Skybox)
           {
-            var skybox = data.obj as Skybox;
+            var skybox = data.target as Skybox;
             skybox.material = assetBundle.LoadAsset<Material>(data.name);
             AssetBundleManager.LogProcess("Skybox material set", skybox.material);
           }
-          else if (data.obj is CallBackUtil.BytesCallBack)
+          else if (data.target is CallBackUtil.BytesCallBack)
           {
-            var callBack = data.obj as CallBackUtil.BytesCallBack;
+            var callBack = data.target as CallBackUtil.BytesCallBack;
             var textAsset = assetBundle.LoadAsset<TextAsset>(data.name);
             // A missing text or sprite asset still calls back with null, so the caller always gets
             // an answer.
@@ -112,9 +112,9 @@ namespace ValsaNor
               callBack.Invoke(null);
             }
           }
-          else if (data.obj is CallBackUtil.StringCallBack)
+          else if (data.target is CallBackUtil.StringCallBack)
           {
-            var callBack = data.obj as CallBackUtil.StringCallBack;
+            var callBack = data.target as CallBackUtil.StringCallBack;
             var txtAsset = assetBundle.LoadAsset<TextAsset>(data.name);
             if (txtAsset != null)
             {
@@ -127,9 +127,9 @@ namespace ValsaNor
               callBack.Invoke(null);
             }
           }
-          else if (data.obj is CallBackUtil.SpriteCallBack)
+          else if (data.target is CallBackUtil.SpriteCallBack)
           {
-            var callBack = data.obj as CallBackUtil.SpriteCallBack;
+            var callBack = data.target as CallBackUtil.SpriteCallBack;
             var sprite = assetBundle.LoadAsset<Sprite>(data.name);
             if (sprite != null)
             {
@@ -159,7 +159,7 @@ namespace ValsaNor
         }
         catch (Exception e)
         {
-          Debuger.Log("DealLoaded" + data.obj);
+          Debuger.Log("DealLoaded" + data.target);
           Debuger.LogException(e);  
           success = false;
         }

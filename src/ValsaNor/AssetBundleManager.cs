@@ -95,9 +95,9 @@ namespace ValsaNor
     /// <summary>
     /// Returns the request's result event so the caller can subscribe before the queue reaches it.
     /// </summary>
-    private GameBoolEvent Add2LoadQueue(string path, string bundleName, object obj, AssetBundleLoadQueue queue)
+    private GameBoolEvent Add2LoadQueue(string path, string assetName, object target, AssetBundleLoadQueue queue)
     {
-      var data = new AssetBundleLoadData(path, bundleName, obj);
+      var data = new AssetBundleLoadData(path, assetName, target);
       queue.Enqueue(data);
       return data.resultEvent;
     }

@@ -37,14 +37,14 @@ namespace ValsaNor
     /// </summary>
     public static Dictionary<string, AssetBundleFileInfo> LoadAssetBundleFileInfo(string path)
     {
-      var _path = path + ".xml";
-      if (!File.Exists(_path))
+      var xmlPath = path + ".xml";
+      if (!File.Exists(xmlPath))
       {
-        Debuger.LogWarning(_path + " file not exist");
+        Debuger.LogWarning(xmlPath + " file not exist");
         return new Dictionary<string, AssetBundleFileInfo>();
       }
       XmlDocument xmlDoc = new XmlDocument();
-      xmlDoc.Load(_path);
+      xmlDoc.Load(xmlPath);
       return AssetBundleUtility.LoadAssetBundleFileInfo(xmlDoc);
     }
 
@@ -77,17 +77,17 @@ namespace ValsaNor
       foreach (var keyvalue in dict) {
         var fileInfo = keyvalue.Value;
         XmlElement childEle = _xml.CreateElement("f");
-        XmlAttribute path2= _xml.CreateAttribute("p");
-        path2.Value = fileInfo.path;
-        childEle.Attributes.Append(path2);
+        XmlAttribute pathAttr= _xml.CreateAttribute("p");
+        pathAttr.Value = fileInfo.path;
+        childEle.Attributes.Append(pathAttr);
         //创建一个XmlAttribute
-        XmlAttribute md5= _xml.CreateAttribute("m");
-        md5.Value = fileInfo.md5;
-        childEle.Attributes.Append(md5);
+        XmlAttribute md5Attr= _xml.CreateAttribute("m");
+        md5Attr.Value = fileInfo.md5;
+        childEle.Attributes.Append(md5Attr);
         //创建一个XmlAttribute
-        XmlAttribute size= _xml.CreateAttribute("s");
-        size.Value = fileInfo.size.ToString();
-        childEle.Attributes.Append(size);
+        XmlAttribute sizeAttr= _xml.CreateAttribute("s");
+        sizeAttr.Value = fileInfo.size.ToString();
+        childEle.Attributes.Append(sizeAttr);
         _xml.DocumentElement.AppendChild(childEle);
       }
       var xmlPath = path + ".xml";

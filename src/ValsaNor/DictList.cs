@@ -31,15 +31,15 @@ namespace ValsaNor
 
    		public T1 Remove(T0 key)
    		{
-   			T1 obj = default(T1);
-            if(dict.TryGetValue(key , out obj))
+   			T1 value = default(T1);
+            if(dict.TryGetValue(key , out value))
             {
                 dict.Remove(key);
     			int index = keys.IndexOf(key);
     			list.RemoveAt(index);
     			keys.RemoveAt(index);
             }
-   			return obj;
+   			return value;
    		}
 
    		public void RemoveAt(int index)
@@ -79,9 +79,9 @@ namespace ValsaNor
 
    		public T1 GetValueByKey(T0 key)
    		{
-   			T1 obj = default(T1);
-   			dict.TryGetValue(key, out obj);
-   			return obj;
+   			T1 value = default(T1);
+   			dict.TryGetValue(key, out value);
+   			return value;
    		}
 
    		public T1 GetValueByIndex(int index)

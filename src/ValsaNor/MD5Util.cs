@@ -41,12 +41,12 @@ namespace ValsaNor
                 fileStream.Dispose();
                 MD5 md5 = new MD5CryptoServiceProvider();
                 byte[] hash = md5.ComputeHash(bytes);
-                string tmp = string.Empty;
-                foreach (byte i in hash)
+                string hex = string.Empty;
+                foreach (byte b in hash)
                 {
-                    tmp += i.ToString("x2");
+                    hex += b.ToString("x2");
                 }
-                return tmp;
+                return hex;
             }
             catch (Exception ex)
             {
@@ -61,12 +61,12 @@ namespace ValsaNor
             {
                 MD5 md5 = new MD5CryptoServiceProvider();
                 byte[] hash = md5.ComputeHash(data);
-                string tmp = string.Empty;
-                foreach (byte i in hash)
+                string hex = string.Empty;
+                foreach (byte b in hash)
                 {
-                    tmp += i.ToString("x2");
+                    hex += b.ToString("x2");
                 }
-                return tmp;
+                return hex;
             }
             catch (Exception ex)
             {

@@ -69,8 +69,7 @@ namespace ValsaNor
 
         public static float DateTimeOffset2Sec(string datetimeStr)
         {
-            DateTime dt = Convert.ToDateTime(datetimeStr);
-            return DateTimeOffset2Sec(dt);
+            return DateTimeOffset2Sec(Convert.ToDateTime(datetimeStr));
         }
 
         public static float DateTimeOffset2Sec(DateTime dateTime)

@@ -195,8 +195,7 @@ namespace ValsaNor
 
         public static DateTime ToDateTime(JsonData data , string key)
         {
-            var str = ToString(data, key);
-            return StringUtil.ToDateTime(str, DateTime.Now);
+            return StringUtil.ToDateTime(ToString(data, key), DateTime.Now);
         }
     }
 }

@@ -187,26 +187,22 @@ namespace ValsaNor
 
         public static string GetPercentText(double value, int digits)
         {
-            string value1 = Math.Round(value * 100, digits).ToString();
-            return value1 + "%";
+            return Math.Round(value * 100, digits).ToString() + "%";
         }
 
         public static string AddThousandSplit(long value)
         {
-            string v = string.Format("{0:N0}", value);
-            return v.Replace(",", " ");
+            return string.Format("{0:N0}", value).Replace(",", " ");
         }
 
         public static string AddThousandSplit(float value, int acc = 0)
         {
-            string v = string.Format("{0:N" + acc + "}", value);
-            return v.Replace(",", " ");
+            return string.Format("{0:N" + acc + "}", value).Replace(",", " ");
         }
 
         public static float Round(float f, int acc)
         {
-            float f1 = f * Mathf.Pow(10, acc);
-            return Mathf.Round(f1) / Mathf.Pow(10, acc);
+            return Mathf.Round(f * Mathf.Pow(10, acc)) / Mathf.Pow(10, acc);
         }
 
         /// <summary>

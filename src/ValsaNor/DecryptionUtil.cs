@@ -52,7 +52,6 @@ namespace ValsaNor
             {
                 ret.AppendFormat("{0:X2}", b);
             }
-            ret.ToString();
             return ret.ToString();
         }
 

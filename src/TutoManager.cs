@@ -26,7 +26,7 @@ public class TutoManager
     /// This is cleared once the first operator has been handled, and it is never set back on this
     /// instance.
     /// </summary>
-    private bool isCreate = true;
+    private bool waitingForFirstOperator = true;
 
     private static TutoManager _instance;
 
@@ -364,7 +364,7 @@ public class TutoManager
         // The choose-pot prompt must appear only for the first operator the mini-game creates. The
         // handler stays subscribed to onCreateOperator, so without this flag every later operator
         // would pause the game and open another prompt.
-        if (!isCreate)
+        if (!waitingForFirstOperator)
         {
             return;
         }
@@ -375,13 +375,13 @@ public class TutoManager
         // The operator type's integer value selects the child of the prompt to show, and which
         // tool button to wire. 0 means fertilizer, 1 means watering can, and any other value means
         // shovel. Child 1 of that child is the mask, which is moved onto the operator's icon.
-        var scord = (int)flowerOperator.operatorType;
-        panel.transform.GetChild(scord).gameObject.SetActive(true);
-        panel.mask = panel.transform.GetChild(scord).gameObject.transform.GetChild(1).gameObject;
+        var toolIndex = (int)flowerOperator.operatorType;
+        panel.transform.GetChild(toolIndex).gameObject.SetActive(true);
+        panel.mask = panel.transform.GetChild(toolIndex).gameObject.transform.GetChild(1).gameObject;
         panel.mask.transform.position = flowerOperator.icon.transform.position;
-        if (isCreate)
+        if (waitingForFirstOperator)
         {
-            if(scord == 0)
+            if(toolIndex == 0)
             {
                 panel.manureButton.onClick.AddListener(() =>
                 {
@@ -391,7 +391,7 @@ public class TutoManager
                     SoundManager.PlayEffect("BtnClip", 1);
                 });
             }
-            else if (scord == 1)
+            else if (toolIndex == 1)
             {
                 panel.potButton.onClick.AddListener(() =>
                 {
@@ -416,7 +416,7 @@ public class TutoManager
             // created again.
             MinigameManager.instance.onGameFinish -= ShowGetRewardPanel;
             MinigameManager.instance.onGameFinish += ShowGetRewardPanel;
-            isCreate = false;
+            waitingForFirstOperator = false;
         }
     }
 
@@ -528,9 +528,9 @@ public class TutoManager
             {
                 // The tutorial panel closes only once the control panel has been shown, and the
                 // Closed listener below moves on only after a control panel has been recorded.
-                var panel2 = ControlPanel.Create();
-                controlPanel = panel2;
-                panel2.Shown.AddListener(panel.Close);
+                var newControlPanel = ControlPanel.Create();
+                controlPanel = newControlPanel;
+                newControlPanel.Shown.AddListener(panel.Close);
                 SoundManager.PlayEffect("BtnClip", 1);
             });
 

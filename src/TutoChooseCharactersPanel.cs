@@ -160,11 +160,11 @@ public class TutoChooseCharactersPanel : TutoPanel
         {
             // A detail of 1, the "ID" button, opens the ID change panel. A detail of 2, the mobile
             // button, opens binding.
-            if (evt.detail == 1)
+            if (evt.detail == AlertPanel.YES)
             {
                 ChangeIDPanel.Create();
             }
-            else if (evt.detail == 2)
+            else if (evt.detail == AlertPanel.NO)
             {
                 BindPanel.Create();
             }

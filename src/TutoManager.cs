@@ -381,7 +381,7 @@ public class TutoManager
         panel.mask.transform.position = flowerOperator.icon.transform.position;
         if (waitingForFirstOperator)
         {
-            if(toolIndex == 0)
+            if(toolIndex == (int)FlowerOperator.Type.Fertilizer)
             {
                 panel.manureButton.onClick.AddListener(() =>
                 {
@@ -391,7 +391,7 @@ public class TutoManager
                     SoundManager.PlayEffect("BtnClip", 1);
                 });
             }
-            else if (toolIndex == 1)
+            else if (toolIndex == (int)FlowerOperator.Type.Watercan)
             {
                 panel.potButton.onClick.AddListener(() =>
                 {

@@ -34,7 +34,6 @@ public class TutoChooseSecondUnlockPanel : TutoPanel
 
     public static TutoChooseSecondUnlockPanel Create()
     {
-        TutoChooseSecondUnlockPanel panel= PopUpManager.AddPopUp<TutoChooseSecondUnlockPanel>("Prefab/UI/Tuto/TutoChooseSecondUnlockPanel", null);
-        return panel;
+        return PopUpManager.AddPopUp<TutoChooseSecondUnlockPanel>("Prefab/UI/Tuto/TutoChooseSecondUnlockPanel", null);
     }
 }

@@ -33,7 +33,6 @@ public class TutoChooseUnlockPanel : TutoPanel
 
     public static TutoChooseUnlockPanel Create()
     {
-        TutoChooseUnlockPanel panel= PopUpManager.AddPopUp<TutoChooseUnlockPanel>("Prefab/UI/Tuto/TutoChooseUnlockPanel", null);
-        return panel;
+        return PopUpManager.AddPopUp<TutoChooseUnlockPanel>("Prefab/UI/Tuto/TutoChooseUnlockPanel", null);
     }
 }

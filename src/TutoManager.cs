@@ -271,9 +271,8 @@ public class TutoManager
     {
         if(!TutoPlayGamePanel.CheckFinished())
         {
-            string text = "";
             var panel = TutoPlayGamePanel.Create();
-            panel.txt.text = text;
+            panel.txt.text = "";
             panel.button.onClick.AddListener(() =>
             {
                 OnClickPlayButton();

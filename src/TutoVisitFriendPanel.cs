@@ -19,8 +19,7 @@ public class TutoVisitFriendPanel : TutoPanel
 
     public static TutoVisitFriendPanel Create()
     {
-        TutoVisitFriendPanel panel = PopUpManager.AddPopUp<TutoVisitFriendPanel>("Prefab/UI/Tuto/TutoVisitFriendPanel");
-        return panel;
+        return PopUpManager.AddPopUp<TutoVisitFriendPanel>("Prefab/UI/Tuto/TutoVisitFriendPanel");
     }
 
     public static bool CheckFinished()

@@ -108,9 +108,9 @@ public class TutoChooseCharactersPanel : TutoPanel
         for (int i = 0; i < ValsaNor.ConfigHelper.GetManager<DressManager>().GetDefaultAvatarCount(); i++)
         {
             AvatarData data = ValsaNor.ConfigHelper.GetManager<DressManager>().GetDefaultAvatar(i);
-            DBAvatar dIgitalPerson = DBAvatarUtil.Create(data, true, avatarAnchor[i]);
-            dBAvatars.Add(dIgitalPerson);
-            dIgitalPerson.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, -30);
+            DBAvatar dbAvatar = DBAvatarUtil.Create(data, true, avatarAnchor[i]);
+            dBAvatars.Add(dbAvatar);
+            dbAvatar.GetComponent<RectTransform>().anchoredPosition = new Vector2(0, -30);
         }
     }
 

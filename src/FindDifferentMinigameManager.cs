@@ -78,77 +78,77 @@ public class FindDifferentMinigameManager : MinigameManager
 
     public void RefreshRound()
     {
-        var listA = new List<string>();
         // The shuffled owned ids; padded with random config flowers until at least two distinct
         // ids exist.
-        listA = availableFlowerIds.Shuffle();
+        var candidateIds = availableFlowerIds.Shuffle();
 
-        var listB = new List<string>();
-        var mask = 1;
+        var groupFlowerIds = new List<string>();
+        var oddIdIndex = 1;
 
-        while (listA.Count < 2)
+        while (candidateIds.Count < 2)
         {
             var id = ConfigHelper.GetManager<FlowerManager>().GetRandomData().id;
-            if (listA.Contains(id))
+            if (candidateIds.Contains(id))
             {
                 continue;   
             }
-            listA.Add(id);
+            candidateIds.Add(id);
         }
-        // With only two ids, both majority groups share listA[0] and the odd flower is listA[1];
-        // otherwise two different majority flowers are used and index 2 is the odd one.
-        if (listA.Count == 2)
+        // With only two ids, both majority groups share candidateIds[0] and the odd flower is
+        // candidateIds[1]; otherwise two different majority flowers are used and index 2 is the odd one.
+        if (candidateIds.Count == 2)
         {
-            listB.Add(listA[0]);
-            listB.Add(listA[0]);
+            groupFlowerIds.Add(candidateIds[0]);
+            groupFlowerIds.Add(candidateIds[0]);
         }
         else
         {
-            listB.Add(listA[0]);
-            listB.Add(listA[1]);
-            mask = 2;
+            groupFlowerIds.Add(candidateIds[0]);
+            groupFlowerIds.Add(candidateIds[1]);
+            oddIdIndex = 2;
         }
 
-        // A pending award flower not already used becomes the odd flower in place of listA[mask].
-        if (minigameResult.HasAwardFlower() && !listB.Contains(minigameResult.awardFlowerId))
+        // A pending award flower not already used becomes the odd flower in place of
+        // candidateIds[oddIdIndex].
+        if (minigameResult.HasAwardFlower() && !groupFlowerIds.Contains(minigameResult.awardFlowerId))
         {
-            listB.Add(minigameResult.awardFlowerId);
+            groupFlowerIds.Add(minigameResult.awardFlowerId);
         }
         else
         {
-            listB.Add(listA[mask]);
+            groupFlowerIds.Add(candidateIds[oddIdIndex]);
         }
 
         // With two ids the order must stay fixed so the duplicated id sits in the first two slots.
-        if (listA.Count > 2)
+        if (candidateIds.Count > 2)
         {
-            listB = listB.Shuffle();
+            groupFlowerIds = groupFlowerIds.Shuffle();
         }
 
-        // Group sizes sum to nine slots: count (2 to 6), 8 - count, and one odd flower; e.g. 4 + 4
-        // + 1.
-        var count = UnityEngine.Random.Range(2, 7);
+        // Group sizes sum to nine slots: firstGroupSize (2 to 6), 8 - firstGroupSize, and one odd
+        // flower; e.g. 4 + 4 + 1.
+        var firstGroupSize = UnityEngine.Random.Range(2, 7);
 
-        var pwdList = new List<int>();
-        pwdList.Add(count);
-        pwdList.Add(8 - count);
-        pwdList.Add(1);
+        var groupSizes = new List<int>();
+        groupSizes.Add(firstGroupSize);
+        groupSizes.Add(8 - firstGroupSize);
+        groupSizes.Add(1);
 
-        var posList = new List<int> { 0, 1, 2, 3, 4, 5, 6, 7, 8 };
-        posList = posList.Shuffle();
+        var slotIndices = new List<int> { 0, 1, 2, 3, 4, 5, 6, 7, 8 };
+        slotIndices = slotIndices.Shuffle();
 
         wrongFlowers = new List<Flower>();
         var needAd = false;
-        for (var i = 0; i < pwdList.Count; i++)
+        for (var i = 0; i < groupSizes.Count; i++)
         {
-            for (var j = 0; j < pwdList[i]; j++)
+            for (var j = 0; j < groupSizes[i]; j++)
             {
                 //创建一个花
-                var flowerId = listB[i];
-                var posIndex = posList[0];
-                posList.RemoveAt(0);
+                var flowerId = groupFlowerIds[i];
+                var slotIndex = slotIndices[0];
+                slotIndices.RemoveAt(0);
 
-                var slot = minigameBackground.slots[posIndex];
+                var slot = minigameBackground.slots[slotIndex];
 
                 slot.PlantFlower(flowerId);
                 slot.flower.PlayFadeIn();
@@ -166,7 +166,7 @@ public class FindDifferentMinigameManager : MinigameManager
         // The last flower planted belongs to the single-flower group, so it is the correct answer.
         correctFlower = wrongFlowers[wrongFlowers.Count - 1];
         wrongFlowers.Remove(correctFlower);
-        minigamePanel.Reload(listB.Shuffle(), OnClickBox);
+        minigamePanel.Reload(groupFlowerIds.Shuffle(), OnClickBox);
         minigamePanel.ContainerFadeIn();
 
         isRoundReady = true;

@@ -95,12 +95,12 @@ public class FindMissingMinigameManager : MinigameManager
     {
         // Plants between 3 and Count - 1 owned ids; fewer than four owned ids leaves too few for
         // the three fixed slots below.
-        var pwdA = UnityEngine.Random.Range(3, availableFlowerIds.Count);
+        var plantCount = UnityEngine.Random.Range(3, availableFlowerIds.Count);
 
         var shuffledFlowerIds = availableFlowerIds.Shuffle();
 
         plantFlowerIds = new List<string>();
-        for(var i = 0;i < pwdA;i ++)
+        for(var i = 0;i < plantCount;i ++)
         {
             plantFlowerIds.Add(shuffledFlowerIds[i]);
         }
@@ -108,8 +108,8 @@ public class FindMissingMinigameManager : MinigameManager
         {
             plantFlowerIds.Insert(0, minigameResult.awardFlowerId);
         }
-        var posList = new List<int> { 0, 1, 2, 3, 4, 5, 6, 7, 8 };
-        posList = posList.Shuffle();
+        var slotIndices = new List<int> { 0, 1, 2, 3, 4, 5, 6, 7, 8 };
+        slotIndices = slotIndices.Shuffle();
 
         wrongFlowers = new List<Flower>();
         var needAd = false;
@@ -117,7 +117,7 @@ public class FindMissingMinigameManager : MinigameManager
         // one is pending.
         for (var i = 0; i < 3; i++)
         {
-            var slot = minigameBackground.slots[posList[i]];
+            var slot = minigameBackground.slots[slotIndices[i]];
             var flowerId = plantFlowerIds[i];
             slot.PlantFlower(flowerId);
             slot.flower.PlayFadeIn();
@@ -138,9 +138,9 @@ public class FindMissingMinigameManager : MinigameManager
         {
             copyOfPlantFlowers.Remove(minigameResult.awardFlowerId);
         }
-        for (var i = 3; i < posList.Count; i++)
+        for (var i = 3; i < slotIndices.Count; i++)
         {
-            var slot = minigameBackground.slots[posList[i]];
+            var slot = minigameBackground.slots[slotIndices[i]];
             var flowerId = copyOfPlantFlowers.GetRandom();
             slot.PlantFlower(flowerId);
             slot.flower.PlayFadeIn();

@@ -25,8 +25,7 @@ public class DropAwardManager : MonoBehaviour
     /// </summary>
     public static T Create<T>(GameObject parent) where T : DropAwardManager
     {
-        var dropAwardManager = parent.AddComponent<T>();
-        return dropAwardManager;
+        return parent.AddComponent<T>();
     }
     /// <summary>
     /// X is random between the current minigame's borders; Y and Z are fixed at the drop line.
@@ -36,9 +35,7 @@ public class DropAwardManager : MonoBehaviour
         var dropX = UnityEngine.Random.Range(MinigameManager.instance.minDropX, MinigameManager.instance.maxDropX);
         var dropY = MinigameManager.instance.dropY;
         var dropZ = MinigameManager.instance.dropZ;
-        var position = new Vector3(dropX, dropY, dropZ);
-
-        return position;
+        return new Vector3(dropX, dropY, dropZ);
     }
 }
 public class DropDiamondManager : DropAwardManager

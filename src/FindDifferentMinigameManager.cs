@@ -66,8 +66,7 @@ public class FindDifferentMinigameManager : MinigameManager
     public static FindDifferentMinigameManager Create()
     {
         var gameObject = new GameObject("FindDifferentMinigameManager");
-        FindDifferentMinigameManager instance = gameObject.AddComponent<FindDifferentMinigameManager>();
-        return instance;
+        return gameObject.AddComponent<FindDifferentMinigameManager>();
 
     }
     public override void OnPrepareTextFinish()

@@ -148,8 +148,7 @@ public class FindMatchMinigameManager : MinigameManager
 	public static FindMatchMinigameManager Create()
 	{
         var gameObject = new GameObject("FindMatchMinigameManager");
-        FindMatchMinigameManager instance = gameObject.AddComponent<FindMatchMinigameManager>();
-        return instance;
+        return gameObject.AddComponent<FindMatchMinigameManager>();
 	}
 
     public override void OnClickBegin()
@@ -329,8 +328,7 @@ public class FindMatchMinigameManager : MinigameManager
 
 
         // Picks one of the first three Type values at random.
-        var randomA = UnityEngine.Random.Range(0, 3);
-        var operatorType = (FlowerOperator.Type)randomA;
+        var operatorType = (FlowerOperator.Type)UnityEngine.Random.Range(0, 3);
 
         var flower = idleFlowers.GetRandom();
         idleFlowers.Remove(flower);

@@ -81,8 +81,7 @@ public class FindMissingMinigameManager : MinigameManager
     public static FindMissingMinigameManager Create()
     {
         var gameObject = new GameObject("FindMissingMinigameManager");
-        FindMissingMinigameManager instance = gameObject.AddComponent<FindMissingMinigameManager>();
-        return instance;
+        return gameObject.AddComponent<FindMissingMinigameManager>();
 
     }
     public override void OnPrepareTextFinish()

@@ -41,8 +41,7 @@ public class GameMinigameHandler : GameHandler
     {
         MinigamePanel.instance.Shown.RemoveListener(OnPanelShown);
         EnterMinigameButton.ResetCD();
-        var manager = ThemeSoundManager.GetInstance();
-        manager.Play();
+        ThemeSoundManager.GetInstance().Play();
     }
 
     /// <summary>

@@ -118,8 +118,7 @@ public class RememberOrderMinigameManager : MinigameManager
 
   public static RememberOrderMinigameManager Create()
   {
-    var manager = new GameObject("RememberOrderMinigameManager").AddComponent<RememberOrderMinigameManager>();
-    return manager;
+    return new GameObject("RememberOrderMinigameManager").AddComponent<RememberOrderMinigameManager>();
   }
 
   //点击开始

@@ -56,7 +56,7 @@ public class SimpleBoxMinigamePanel : MinigamePanel
     {
         // Assigning through the property registers the new panel as the base minigame instance as
         // well.
-        return instance = (SimpleBoxMinigamePanel) ResourceManager.Instantiate<SimpleBoxMinigamePanel>(
+        return instance = ResourceManager.Instantiate<SimpleBoxMinigamePanel>(
             "Prefab/UI/Minigame",
             "SimpleBoxMinigamePanel",
             MainCanvas.GetMiddle());

@@ -128,7 +128,7 @@ public class ChooseMinigamePanel : PopUpPanel {
 		currentRollSpeed = maxRollSpeed;
 		// Resets the scroll before refilling the column.
 		textContainer.SetLocalPositionY (0);
-		for (int i = 1; i < typeTexts.Count; i--, i++) {
+		for (int i = 1; i < typeTexts.Count;) {
 			ResourceManager.Recycle (typeTexts [i]);
 			typeTexts.RemoveAt (i);
 		}

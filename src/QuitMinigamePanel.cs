@@ -37,11 +37,11 @@ public class QuitMinigamePanel : LeaveMinigamePanel
         diamondTxt.text = "100+";
 
         // Shows the flower the round would award, or a random configured flower when it has none.
-        var randomFlowerId = minigameResult.HasAwardFlower() ? minigameResult.awardFlowerId : ConfigHelper.GetManager<FlowerManager>().GetRandomData().id;
-        flowerTxt.text = FlowerUtil.GetName(randomFlowerId);
+        var shownFlowerId = minigameResult.HasAwardFlower() ? minigameResult.awardFlowerId : ConfigHelper.GetManager<FlowerManager>().GetRandomData().id;
+        flowerTxt.text = FlowerUtil.GetName(shownFlowerId);
 
         var minigameBox = MinigameBox.Create(minigameBoxAnchor);
-        minigameBox.data = randomFlowerId;
+        minigameBox.data = shownFlowerId;
 
         LayoutRebuilder.ForceRebuildLayoutImmediate(flowerLayout);
         // These listeners are removed in OnPanelClosed; showing the panel again without closing it

@@ -341,9 +341,9 @@ public class MinigameManager : MonoBehaviour
     {
       minigamePanel.gameTimerTxt.text = gameTimer.ToString("0.0");
       //使用Shader实现闪烁
-      float fillAmount = 1f - gameTimer / gameDuration;
-      minigamePanel.gameTimerImg.fillAmount = 1f - fillAmount; 
-      minigamePanel.gameTimerImg.material.SetFloat("_Fill", fillAmount); 
+      float elapsedFraction = 1f - gameTimer / gameDuration;
+      minigamePanel.gameTimerImg.fillAmount = 1f - elapsedFraction; 
+      minigamePanel.gameTimerImg.material.SetFloat("_Fill", elapsedFraction); 
     }
   }
 

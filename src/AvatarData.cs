@@ -83,7 +83,7 @@ public class AvatarData
     /// Replaces only the one part named by dressData.bodyPart; None and the sleeve and shoulder
     /// parts leave the outfit unchanged.
     /// </summary>
-    public void ChangeCloseData(DressData dressData)
+    public void ChangeClothesData(DressData dressData)
     {
         if (dressData.bodyPart == DressData.BodyPart.Head)
         {

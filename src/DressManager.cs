@@ -136,7 +136,7 @@ public class DressManager : ValsaNor.ConfigManager
                     }
                     // Default avatars are built up one item at a time as the config loads, so a
                     // later item for the same part replaces an earlier one.
-                    avatarData.ChangeCloseData(subData);
+                    avatarData.ChangeClothesData(subData);
                 }
             }
         }

@@ -27,9 +27,9 @@ public class DressRoomBuyHelper {
     /// Only a successful purchase advances, so closing a panel without buying stops the chain.
     /// </summary>
     void OnBuyed(DressData dressData) {
-        DressRoomPanel.instance.SetClose(dressData);
+        DressRoomPanel.instance.SetClothes(dressData);
         DressRoomPanel.instance.listView.Reload();
-        DressRoomPanel.instance.SetClose(dressData);
+        DressRoomPanel.instance.SetClothes(dressData);
         DressRoomPanel.instance.SaveAvatarData();
         // Removal comes before ShowNext, or the same dress would be shown again.
         dressDatas.Remove(dressData);

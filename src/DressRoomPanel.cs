@@ -164,16 +164,16 @@ public class DressRoomPanel : PopUpPanel
     {
         DressItem item = itemRenderer as DressItem;
         DressData dressData = item.data as DressData;
-        SetClose(dressData);
+        SetClothes(dressData);
         SoundManager.PlayEffect("BtnClip");
     }
     /// <summary>
     /// 设置服装
     /// </summary>
-    public void SetClose(DressData dressData)
+    public void SetClothes(DressData dressData)
     {
         dbAvatar.SetClothes(dressData.bodyPart, dressData.armatureName);
-        currentAvatarData.ChangeCloseData(dressData);
+        currentAvatarData.ChangeClothesData(dressData);
     }
     void OnClickBuyBtn(DressData dressData)
     {
@@ -190,25 +190,25 @@ public class DressRoomPanel : PopUpPanel
     #region "按钮操作
     void OnClickReset()
     {
-        ResetCloses();
+        ResetClothes();
         SoundManager.PlayEffect("BtnClip");
     }
 
     /// <summary>
     /// Puts every slot back to the saved outfit, with the hair slot taken from head. The working
-    /// copy is replaced last, because each SetClose call also edits currentAvatarData.
+    /// copy is replaced last, because each SetClothes call also edits currentAvatarData.
     /// </summary>
-    void ResetCloses()
+    void ResetClothes()
     {
-        SetClose(ValsaNor.ConfigHelper.GetManager<DressManager>().GetDataByArmature(originAvatarData.head));
-        SetClose(ValsaNor.ConfigHelper.GetManager<DressManager>().GetDataByArmature(originAvatarData.skirt));
-        SetClose(ValsaNor.ConfigHelper.GetManager<DressManager>().GetDataByArmature(originAvatarData.shoe));
-        SetClose(ValsaNor.ConfigHelper.GetManager<DressManager>().GetDataByArmature(originAvatarData.headwear));
-        SetClose(ValsaNor.ConfigHelper.GetManager<DressManager>().GetDataByArmature(originAvatarData.coat));
-        SetClose(ValsaNor.ConfigHelper.GetManager<DressManager>().GetDataByArmature(originAvatarData.wing));
-        SetClose(ValsaNor.ConfigHelper.GetManager<DressManager>().GetDataByArmature(originAvatarData.eyes));
-        SetClose(ValsaNor.ConfigHelper.GetManager<DressManager>().GetDataByArmature(originAvatarData.mouth));
-        // Without this fresh copy, slots that SetClose did not touch could still differ from the
+        SetClothes(ValsaNor.ConfigHelper.GetManager<DressManager>().GetDataByArmature(originAvatarData.head));
+        SetClothes(ValsaNor.ConfigHelper.GetManager<DressManager>().GetDataByArmature(originAvatarData.skirt));
+        SetClothes(ValsaNor.ConfigHelper.GetManager<DressManager>().GetDataByArmature(originAvatarData.shoe));
+        SetClothes(ValsaNor.ConfigHelper.GetManager<DressManager>().GetDataByArmature(originAvatarData.headwear));
+        SetClothes(ValsaNor.ConfigHelper.GetManager<DressManager>().GetDataByArmature(originAvatarData.coat));
+        SetClothes(ValsaNor.ConfigHelper.GetManager<DressManager>().GetDataByArmature(originAvatarData.wing));
+        SetClothes(ValsaNor.ConfigHelper.GetManager<DressManager>().GetDataByArmature(originAvatarData.eyes));
+        SetClothes(ValsaNor.ConfigHelper.GetManager<DressManager>().GetDataByArmature(originAvatarData.mouth));
+        // Without this fresh copy, slots that SetClothes did not touch could still differ from the
         // saved outfit.
         currentAvatarData = originAvatarData.Copy();
     }
@@ -354,7 +354,7 @@ public class DressRoomPanel : PopUpPanel
         List<DressData> dressDatas = currentAvatarData.GetUnpossessedDressDatas();
         if (dressDatas.Count == 0)
         {
-            ResetCloses();
+            ResetClothes();
             SaveManager.mySaveData.SaveAvatarData(originAvatarData);
             BackToGarden();
         }
@@ -372,7 +372,7 @@ public class DressRoomPanel : PopUpPanel
         // intact.
         if (evt.detail == 1)
         {
-            ResetCloses();
+            ResetClothes();
             SaveManager.mySaveData.SaveAvatarData(originAvatarData);
             BackToGarden();
         }

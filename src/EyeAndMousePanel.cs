@@ -112,7 +112,7 @@ public class EyeAndMousePanel : PopUpPanel
     {
         DressItem item = itemRenderer as DressItem;
         DressData dressData = item.data as DressData;
-        SetClose(dressData);
+        SetClothes(dressData);
         // The price is recomputed after every selection, so the labels follow the current choice.
         SetPrice();
     }
@@ -178,14 +178,14 @@ public class EyeAndMousePanel : PopUpPanel
     /// </summary>
     public void OnClickReset()
     {
-        SetClose(originAvatar.head);
-        SetClose(originAvatar.skirt);
-        SetClose(originAvatar.shoe);
-        SetClose(originAvatar.headwear);
-        SetClose(originAvatar.coat);
-        SetClose(originAvatar.wing);
-        SetClose(originAvatar.eyes);
-        SetClose(originAvatar.mouth);
+        SetClothes(originAvatar.head);
+        SetClothes(originAvatar.skirt);
+        SetClothes(originAvatar.shoe);
+        SetClothes(originAvatar.headwear);
+        SetClothes(originAvatar.coat);
+        SetClothes(originAvatar.wing);
+        SetClothes(originAvatar.eyes);
+        SetClothes(originAvatar.mouth);
         currentAvatar = originAvatar.Copy();
         SetPrice();
     }
@@ -247,14 +247,14 @@ public class EyeAndMousePanel : PopUpPanel
     /// <summary>
     /// 设置服装
     /// </summary>
-    public void SetClose(string armature)
+    public void SetClothes(string armature)
     {
-        SetClose(ConfigHelper.GetManager<DressManager>().GetDataByArmature(armature));
+        SetClothes(ConfigHelper.GetManager<DressManager>().GetDataByArmature(armature));
     }
 
-    public void SetClose(DressData dressData)
+    public void SetClothes(DressData dressData)
     {
         dbAvatar.SetClothes(dressData.bodyPart, dressData.armatureName);
-        currentAvatar.ChangeCloseData(dressData);
+        currentAvatar.ChangeClothesData(dressData);
     }
 }

@@ -84,7 +84,7 @@ public class DressManager : ValsaNor.ConfigManager
     /// <summary>
     /// Groups items by dress type. Ignored items still get a group but are left out of its list.
     /// </summary>
-    DictList<DressData.DressType, List<DressData>> dictListByBodyPart = new DictList<DressData.DressType, List<DressData>>();
+    DictList<DressData.DressType, List<DressData>> dictListByDressType = new DictList<DressData.DressType, List<DressData>>();
     /// <summary>
     /// Every item is also indexed by armature name, including ignored ones, so saved outfits that
     /// use them can still be found.
@@ -96,7 +96,7 @@ public class DressManager : ValsaNor.ConfigManager
 
     public override void InitByXML<T>(XmlDocument xml)
     {
-        dictListByBodyPart.Clear();
+        dictListByDressType.Clear();
         dictListByArmature.Clear();
         defaultAvatarDataDictList.Clear();
 
@@ -112,15 +112,15 @@ public class DressManager : ValsaNor.ConfigManager
         var subData = data as DressData;
         if (subData != null)
         {
-            var dictList = dictListByBodyPart.GetValueByKey(subData.dressType);
-            if (dictList == null)
+            var dressList = dictListByDressType.GetValueByKey(subData.dressType);
+            if (dressList == null)
             {
-                dictList = new List<DressData>();
-                dictListByBodyPart.Add(subData.dressType, dictList);
+                dressList = new List<DressData>();
+                dictListByDressType.Add(subData.dressType, dressList);
             }
             if (subData.ignore == false)
             {
-                dictList.Add(subData);
+                dressList.Add(subData);
             }
             dictListByArmature.Add(subData.armatureName, subData);
             if (subData.defaultIndexs.Length > 0)
@@ -149,8 +149,7 @@ public class DressManager : ValsaNor.ConfigManager
     {
         get
         {
-            var avatarData = SaveManager.mySaveData.LoadAvatarData();
-            return avatarData;
+            return SaveManager.mySaveData.LoadAvatarData();
         }
     }
 
@@ -159,7 +158,7 @@ public class DressManager : ValsaNor.ConfigManager
     /// </summary>
     public List<DressData> GetDressList(DressData.DressType key)
     {
-        return dictListByBodyPart.GetValueByKey(key);
+        return dictListByDressType.GetValueByKey(key);
     }
 
     public string GetArmatureById(string id)
@@ -231,7 +230,7 @@ public class DressManager : ValsaNor.ConfigManager
     /// </summary>
     public string GetLottery(LotteryConfigData data)
     {
-        var tempList = new List<DressData>();
+        var candidates = new List<DressData>();
 
         var leftArray = ValsaNor.StringUtil.SplitToInt(data.leftBorder, ',');
         var rightArray = ValsaNor.StringUtil.SplitToInt(data.rightBorder, ',');
@@ -247,12 +246,12 @@ public class DressManager : ValsaNor.ConfigManager
                 // being picked.
                 if (dressId >= left && dressId <= right)
                 {
-                    tempList.Add(subData);
+                    candidates.Add(subData);
                 }
             }
         }
-        // If no item matches, tempList is empty and indexing it throws.
-        int random = Random.Range(0, tempList.Count);
-        return tempList[random].id;
+        // If no item matches, candidates is empty and indexing it throws.
+        int randomIndex = Random.Range(0, candidates.Count);
+        return candidates[randomIndex].id;
     }
 }

@@ -307,9 +307,9 @@ public class DressShowDetailPanel : PopUpPanel
     /// </summary>
     public virtual ItemRenderer ItemRendererForPosition(int position)
     {
-        DressShowDressItem rtDressItem = this.listView.CreateItemRenderer(string.Empty) as DressShowDressItem;
-        rtDressItem.data = this.dressDatas[position];
-        return rtDressItem;
+        DressShowDressItem dressItem = this.listView.CreateItemRenderer(string.Empty) as DressShowDressItem;
+        dressItem.data = this.dressDatas[position];
+        return dressItem;
     }
 
     public virtual void OnClickReturn()
@@ -337,8 +337,7 @@ public class DressShowDetailPanel : PopUpPanel
 
     public void OnClickComment()
     {
-        DressShowCommentPanel dressShowCommentPanel = DressShowCommentPanel.Create();
-        dressShowCommentPanel.Show(this.detailData);
+        DressShowCommentPanel.Create().Show(this.detailData);
         SoundManager.PlayEffect("BtnClip", 1f);
     }
 
@@ -374,14 +373,14 @@ public class DressShowDetailPanel : PopUpPanel
     /// </summary>
     public void RefreshTotalCost()
     {
-        this.GetToalCost(this.avatarData, out this.goldPrice, out this.diamondPrice);
+        this.GetTotalCost(this.avatarData, out this.goldPrice, out this.diamondPrice);
         this.goldCostTxt.text = UnitUtil.RoundToString(this.goldPrice.value, 1);
         this.diamondCostTxt.text = UnitUtil.RoundToString(this.diamondPrice.value, 1);
     }
 
     public void RefreshTotalValue()
     {
-        this.GetToalValue(this.avatarData, out this.goldPrice, out this.diamondPrice);
+        this.GetTotalValue(this.avatarData, out this.goldPrice, out this.diamondPrice);
         this.goldCostTxt.text = UnitUtil.RoundToString(this.goldPrice.value, 1);
         this.diamondCostTxt.text = UnitUtil.RoundToString(this.diamondPrice.value, 1);
     }
@@ -392,7 +391,7 @@ public class DressShowDetailPanel : PopUpPanel
     /// price type is neither Coin nor Diamond add to neither total. With nothing missing, both
     /// totals stay 0.
     /// </summary>
-    public void GetToalCost(AvatarData avatarData, out Price goldPrice, out Price diamondPrice)
+    public void GetTotalCost(AvatarData avatarData, out Price goldPrice, out Price diamondPrice)
     {
         goldPrice = new Price(Price.PriceType.Coin, 0d);
         diamondPrice = new Price(Price.PriceType.Diamond, 0d);
@@ -411,10 +410,10 @@ public class DressShowDetailPanel : PopUpPanel
     }
 
     /// <summary>
-    /// Same summing as GetToalCost but over every listed item, owned or not, so the result is the
+    /// Same summing as GetTotalCost but over every listed item, owned or not, so the result is the
     /// full value of the outfit rather than what is still to pay.
     /// </summary>
-    public void GetToalValue(AvatarData avatarData, out Price goldPrice, out Price diamondPrice)
+    public void GetTotalValue(AvatarData avatarData, out Price goldPrice, out Price diamondPrice)
     {
         goldPrice = new Price(Price.PriceType.Coin, 0d);
         diamondPrice = new Price(Price.PriceType.Diamond, 0d);

@@ -99,11 +99,11 @@ public class DressShowCommentPanel : PopUpPanel
     /// <summary>
     /// If data is succesfully get to server, then set comment list and DressShowCommentPanel. If can't, then print the err. 
     /// </summary>
-    /// <param name="succes"></param>
+    /// <param name="success"></param>
     /// <param name="json"></param>
-    private void OnShowCommentList(bool succes, JsonData json)
+    private void OnShowCommentList(bool success, JsonData json)
     {
-        if (succes)
+        if (success)
         {
             // Expects a "list" array in the response; a missing key is not guarded.
             JsonData arr = json["list"];
@@ -176,7 +176,7 @@ public class DressShowCommentPanel : PopUpPanel
         {
             // The filtered text is only used for the local row; the server call gets the raw
             // input.
-            string str = StringFilter.ReplaceSensitiveWord(inputField.text);
+            string filteredText = StringFilter.ReplaceSensitiveWord(inputField.text);
             
             ShowRequest.Comment(detailData.dressShowId, Session.myUserData.id, inputField.text);
             // Appends a local row right away without waiting for a server reply; it has no id, and
@@ -185,7 +185,7 @@ public class DressShowCommentPanel : PopUpPanel
             data.userId = Session.myUserId;
             data.showId = detailData.dressShowId.ToString();
             data.nickname = Session.myUserData.nick;
-            data.content = str;
+            data.content = filteredText;
             // Local clock time, not a server timestamp.
             data.time = DateTime.Now;
             commentDatas.Add(data);

@@ -153,9 +153,9 @@ public class DressShowDetailRatePanel : DressShowDetailPanel
     {
         // Each list row is forced to route its buy button to this panel. The cast assumes every
         // row renderer is a DressShowDressItem, so any other type would cause a null dereference.
-        DressShowDressItem itm = base.ItemRendererForPosition(position) as DressShowDressItem;
-        itm.onClickBuyBtn = OnClickBuy;
-        return itm;
+        DressShowDressItem dressItem = base.ItemRendererForPosition(position) as DressShowDressItem;
+        dressItem.onClickBuyBtn = OnClickBuy;
+        return dressItem;
     }
 
 
@@ -222,8 +222,8 @@ public class DressShowDetailRatePanel : DressShowDetailPanel
 
         // The scores sent are the slider values, truncated to int.
         var request = ShowRequest.Score(this.detailData.dressShowId, (int)cuteSliderValue, (int)graceSliderValue, (int)vividSliderValue, (int)simpleSliderValue, (int)glorySliderValue);
-        request.ResultEvent.AddListener((bool succes, JsonData json) => {
-            if (succes)
+        request.ResultEvent.AddListener((bool success, JsonData json) => {
+            if (success)
             {
                 // Scores update locally only on success. A failure is shown as an already-rated
                 // message.
@@ -431,13 +431,13 @@ public class DressShowDetailRatePanel : DressShowDetailPanel
         // the like state.
         if (detailData.dressShowData.liked)
         {
-            Color32 color32_light = new Color32(0xF5, 0x7B, 0xA4, 0xff);
-            praiseBtn.GetComponent<Image>().color = color32_light;
+            Color32 likedColor = new Color32(0xF5, 0x7B, 0xA4, 0xff);
+            praiseBtn.GetComponent<Image>().color = likedColor;
         }
         else
         {
-            Color32 color32_shadow = new Color32(0xFF, 0xFF, 0xFF, 0xff);
-            praiseBtn.GetComponent<Image>().color = color32_shadow;
+            Color32 unlikedColor = new Color32(0xFF, 0xFF, 0xFF, 0xff);
+            praiseBtn.GetComponent<Image>().color = unlikedColor;
         }
         praiseTxt.text = detailData.dressShowData.likes.ToString();
     }
@@ -449,27 +449,27 @@ public class DressShowDetailRatePanel : DressShowDetailPanel
     /// </summary>
     void OnPraiseBtnClick()
     {
-        Color32 color32_light = new Color32(0xF5, 0x7B, 0xA4, 0xff);
-        Color32 color32_shadow = new Color32(0xFF, 0xFF, 0xFF, 0xff);
+        Color32 likedColor = new Color32(0xF5, 0x7B, 0xA4, 0xff);
+        Color32 unlikedColor = new Color32(0xFF, 0xFF, 0xFF, 0xff);
         UnityEngine.Debug.LogError(detailData.dressShowId);
-        if (praiseBtn.GetComponent<Image>().color == color32_light)
+        if (praiseBtn.GetComponent<Image>().color == likedColor)
         {
-            praiseBtn.GetComponent<Image>().color = color32_shadow;
+            praiseBtn.GetComponent<Image>().color = unlikedColor;
             detailData.dressShowData.likes--;
             detailData.dressShowData.liked = false;
             praiseTxt.text = detailData.dressShowData.likes.ToString();
-            var requestList = ShowRequest.Like(detailData.dressShowData.id);
-            requestList.ResultEvent.AddListener((bool succes, JsonData json) => {
+            var request = ShowRequest.Like(detailData.dressShowData.id);
+            request.ResultEvent.AddListener((bool success, JsonData json) => {
             });
         }
-        else if (praiseBtn.GetComponent<Image>().color == color32_shadow)
+        else if (praiseBtn.GetComponent<Image>().color == unlikedColor)
         {
-            praiseBtn.GetComponent<Image>().color = color32_light;
+            praiseBtn.GetComponent<Image>().color = likedColor;
             detailData.dressShowData.likes++;
             detailData.dressShowData.liked = true;
             praiseTxt.text = detailData.dressShowData.likes.ToString();
-            var requestList = ShowRequest.Like(detailData.dressShowData.id);
-            requestList.ResultEvent.AddListener((bool succes, JsonData json) => {
+            var request = ShowRequest.Like(detailData.dressShowData.id);
+            request.ResultEvent.AddListener((bool success, JsonData json) => {
             });
         }
         SoundManager.PlayEffect("BtnClip");

@@ -50,12 +50,12 @@ public class DressShowItemTile : MonoBehaviour {
 		avatar.transform.localScale = Vector3.one * 4;
 		avatar.GetComponent<RectTransform>().anchoredPosition3D = new Vector3(0, 225, 0);
 		praiseTxt.text = data.likes.ToString();
-		Color32 color32;
+		Color32 praiseColor;
 		if (data.liked)
-		{ color32 = new Color32(0xF5, 0x7B, 0xA4, 0xff); }
+		{ praiseColor = new Color32(0xF5, 0x7B, 0xA4, 0xff); }
 		else
-		{ color32 = new Color32(0xff, 0xff, 0xff, 0xff); }
-		praiseBtn.GetComponent<Image>().color = color32;
+		{ praiseColor = new Color32(0xff, 0xff, 0xff, 0xff); }
+		praiseBtn.GetComponent<Image>().color = praiseColor;
 	}
 
 	/// <summary>
@@ -108,19 +108,19 @@ public class DressShowItemTile : MonoBehaviour {
 		if (data == null)
 			return;
 		int showId=data.id;
-		Color32 color32_light = new Color32(0xF5, 0x7B, 0xA4, 0xff);
-		Color32 color32_shadow = new Color32(0xFF, 0xFF, 0xFF, 0xff);
-		if (praiseBtn.GetComponent<Image>().color == color32_light)
+		Color32 likedColor = new Color32(0xF5, 0x7B, 0xA4, 0xff);
+		Color32 unlikedColor = new Color32(0xFF, 0xFF, 0xFF, 0xff);
+		if (praiseBtn.GetComponent<Image>().color == likedColor)
 		{
-			praiseBtn.GetComponent<Image>().color = color32_shadow;
+			praiseBtn.GetComponent<Image>().color = unlikedColor;
 			data.liked = false;
 			data.likes--;
 			praiseTxt.text = data.likes.ToString();
             ShowRequest.Like(showId);
 		}
-		else if (praiseBtn.GetComponent<Image>().color == color32_shadow)
+		else if (praiseBtn.GetComponent<Image>().color == unlikedColor)
 		{
-			praiseBtn.GetComponent<Image>().color = color32_light;
+			praiseBtn.GetComponent<Image>().color = likedColor;
 			data.likes++;
 			data.liked = true;
 			praiseTxt.text = data.likes.ToString();

@@ -81,9 +81,9 @@ public class DressRoomDetailPanel : PopUpPanel {
     }
 
     void OnCreditClick() {
-        // A confirm dialog; only detail 1 leaves for the credited player's garden.
-        AlertPanel.Show(Language.GetStr("DressRoom", "VisitWarning"), 3, (evt) => {
-            if(evt.detail == 1) {
+        // A confirm dialog; only YES leaves for the credited player's garden.
+        AlertPanel.Show(Language.GetStr("DressRoom", "VisitWarning"), AlertPanel.BTN_CANCEL_OK, (evt) => {
+            if(evt.detail == AlertPanel.YES) {
                 VisitManager.Visit(StringUtil.ToLong(creditId));
                 Close();
             }

@@ -362,15 +362,15 @@ public class DressRoomPanel : PopUpPanel
         {
             // Unowned items are on the avatar, so the player must confirm that leaving discards
             // them.
-            AlertPanel.Show(ValsaNor.Language.GetStr("UI", "P_Return"), 3, OnAlertPanelCallback);
+            AlertPanel.Show(ValsaNor.Language.GetStr("UI", "P_Return"), AlertPanel.BTN_CANCEL_OK, OnAlertPanelCallback);
         }
     }
 
     void OnAlertPanelCallback(AlertCloseEvent evt)
     {
-        // Only detail 1 leaves the screen. Any other result keeps the panel open with the try-on
+        // Only YES leaves the screen. Any other result keeps the panel open with the try-on
         // intact.
-        if (evt.detail == 1)
+        if (evt.detail == AlertPanel.YES)
         {
             ResetClothes();
             SaveManager.mySaveData.SaveAvatarData(originAvatarData);

@@ -211,7 +211,7 @@ public class DressShowDetailRatePanel : DressShowDetailPanel
             }
             else
             {
-                AlertPanel.Show(Language.GetStr("UI", "Pg_RateDidntChange"), 1, null);                
+                AlertPanel.Show(Language.GetStr("UI", "Pg_RateDidntChange"), AlertPanel.BTN_OK, null);                
                 return;
             }
         }
@@ -231,7 +231,7 @@ public class DressShowDetailRatePanel : DressShowDetailPanel
             }
             else
             {
-                AlertPanel.Show(Language.GetStr("UI", "Pg_RepeatScore"), 1, null);
+                AlertPanel.Show(Language.GetStr("UI", "Pg_RepeatScore"), AlertPanel.BTN_OK, null);
             }
         });
 
@@ -267,15 +267,15 @@ public class DressShowDetailRatePanel : DressShowDetailPanel
 
     public void OnClickBuyAll()
     {
-        AlertPanel.Show(Language.GetStr("UI", "Pi_BuyAllTip"), 3, OnAlertPanelCallback);
+        AlertPanel.Show(Language.GetStr("UI", "Pi_BuyAllTip"), AlertPanel.BTN_CANCEL_OK, OnAlertPanelCallback);
     }
 
     /// <summary>
-    /// Only alert result 1 proceeds. Any other button cancels the purchase.
+    /// Only YES proceeds. Any other button cancels the purchase.
     /// </summary>
     public void OnAlertPanelCallback(AlertCloseEvent evt)
     {
-        if (evt.detail != 1)
+        if (evt.detail != AlertPanel.YES)
         {
             return;
         }

@@ -193,9 +193,9 @@ public class EyeAndMousePanel : PopUpPanel
     public void OnClickSave()
     {
         string alertStr = Language.GetStr("UI", "AL_Tip");
-        AlertPanel panel = AlertPanel.Show(alertStr, 3, (evt) =>
+        AlertPanel panel = AlertPanel.Show(alertStr, AlertPanel.BTN_CANCEL_OK, (evt) =>
         {
-            if (evt.detail == 1)
+            if (evt.detail == AlertPanel.YES)
             {
                 CheckPay();
             }

@@ -402,7 +402,7 @@ public class DBAvatar : MonoBehaviour
         {
             switch (type)
             {
-                case "loopComplete":
+                case DragonBones.EventObject.LOOP_COMPLETE:
                     state = State.Idle;
                     break;
             }

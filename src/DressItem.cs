@@ -52,7 +52,6 @@ public class DressItem : ItemRenderer {
                         buyImg.sprite = null;
                     }
                     buyBtn.interactable = true;
-                    buyBtn.interactable = true;
                     buyBtn.targetGraphic.material = null;
                 }
 

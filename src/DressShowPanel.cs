@@ -29,8 +29,7 @@ public class DressShowPanel : PopUpPanel
 
     public static DressShowPanel Create()
     {
-        var panel = PopUpManager.AddPopUp<DressShowPanel>("Prefab/UI/DressShow/DressShowPanel");
-        return panel;
+        return PopUpManager.AddPopUp<DressShowPanel>("Prefab/UI/DressShow/DressShowPanel");
     }
 
     public override void Show()
@@ -91,8 +90,8 @@ public class DressShowPanel : PopUpPanel
         // Screen width plus the scrolled distance is how far the viewport reaches into the
         // content; e.g. 1280 + 900 = 2180 against a 2300-wide container leaves 120, so a page is
         // requested.
-        var x = width + Mathf.Abs(container.anchoredPosition.x);
-        if (container.rect.width - x >= 160)
+        var viewportEnd = width + Mathf.Abs(container.anchoredPosition.x);
+        if (container.rect.width - viewportEnd >= 160)
         {
             return;
         }
@@ -163,8 +162,8 @@ public class DressShowPanel : PopUpPanel
         WillClose.Invoke();
         OnWillClose();
         var animator = GetComponent<Animator>();
-        var can = (animator != null && animator.HasState(0, Animator.StringToHash("PanelClose2")));
-        if (can)
+        var hasClose2 = (animator != null && animator.HasState(0, Animator.StringToHash("PanelClose2")));
+        if (hasClose2)
         {
             animator.Play("PanelClose2", 0, 0f);
         }
@@ -179,8 +178,8 @@ public class DressShowPanel : PopUpPanel
         WillShow.Invoke();
         OnWillShow();
         var animator = GetComponent<Animator>();
-        var can = (animator != null && animator.HasState(0, Animator.StringToHash("PanelShow2")));
-        if (can)
+        var hasShow2 = (animator != null && animator.HasState(0, Animator.StringToHash("PanelShow2")));
+        if (hasShow2)
         {
             animator.Play("PanelShow2", 0, 0f);
         }

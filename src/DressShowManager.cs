@@ -23,10 +23,9 @@ public class DressShowManager
     static DressShowManager instance;
     public void RequestShowList(DressShowData.Sort sort)
     {
-        int needNum = NUM_PER_PAGE;
         var list = GetShowList(sort);
         // If a full page is already cached, listeners are notified without a request.
-        if (needNum <= list.Count)
+        if (NUM_PER_PAGE <= list.Count)
         {
             ShowListUpdate.Invoke(sort.GetHashCode());
             return;

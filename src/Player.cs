@@ -141,17 +141,15 @@ public class Player: MonoBehaviour,IPointerClickHandler {
 
 	public static int[] PackClothes(AvatarData avatarData) {
 		DressManager dm = ConfigHelper.GetManager<DressManager>();
-		AvatarData data = avatarData;
-		int[] dressIds = new int[]{
-			StringUtil.ToInt(dm.GetDataByArmature(data.head).id),
-			StringUtil.ToInt(dm.GetDataByArmature(data.skirt).id),
-			StringUtil.ToInt(dm.GetDataByArmature(data.shoe).id),
-			StringUtil.ToInt(dm.GetDataByArmature(data.headwear).id),
-			StringUtil.ToInt(dm.GetDataByArmature(data.coat).id),
-			StringUtil.ToInt(dm.GetDataByArmature(data.eyes).id),
-			StringUtil.ToInt(dm.GetDataByArmature(data.mouth).id),
-			StringUtil.ToInt(dm.GetDataByArmature(data.wing).id)};
-		return dressIds;
+		return new int[]{
+			StringUtil.ToInt(dm.GetDataByArmature(avatarData.head).id),
+			StringUtil.ToInt(dm.GetDataByArmature(avatarData.skirt).id),
+			StringUtil.ToInt(dm.GetDataByArmature(avatarData.shoe).id),
+			StringUtil.ToInt(dm.GetDataByArmature(avatarData.headwear).id),
+			StringUtil.ToInt(dm.GetDataByArmature(avatarData.coat).id),
+			StringUtil.ToInt(dm.GetDataByArmature(avatarData.eyes).id),
+			StringUtil.ToInt(dm.GetDataByArmature(avatarData.mouth).id),
+			StringUtil.ToInt(dm.GetDataByArmature(avatarData.wing).id)};
 	}
 
 	public static AvatarData ParseClothes(int[] dressIds) {

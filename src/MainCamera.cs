@@ -72,22 +72,22 @@ public class MainCamera : MonoBehaviour
         if (isShareDress)
         {
             Vector3[] corners = new Vector3[4];
-            // Corner order is bottom-left, top-left, top-right, bottom-right, so cps[0] to cps[2]
-            // spans the whole rect.
+            // Corner order is bottom-left, top-left, top-right, bottom-right, so screenCorners[0] to
+            // screenCorners[2] spans the whole rect.
             shareDressRect.GetWorldCorners(corners);
 
-            Vector2[] cps = new Vector2[4];
+            Vector2[] screenCorners = new Vector2[4];
             for (int i = 0; i < corners.Length; i++)
             {
-                cps[i] = RectTransformUtility.WorldToScreenPoint(Camera.main, corners[i]);
-                Debuger.Log(cps[i]);
+                screenCorners[i] = RectTransformUtility.WorldToScreenPoint(Camera.main, corners[i]);
+                Debuger.Log(screenCorners[i]);
             }
 
-            Debuger.Log(cps[2] - cps[0]);
+            Debuger.Log(screenCorners[2] - screenCorners[0]);
             Debuger.Log(Screen.width);
             Debuger.Log(Screen.height);
 
-            Rect rect = new Rect(cps[0], cps[2] - cps[0]);
+            Rect rect = new Rect(screenCorners[0], screenCorners[2] - screenCorners[0]);
             Debuger.Log(rect);
             Texture2D texShot = new Texture2D((int)rect.width, (int)rect.height, TextureFormat.RGB24, false);
             // ReadPixels reads the active render target, which holds the finished frame only after

@@ -111,7 +111,7 @@ public class AddFriendPanel : PopUpPanel
 	{
 		if (StringUtil.Empty(inputField.text))
 		{
-			AlertPanel.Show(Language.GetStr("UI", "AG_SearchNameEmpty"), 1u);
+			AlertPanel.Show(Language.GetStr("UI", "AG_SearchNameEmpty"), AlertPanel.BTN_OK);
 			SoundManager.PlayEffect("BubbleClip");
 			return;
 		}
@@ -208,14 +208,14 @@ public class AddFriendPanel : PopUpPanel
 		}
 		if (FriendManager.GetInstance().IsFull())
 		{
-			AlertPanel.Show(Language.GetStr("ApplicantItem", "FriendFullSelf"), 1u);
+			AlertPanel.Show(Language.GetStr("ApplicantItem", "FriendFullSelf"), AlertPanel.BTN_OK);
 			return false;
 		}
 		UnityAction<bool, JsonData> onResult = delegate(bool success, JsonData json)
 		{
 			if (success)
 			{
-				AlertPanel.Show(Language.GetStr("UI", "AG_SendApplySucceed"), 1u);
+				AlertPanel.Show(Language.GetStr("UI", "AG_SendApplySucceed"), AlertPanel.BTN_OK);
 			}
 			else
 			{
@@ -224,15 +224,15 @@ public class AddFriendPanel : PopUpPanel
 				// viewer's own.
 				if (num == 1012)
 				{
-					AlertPanel.Show(Language.GetStr("ApplicantItem", "FriendFullOther"), 1u);
+					AlertPanel.Show(Language.GetStr("ApplicantItem", "FriendFullOther"), AlertPanel.BTN_OK);
 				}
 				else if (num == 1011)
 				{
-					AlertPanel.Show(Language.GetStr("ApplicantItem", "FriendFullSelf"), 1u);
+					AlertPanel.Show(Language.GetStr("ApplicantItem", "FriendFullSelf"), AlertPanel.BTN_OK);
 				}
 				else
 				{
-					AlertPanel.Show(Language.GetStr("UI", "AG_ConnectError"), 1u);
+					AlertPanel.Show(Language.GetStr("UI", "AG_ConnectError"), AlertPanel.BTN_OK);
 				}
 			}
 		};

@@ -134,7 +134,7 @@ public class ChestCreatePanel : PopUpPanel
     {
         if (awardDiamond < MIN_DIAMOND)
         {
-            AlertPanel.Show(Language.GetStr("UI", "Yb_Minimum"), 1);
+            AlertPanel.Show(Language.GetStr("UI", "Yb_Minimum"), AlertPanel.BTN_OK);
             return;
         }
 

@@ -114,7 +114,7 @@ public class ChestGuessPanel : PopUpPanel
             string tip = Language.GetStr("UI","Y_GuessWrong");
             int chance = PartyChestAwardManager.GetInstance().GetRemainChance(chestData.chestId);
             tip = tip.Replace(Language.replaceLabel, chance.ToString());
-            AlertPanel.Show(tip,1);
+            AlertPanel.Show(tip,AlertPanel.BTN_OK);
             if (chance == 0)
             {
                 Close();

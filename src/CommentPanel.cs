@@ -189,7 +189,7 @@ public class CommentPanel : PopUpPanel
 		// shows the wait tip.
 		if (GameTime.time - lastCommentTime < commentInterval)
 		{
-			AlertPanel.Show(Language.GetStr("UI", "Q_CommentTip"), 1u);
+			AlertPanel.Show(Language.GetStr("UI", "Q_CommentTip"), AlertPanel.BTN_OK);
 			return;
 		}
 		if (!StringUtil.Empty(inputcomment.text))
@@ -210,11 +210,11 @@ public class CommentPanel : PopUpPanel
 			Debug.LogError("playerId" + playerId);
 			// Forced so the new comment appears even inside the 60 second throttle.
 			CommentManager.GetInstance().Request(playerId, 0, true);
-			AlertPanel.Show(Language.GetStr("UI", "Q_CommentDone"), 1u);
+			AlertPanel.Show(Language.GetStr("UI", "Q_CommentDone"), AlertPanel.BTN_OK);
 		}
 		else
 		{
-			AlertPanel.Show(Language.GetStr("UI", "Q_CommentFail"), 1u);
+			AlertPanel.Show(Language.GetStr("UI", "Q_CommentFail"), AlertPanel.BTN_OK);
 		}
 	}
 

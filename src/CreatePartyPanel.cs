@@ -115,7 +115,7 @@ public class CreatePartyPanel : PopUpPanel
         // Empty or all-whitespace names are rejected before the length check.
         if (StringUtil.Empty(inputField.text))
         {
-            AlertPanel.Show(Language.GetStr("UI", "AA_AllWhiteSpace"), 1);
+            AlertPanel.Show(Language.GetStr("UI", "AA_AllWhiteSpace"), AlertPanel.BTN_OK);
             return;
         }
 
@@ -123,7 +123,7 @@ public class CreatePartyPanel : PopUpPanel
         // allow fewer characters.
         if (StringUtil.GetByteLength(inputField.text) > 24)
         {
-            AlertPanel.Show(Language.GetStr("UI", "AA_TooLong"), 1);
+            AlertPanel.Show(Language.GetStr("UI", "AA_TooLong"), AlertPanel.BTN_OK);
             return;
         }
 
@@ -157,7 +157,7 @@ public class CreatePartyPanel : PopUpPanel
     {
         if (cmd == CommandReceive.CreateRoomSucceed)
         {
-            AlertPanel.Show(Language.GetStr("UI", "AA_CreateSucceed"),1,delegate(AlertCloseEvent evt)
+            AlertPanel.Show(Language.GetStr("UI", "AA_CreateSucceed"),AlertPanel.BTN_OK,delegate(AlertCloseEvent evt)
             {
                 PartyItemData data = new PartyItemData(message.data);
                 PartyController.GetInstance().currentItemData = data;
@@ -178,7 +178,7 @@ public class CreatePartyPanel : PopUpPanel
                 .AddAchieveValue(AchieveData.AchieveType.CostDiamond, -costValue);
             costValue = 0;
             GetComponent<CanvasGroup>().interactable = true;
-            AlertPanel.Show(Language.GetStr("UI", "AA_CreateError"),1);
+            AlertPanel.Show(Language.GetStr("UI", "AA_CreateError"),AlertPanel.BTN_OK);
         }
     }
 

@@ -198,9 +198,9 @@ public class FriendPanel : PopUpPanel
     {
         AlertPanel.Show(Language.GetStr("FriendItem", "DeleteWarning"), AlertPanel.enumAlertPanelButton.OK_CANCEL, (evt) =>
         {
-            // Detail 1 is the OK choice of the OK_CANCEL alert; cancelling leaves the item in
+            // YES is the OK choice of the OK_CANCEL alert; cancelling leaves the item in
             // place.
-            if (evt.detail == 1)
+            if (evt.detail == AlertPanel.YES)
                 FriendManager.GetInstance().Delete((friendItem.data as FriendData).id);
         });
     }

@@ -183,7 +183,7 @@ public class PartyController  {
 			break;
 		case CommandReceive.CreateChestError:
 			// 失败就退钱
-			AlertPanel.Show(Language.GetStr("UI","AA_CreateError") ,1,null);
+			AlertPanel.Show(Language.GetStr("UI","AA_CreateError") ,AlertPanel.BTN_OK,null);
 			ChestCreatePanel.GetBackCost ();
 			break;
 		case CommandReceive.ReceiveNewChest:

@@ -99,13 +99,13 @@ public class PartyMemberPanel : PopUpPanel
 
 	void OnClickVisit(RootCommentItem partyMemberItem)
 	{
-		// Visiting first asks for confirmation; only a detail value of 1 goes ahead and closes
+		// Visiting first asks for confirmation; only the YES button goes ahead and closes
 		// this panel.
 		AlertPanel.Show(Language.GetStr("PlazaroomMemberItem", "VisitWarning"),
-			3u,
+			AlertPanel.BTN_CANCEL_OK,
 			evt =>
 			{
-				if (evt.detail == 1u)
+				if (evt.detail == AlertPanel.YES)
 				{
 					VisitManager.Visit(GetUserId(partyMemberItem));
 					Close();

@@ -76,7 +76,7 @@ public class PartyChestAwardManager{
 	/// </summary>
 	public void GetAward(PartyChestAwardData awardData){
 		if (awardData.diamond == 0) {
-			AlertPanel.Show (Language.GetStr("UI","Y_SoldOut"),1,null);
+			AlertPanel.Show (Language.GetStr("UI","Y_SoldOut"),AlertPanel.BTN_OK,null);
 		} else {
 			PlayerPrefsManager.Set (GetOpenedKey(awardData.chestId), DateTime.Now.ToString());
 
@@ -194,7 +194,7 @@ public class PartySystemChest : PartyChest {
 	public override void OnPointerClick (PointerEventData eventData)
 	{
 		if (disabled) {
-			AlertPanel.Show (Language.GetStr("UI","Y_Unactive"),1,null);
+			AlertPanel.Show (Language.GetStr("UI","Y_Unactive"),AlertPanel.BTN_OK,null);
 		} else {
 			MessageManager.GetInstance ().SendChestAward (chestId);
 		}

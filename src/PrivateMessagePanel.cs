@@ -90,7 +90,7 @@ public class PrivateMessagePanel: PopUpPanel
         // Blank input is rejected locally and nothing is sent.
         if (StringUtil.Empty(inputField.text))
         {
-            AlertPanel.Show(Language.GetStr("UI", "AH_PrivateMessageEmpty"), 1);
+            AlertPanel.Show(Language.GetStr("UI", "AH_PrivateMessageEmpty"), AlertPanel.BTN_OK);
             return;
         }
 
@@ -103,7 +103,7 @@ public class PrivateMessagePanel: PopUpPanel
             }
             else
             {
-                AlertPanel.Show(Language.GetStr("UI", "AH_SendPrivateMessageFailed"), 1);
+                AlertPanel.Show(Language.GetStr("UI", "AH_SendPrivateMessageFailed"), AlertPanel.BTN_OK);
             }
         });
 

@@ -55,12 +55,12 @@ public class AddFriendPanel : PopUpPanel
 		changeBtn.GetComponent<Text>().text = Language.GetStr("UI", "AG_ChangeButtonTitle");
 		// Underline is one "_" plus one per character plus one more: a 6-character label gives 8
 		// underscores.
-		string text = "_";
+		string underline = "_";
 		for (int i = 0; i <= Language.GetStr("UI", "AG_ChangeButtonTitle").Length; i++)
 		{
-			text += "_";
+			underline += "_";
 		}
-		changeunderlinetext.text = text;
+		changeunderlinetext.text = underline;
 		applytext.text = Language.GetStr("UI", "AG_ApplyButtonTitle");
 		searchBtn.onClick.AddListener(OnSearchBtnClick);
 		closeBtn.onClick.AddListener(OnCloseBtnClick);
@@ -219,14 +219,14 @@ public class AddFriendPanel : PopUpPanel
 			}
 			else
 			{
-				int num = JsonUtil.ToInt(json, "error");
+				int errorCode = JsonUtil.ToInt(json, "error");
 				// Server error 1012 maps to the other player's list being full, 1011 to the
 				// viewer's own.
-				if (num == 1012)
+				if (errorCode == 1012)
 				{
 					AlertPanel.Show(Language.GetStr("ApplicantItem", "FriendFullOther"), AlertPanel.BTN_OK);
 				}
-				else if (num == 1011)
+				else if (errorCode == 1011)
 				{
 					AlertPanel.Show(Language.GetStr("ApplicantItem", "FriendFullSelf"), AlertPanel.BTN_OK);
 				}

@@ -49,10 +49,10 @@ public class CommentItem : ItemRenderer
 					sendername.text = commentData.senderName;
 				}
 				content.text = commentData.content;
-				bool flag = FriendManager.GetInstance().IsFriend(commentData.senderId);
-				SendMessageBtn.gameObject.SetActive(flag);
+				bool isFriend = FriendManager.GetInstance().IsFriend(commentData.senderId);
+				SendMessageBtn.gameObject.SetActive(isFriend);
 				// Add-friend shows only for senders who are neither friends nor the viewer.
-				AddfriendBtn.gameObject.SetActive(!flag && commentData.senderId != Session.myUserId);
+				AddfriendBtn.gameObject.SetActive(!isFriend && commentData.senderId != Session.myUserId);
 			}
 			// Removing first keeps one listener when a reused item gets its data again.
 			SendMessageBtn.onClick.RemoveListener(new UnityAction(OnClickSendMessage));

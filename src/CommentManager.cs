@@ -53,11 +53,11 @@ public class CommentManager
 		{
 			if (success)
 			{
-				DictList<long, CommentData> dictList = cache.GetValueByKey(targetId);
-				if (dictList == null)
+				DictList<long, CommentData> comments = cache.GetValueByKey(targetId);
+				if (comments == null)
 				{
-					dictList = new DictList<long, CommentData>();
-					cache.Add(targetId, dictList);
+					comments = new DictList<long, CommentData>();
+					cache.Add(targetId, comments);
 				}
 				LitJson.JsonData jsonData = json["l"];
 				for (int i = 0; i < jsonData.Count; i++)
@@ -65,9 +65,9 @@ public class CommentManager
 					CommentData commentData = new CommentData(jsonData[i]);
 					// Only comments not yet cached count as new; the new flag is raised only for
 					// the viewer's own garden.
-					if (!dictList.ContainsKey(commentData.time.Ticks))
+					if (!comments.ContainsKey(commentData.time.Ticks))
 					{
-						dictList.Add(commentData.time.Ticks, commentData);
+						comments.Add(commentData.time.Ticks, commentData);
 						if (targetId == Session.myUserId)
 						{
 							gotNew = true;
@@ -93,10 +93,10 @@ public class CommentManager
 	public List<CommentData> GetDataList(long targetId)
 	{
 		List<CommentData> list = new List<CommentData>();
-		DictList<long, CommentData> valueByKey = cache.GetValueByKey(targetId);
-		if (valueByKey != null)
+		DictList<long, CommentData> comments = cache.GetValueByKey(targetId);
+		if (comments != null)
 		{
-			valueByKey.MergeTo(list);
+			comments.MergeTo(list);
 			// Newest first, by descending time.
 			list.Sort((CommentData a, CommentData b) => (a.time > b.time) ? (-1) : ((a.time < b.time) ? 1 : 0));
 		}

@@ -124,13 +124,13 @@ public class CommentPanel : PopUpPanel
 		dataList = CommentManager.GetInstance().GetDataList(id);
 		// Walks backwards so RemoveAt does not skip the next entry; every entry, kept or filtered
 		// out, is marked Readed.
-		for (int num = dataList.Count - 1; num >= 0; num--)
+		for (int i = dataList.Count - 1; i >= 0; i--)
 		{
-			CommentData commentData = dataList[num];
+			CommentData commentData = dataList[i];
 			commentData.state = CommentData.State.Readed;
-			if (friendfilterToggle.isOn && !FriendManager.GetInstance().IsFriend(dataList[num].senderId))
+			if (friendfilterToggle.isOn && !FriendManager.GetInstance().IsFriend(dataList[i].senderId))
 			{
-				dataList.RemoveAt(num);
+				dataList.RemoveAt(i);
 			}
 		}
 		CommentListView.Reload();
@@ -203,9 +203,9 @@ public class CommentPanel : PopUpPanel
 		}
 	}
 
-	private void OnCommentAdd(bool succes, JsonData json)
+	private void OnCommentAdd(bool success, JsonData json)
 	{
-		if (succes)
+		if (success)
 		{
 			Debug.LogError("playerId" + playerId);
 			// Forced so the new comment appears even inside the 60 second throttle.

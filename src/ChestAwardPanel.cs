@@ -59,12 +59,12 @@ public class ChestAwardPanel : PopUpPanel
         {
             // Shows the first flower and keeps the rest. For example, three flowers give three
             // panels in a row, each "x1".
-            List<string> farr = new List<string>(flowers);
-            FlowerData fData = ConfigHelper.GetManager<FlowerManager>().GetData(farr[0]);
-            farr.RemoveAt(0);
-            FlowerUtil.GetSprite(icon, fData.id);
-            awardTxt.text = FlowerUtil.GetName(fData.id) + " x1";
-            this.flowers = farr.ToArray();
+            List<string> remainingFlowers = new List<string>(flowers);
+            FlowerData flowerData = ConfigHelper.GetManager<FlowerManager>().GetData(remainingFlowers[0]);
+            remainingFlowers.RemoveAt(0);
+            FlowerUtil.GetSprite(icon, flowerData.id);
+            awardTxt.text = FlowerUtil.GetName(flowerData.id) + " x1";
+            this.flowers = remainingFlowers.ToArray();
             return;
         }
 

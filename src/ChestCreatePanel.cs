@@ -93,8 +93,8 @@ public class ChestCreatePanel : PopUpPanel
 
         inputField.text = awardDiamond.ToString();
         inputField.onValueChanged.AddListener(OnInputFieldChanged);
-        Price p = new Price(Price.PriceType.Diamond, awardDiamond);
-        PriceUtil.Display(p, priceContentTxt, priceIcon, priceLayout);
+        Price price = new Price(Price.PriceType.Diamond, awardDiamond);
+        PriceUtil.Display(price, priceContentTxt, priceIcon, priceLayout);
     }
 
     private void OnSliderChanged(float value)

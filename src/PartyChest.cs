@@ -34,14 +34,14 @@ public class PartyChest : PopUpPanel,IPointerClickHandler
     /// </summary>
     public static T Create<T>() where T : PartyChest
     {
-        var nObj = ResourceManager.Instantiate("Prefab/Party", "PartyChest", GameContainer.GetContainer());
+        var chestObject = ResourceManager.Instantiate("Prefab/Party", "PartyChest", GameContainer.GetContainer());
 
-        var gChest = nObj.AddComponent<T>();
-        gChest.icon = gChest.transform.Find("Icon").GetComponent<SpriteRenderer>();
-        gChest.countDownAnchor = gChest.transform.Find("CountDownAnchor");
+        var chest = chestObject.AddComponent<T>();
+        chest.icon = chest.transform.Find("Icon").GetComponent<SpriteRenderer>();
+        chest.countDownAnchor = chest.transform.Find("CountDownAnchor");
         // Every chest is parented under the system chest anchor, whatever its type.
-        gChest.transform.SetParent(PartyBackground.instance.systemChestAnchor);
-        return gChest;
+        chest.transform.SetParent(PartyBackground.instance.systemChestAnchor);
+        return chest;
     }
 
 
@@ -65,29 +65,29 @@ public class PartyChest : PopUpPanel,IPointerClickHandler
             }
         }
 
-        PartyChest g = null;
+        PartyChest chest = null;
         switch (data.chestType)
         {
             case Type.System:
-                g = Create<PartySystemChest>().Initialize(data);
+                chest = Create<PartySystemChest>().Initialize(data);
                 break;
             case Type.Lucky:
-                g = Create<PartyLuckyChest>().Initialize(data);
+                chest = Create<PartyLuckyChest>().Initialize(data);
                 break;
             case Type.Number:
-                g = Create<PartyNumberChest>().Initialize(data);
+                chest = Create<PartyNumberChest>().Initialize(data);
                 break;
             case Type.Color:
-                g = Create<PartyColorChest>().Initialize(data);
+                chest = Create<PartyColorChest>().Initialize(data);
                 break;
         }
-        if (g != null)
+        if (chest != null)
         {
-            // A type outside the enum leaves g null, so no object is created and the position is
+            // A type outside the enum leaves chest null, so no object is created and the position is
             // not set.
-            g.transform.position = data.position;
+            chest.transform.position = data.position;
         }
-        return g;
+        return chest;
     }
 
     #endregion

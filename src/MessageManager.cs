@@ -153,13 +153,13 @@ public class MessageManager : MonoBehaviour
     }
 
     //创建房间
-    public void SendCreateRoom(string roomName, int duration, int maxPayer, int value)
+    public void SendCreateRoom(string roomName, int duration, int maxPlayer, int value)
     {
         SFSObject sfsObject = new SFSObject();
         sfsObject.PutUtfString(MessageLabel.RoomName, roomName);
         sfsObject.PutLong(MessageLabel.UserID, Session.myUserId);
         sfsObject.PutInt(MessageRoomLabel.Duration, duration);
-        sfsObject.PutInt(MessageRoomLabel.MaxPlayer, maxPayer);
+        sfsObject.PutInt(MessageRoomLabel.MaxPlayer, maxPlayer);
         sfsObject.PutInt(MessageLabel.ChestValue, value);
         sfsObject.PutInt(MessageLabel.CommandID, CommandSend.CreateRoom.GetHashCode());
         this.EnServerQueue(new Message(sfsObject));
@@ -177,13 +177,13 @@ public class MessageManager : MonoBehaviour
     //实例化
     public void SendInstantiate(PartyPlayerData playerData, int receiverId)
     {
-        int[] array = Player.PackClothes(playerData.avatarData);
+        int[] clothes = Player.PackClothes(playerData.avatarData);
         SFSObject sfsObject = new SFSObject();
         sfsObject.PutInt(MessageLabel.InfoID, InfoID.Instantiate.GetHashCode());
         // Info payload keys are enum integers written as strings.
         sfsObject.PutInt(InfoLabel.SenderID.GetHashCode().ToString(), Session.connection.userId);
         //序列化浓缩衣服
-        sfsObject.PutIntArray(InfoLabel.Close.GetHashCode().ToString(), array);
+        sfsObject.PutIntArray(InfoLabel.Close.GetHashCode().ToString(), clothes);
         //序列化位置
         sfsObject.PutUtfString(InfoLabel.Position.GetHashCode().ToString(), Player.PackVector3(playerData.position));
         //方向
@@ -216,13 +216,13 @@ public class MessageManager : MonoBehaviour
     public void SendClothes()
     {
         var avatar = ValsaNor.ConfigHelper.GetManager<DressManager>().currentAvatar;
-        var array = Player.PackClothes(avatar);
+        var clothes = Player.PackClothes(avatar);
 
         SFSObject sfsObject = new SFSObject();
         sfsObject.PutInt(MessageLabel.InfoID, InfoID.Synchronize.GetHashCode());
         sfsObject.PutInt(InfoLabel.SenderID.GetHashCode().ToString(), Session.connection.userId);
         //序列化浓缩衣服
-        sfsObject.PutIntArray(InfoLabel.Close.GetHashCode().ToString(), array);
+        sfsObject.PutIntArray(InfoLabel.Close.GetHashCode().ToString(), clothes);
         //发送消息
         Send(new Message(WrapInfoRequest(this.roomId, -1, sfsObject)));
     }
@@ -242,12 +242,12 @@ public class MessageManager : MonoBehaviour
             return;
         }
         //如果是文字
-        SFSObject sfsObject2 = new SFSObject();
-        sfsObject2.PutInt(MessageLabel.InfoID, InfoID.ReceivePublicMessage.GetHashCode());
-        sfsObject2.PutInt(InfoLabel.SenderID.GetHashCode().ToString(), Session.connection.userId);
+        SFSObject textObject = new SFSObject();
+        textObject.PutInt(MessageLabel.InfoID, InfoID.ReceivePublicMessage.GetHashCode());
+        textObject.PutInt(InfoLabel.SenderID.GetHashCode().ToString(), Session.connection.userId);
         //序列化文字消息
-        sfsObject2.PutUtfString(InfoLabel.Message.GetHashCode().ToString(), msg.content);
-        this.Send(new Message(WrapInfoRequest(this.roomId, -1, sfsObject2)));
+        textObject.PutUtfString(InfoLabel.Message.GetHashCode().ToString(), msg.content);
+        this.Send(new Message(WrapInfoRequest(this.roomId, -1, textObject)));
     }
 
     // 创建宝箱

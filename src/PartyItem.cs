@@ -124,8 +124,8 @@ public class PartyItemData
     {
         // DateTime.Parse uses the current culture, so how this string is read depends on the
         // device culture.
-        DateTime now = DateTime.Parse("01/01/1970");
-        now = now.AddHours(8);
-        return now.AddTicks(serverTicks * 10000);
+        DateTime epoch = DateTime.Parse("01/01/1970");
+        epoch = epoch.AddHours(8);
+        return epoch.AddTicks(serverTicks * 10000);
     }
 }

@@ -208,8 +208,8 @@ public class PartyController  {
 				Session.myUserData.diamond += refund;
 				// The localized text is split at the diamond placeholder, so the diamond icon can
 				// sit between its two halves.
-				string[] strs = StringUtil.Split(Language.GetStr("UI","Y_Refund").Replace("<(钻石)>","|"),'|');
-				MessageBox.Show (strs [0], PriceUtil.GetSprite (Price.PriceType.Diamond), refund + " " + strs [1]);
+				string[] refundParts = StringUtil.Split(Language.GetStr("UI","Y_Refund").Replace("<(钻石)>","|"),'|');
+				MessageBox.Show (refundParts [0], PriceUtil.GetSprite (Price.PriceType.Diamond), refund + " " + refundParts [1]);
 			}
 			int[] refundRoomIds = msg.data.GetIntArray (MessageLabel.DataArray);
 			RemoveChestRefundRoomId (refundRoomIds);
@@ -262,9 +262,9 @@ public class PartyController  {
 		}
 		DateTime now = DateTime.Now;
 
-		JsonData jd = JsonMapper.ToObject (json);
-		for (int i = 0; i < jd.Count; i++) {
-			JsonData data = jd [i];
+		JsonData records = JsonMapper.ToObject (json);
+		for (int i = 0; i < records.Count; i++) {
+			JsonData data = records [i];
 			int roomId = JsonUtil.ToInt (data, "r");
 			DateTime validTime = JsonUtil.ToDateTime (data, "t");
 			if (validTime < now) {
@@ -281,31 +281,31 @@ public class PartyController  {
 		}
 		int roomId = chestData.dbRoomId;
 		string key = GetChestRefundKey ();
-		JsonData jd = null;
+		JsonData records = null;
 		string json = PlayerPrefsManager.GetString (key);
 		if (StringUtil.Empty (json)) {
-			jd = JsonMapper.ToObject ("[]");
+			records = JsonMapper.ToObject ("[]");
 		} else {
-			jd = JsonMapper.ToObject (json);
+			records = JsonMapper.ToObject (json);
 		}
 		bool added = false;
-		for (int i = 0; i < jd.Count; i++) {
-			int r = JsonUtil.ToInt (jd [i], "r");
-			if (r == roomId) {
+		for (int i = 0; i < records.Count; i++) {
+			int recordedRoomId = JsonUtil.ToInt (records [i], "r");
+			if (recordedRoomId == roomId) {
 				// A room that is already recorded has its time updated instead of being added
 				// twice.
-				jd [i]["t"] = DateTime.Now.ToString();
+				records [i]["t"] = DateTime.Now.ToString();
 				added = true;
 				break;
 			}
 		}
 		if (!added) {
-			JsonData dataNew = new JsonData ();
-			dataNew ["r"] = roomId;
-			dataNew ["t"] = DateTime.Now.ToString();
-			jd.Add (dataNew);
+			JsonData newRecord = new JsonData ();
+			newRecord ["r"] = roomId;
+			newRecord ["t"] = DateTime.Now.ToString();
+			records.Add (newRecord);
 		}
-		PlayerPrefsManager.Set (key, jd.ToJson ());
+		PlayerPrefsManager.Set (key, records.ToJson ());
 	}
 
 	void RemoveChestRefundRoomId(int[] roomIds){
@@ -332,22 +332,22 @@ public class PartyController  {
 			return;
 		}
 		// The stored list is rebuilt without the refunded rooms, instead of being edited in place.
-		JsonData jdNew = JsonMapper.ToObject ("[]");
-		JsonData jd = JsonMapper.ToObject (json);
-		for (int i = 0; i < jd.Count; i++) {
-			JsonData data = jd [i];
+		JsonData keptRecords = JsonMapper.ToObject ("[]");
+		JsonData records = JsonMapper.ToObject (json);
+		for (int i = 0; i < records.Count; i++) {
+			JsonData data = records [i];
 			int roomId = JsonUtil.ToInt (data, "r");
-			bool same = false ;
+			bool refunded = false ;
 			for (int j = 0; j < roomIds.Length; j++) {
 				if (roomId == roomIds [j]) {
-					same = true;
+					refunded = true;
 				}
 			}
-			if (!same) {
-				jdNew.Add (data);
+			if (!refunded) {
+				keptRecords.Add (data);
 			}
 		}
-		PlayerPrefsManager.Set (key, jdNew.ToJson ());
+		PlayerPrefsManager.Set (key, keptRecords.ToJson ());
 	}
 	string GetChestRefundKey(){
 		return "chest_refund_" + Session.myUserId;

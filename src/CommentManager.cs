@@ -17,7 +17,7 @@ public class CommentManager
 	/// </summary>
 	private DictList<long, DictList<long, CommentData>> cache;
 
-	private DictList<long, float> lastMsgTime;
+	private DictList<long, float> lastRequestTime;
 
 	private const float interval = 60f;
 
@@ -28,26 +28,26 @@ public class CommentManager
 	public CommentManager()
 	{
 		cache = new DictList<long, DictList<long, CommentData>>();
-		lastMsgTime = new DictList<long, float>();
+		lastRequestTime = new DictList<long, float>();
 	}
 
 	public void Request(long targetId, int page, bool force = false)
 	{
 		// A forced request skips the 60 second check but still falls into the Add branch; if the
 		// target already has an entry, the Add runs on an existing key.
-		if (lastMsgTime.ContainsKey(targetId) && !force)
+		if (lastRequestTime.ContainsKey(targetId) && !force)
 		{
-			if (GameTime.time - lastMsgTime.GetValueByKey(targetId) < interval)
+			if (GameTime.time - lastRequestTime.GetValueByKey(targetId) < interval)
 			{
 				// Throttled calls still raise Updated so listeners redraw from the cache.
 				Updated.Invoke(targetId);
 				return;
 			}
-			lastMsgTime.Set(targetId, GameTime.time);
+			lastRequestTime.Set(targetId, GameTime.time);
 		}
 		else
 		{
-			lastMsgTime.Add(targetId, GameTime.time);
+			lastRequestTime.Add(targetId, GameTime.time);
 		}
 		BuddyRequest.GetComment(targetId, page, BuddyRequest.CommentType.Garden).ResultEvent.AddListener(delegate(bool success, LitJson.JsonData json)
 		{

@@ -81,7 +81,7 @@ public class PrivateMessageManager
                 // updated and NewMessageGot fires on every later successful reply.
                 if(gotNew)
                 {
-                    UpdateGetLastMsgTime(buddyId);
+                    UpdateLastMsgTime(buddyId);
                     NewMessageGot.Invoke();
                 }
             }
@@ -100,7 +100,7 @@ public class PrivateMessageManager
         return DateTime.Now;
     }
 
-    void UpdateGetLastMsgTime(long buddyId)
+    void UpdateLastMsgTime(long buddyId)
     {
         string key = "pm_"+Session.myUserId+"_"+buddyId;
         PlayerPrefsManager.Set(key, DateTime.Now.ToString());

@@ -79,8 +79,7 @@ public class ApplicantManager
 	{
 		for (int i = 0; i < cache.Count; i++)
 		{
-			FriendData valueByIndex = cache.GetValueByIndex(i);
-			Accept(valueByIndex.id, false);
+			Accept(cache.GetValueByIndex(i).id, false);
 		}
 		// Clears at once without waiting for replies; failed accepts vanish from the list.
 		cache.Clear();

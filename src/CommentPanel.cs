@@ -220,7 +220,6 @@ public class CommentPanel : PopUpPanel
 
 	public static CommentPanel Create()
 	{
-		CommentPanel commentPanel = PopUpManager.AddPopUp<CommentPanel>("Prefab/UI/Social/CommentPanel");
-		return commentPanel;
+		return PopUpManager.AddPopUp<CommentPanel>("Prefab/UI/Social/CommentPanel");
 	}
 }

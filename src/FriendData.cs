@@ -39,8 +39,7 @@ public class FriendData
 
 	public string GetLastOnline()
 	{
-		float timePassed = GameTime.DateTimeDeleta2Sec(DateTime.Now, lastonline);
-		return GetTimePassed(timePassed);
+		return GetTimePassed(GameTime.DateTimeDeleta2Sec(DateTime.Now, lastonline));
 	}
 
 	/// <summary>

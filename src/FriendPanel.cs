@@ -148,8 +148,7 @@ public class FriendPanel : PopUpPanel
 
     public static FriendPanel Create()
     {
-        FriendPanel panel = PopUpManager.AddPopUp<FriendPanel>("Prefab/UI/Social/FriendPanel");
-        return panel;
+        return PopUpManager.AddPopUp<FriendPanel>("Prefab/UI/Social/FriendPanel");
     }
 
     /// <summary>

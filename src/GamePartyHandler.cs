@@ -97,7 +97,6 @@ public class GamePartyHandler : GameHandler
         partyController.RoomJoined.RemoveListener(OnRoomJoined);
         partyController.RoomJoinFailed.RemoveListener(OnRoomJoinFailed);
         partyController.Reset();
-        var manager = ThemeSoundManager.GetInstance();
-        manager.Play();
+        ThemeSoundManager.GetInstance().Play();
     }
 }

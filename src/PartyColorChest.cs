@@ -29,8 +29,7 @@ public class PartyColorChest : PartyGuessChest
         }
         else
         {
-            var g = ChestGuessPanel.Create();
-            g.Show(data);
+            ChestGuessPanel.Create().Show(data);
         }
     }
 }

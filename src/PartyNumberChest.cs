@@ -30,8 +30,7 @@ public class PartyNumberChest : PartyGuessChest
         }
         else
         {
-            var g = ChestGuessPanel.Create();
-            g.Show(data);
+            ChestGuessPanel.Create().Show(data);
         }
     }
 }

@@ -284,8 +284,7 @@ public class PartyPanel : PopUpPanel
 	{
 		PartyMemberPanel partyMemberPanel = PartyMemberPanel.Create();
 		// The member panel is handed the controller's current player list once, at opening.
-		List<PartyPlayerData> playerDatas = PartyController.GetInstance().GetPlayerDatas();
-		partyMemberPanel.Initialize(playerDatas);
+		partyMemberPanel.Initialize(PartyController.GetInstance().GetPlayerDatas());
 	}
 
 	void OnClickChestBtn()

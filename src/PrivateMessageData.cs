@@ -43,7 +43,6 @@ public class PrivateMessageData
     /// </summary>
     public string GetPassedTime()
     {
-        float time = GameTime.DateTimeDeleta2Sec(DateTime.Now, dateTime);
-        return FriendData.GetTimePassed(time);
+        return FriendData.GetTimePassed(GameTime.DateTimeDeleta2Sec(DateTime.Now, dateTime));
     }
 }

@@ -223,8 +223,7 @@ public partial class ServerConnection
     /// </summary>
     void Login()
     {
-        long userId = Session.myUserId;
-        smartFox.Send(new LoginRequest(userId.ToString(), string.Empty,zone));
+        smartFox.Send(new LoginRequest(Session.myUserId.ToString(), string.Empty,zone));
     }
 
     void OnLogin(BaseEvent evt)

@@ -51,8 +51,7 @@ public class VisitButton : PopUpPanel
 
     public static VisitButton Create(Transform parent)
     {
-        VisitButton item = ResourceManager.Instantiate<VisitButton>("Prefab/UI/Public", "VisitButton", parent);
-        return item;
+        return ResourceManager.Instantiate<VisitButton>("Prefab/UI/Public", "VisitButton", parent);
     }
 
     public void Visit()

@@ -28,7 +28,7 @@ public class GameVisitHandler : GameHandler
         VisitData data = null;
         if (VisitManager.targetData != null)
         {
-            data = VisitManager.targetData as VisitData;
+            data = VisitManager.targetData;
         }
         else if (VisitManager.visitDatas.Count > 0)
         {

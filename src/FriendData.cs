@@ -50,16 +50,16 @@ public class FriendData
 	{
 		if (deltaTime < 60f)
 		{
-			return Language.GetStr("ApplicantItem", "SecondsAgo").Replace("[&value&]", Mathf.CeilToInt(deltaTime).ToString());
+			return Language.GetStr("ApplicantItem", "SecondsAgo").Replace(Language.replaceLabel, Mathf.CeilToInt(deltaTime).ToString());
 		}
 		if (deltaTime < 3600f)
 		{
-			return Language.GetStr("ApplicantItem", "MinutesAgo").Replace("[&value&]", Mathf.CeilToInt(deltaTime / 60f).ToString());
+			return Language.GetStr("ApplicantItem", "MinutesAgo").Replace(Language.replaceLabel, Mathf.CeilToInt(deltaTime / 60f).ToString());
 		}
 		if (deltaTime < 86400f)
 		{
-			return Language.GetStr("ApplicantItem", "HoursAgo").Replace("[&value&]", Mathf.CeilToInt(deltaTime / 3600f).ToString());
+			return Language.GetStr("ApplicantItem", "HoursAgo").Replace(Language.replaceLabel, Mathf.CeilToInt(deltaTime / 3600f).ToString());
 		}
-		return Language.GetStr("ApplicantItem", "DaysAgo").Replace("[&value&]", Mathf.CeilToInt(deltaTime / 3600f / 24f).ToString());
+		return Language.GetStr("ApplicantItem", "DaysAgo").Replace(Language.replaceLabel, Mathf.CeilToInt(deltaTime / 3600f / 24f).ToString());
 	}
 }

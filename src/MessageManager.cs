@@ -61,7 +61,7 @@ public class MessageManager : MonoBehaviour
     private void Send(Message msg)
     {
         //发送请求
-        Session.connection.SendMessage("0", msg);
+        Session.connection.SendMessage(ServerConnection.CMD_PLAZAROOM, msg);
     }
 
     private void OnServerMessage(string cmd, ISFSObject data)

@@ -55,12 +55,12 @@ public class AddFriendPanel : PopUpPanel
 		changeBtn.GetComponent<Text>().text = Language.GetStr("UI", "AG_ChangeButtonTitle");
 		// Underline is one "_" plus one per character plus one more: a 6-character label gives 8
 		// underscores.
-		string text = "_";
+		string underline = "_";
 		for (int i = 0; i <= Language.GetStr("UI", "AG_ChangeButtonTitle").Length; i++)
 		{
-			text += "_";
+			underline += "_";
 		}
-		changeunderlinetext.text = text;
+		changeunderlinetext.text = underline;
 		applytext.text = Language.GetStr("UI", "AG_ApplyButtonTitle");
 		searchBtn.onClick.AddListener(OnSearchBtnClick);
 		closeBtn.onClick.AddListener(OnCloseBtnClick);
@@ -111,7 +111,7 @@ public class AddFriendPanel : PopUpPanel
 	{
 		if (StringUtil.Empty(inputField.text))
 		{
-			AlertPanel.Show(Language.GetStr("UI", "AG_SearchNameEmpty"), 1u);
+			AlertPanel.Show(Language.GetStr("UI", "AG_SearchNameEmpty"), AlertPanel.BTN_OK);
 			SoundManager.PlayEffect("BubbleClip");
 			return;
 		}
@@ -208,31 +208,31 @@ public class AddFriendPanel : PopUpPanel
 		}
 		if (FriendManager.GetInstance().IsFull())
 		{
-			AlertPanel.Show(Language.GetStr("ApplicantItem", "FriendFullSelf"), 1u);
+			AlertPanel.Show(Language.GetStr("ApplicantItem", "FriendFullSelf"), AlertPanel.BTN_OK);
 			return false;
 		}
 		UnityAction<bool, JsonData> onResult = delegate(bool success, JsonData json)
 		{
 			if (success)
 			{
-				AlertPanel.Show(Language.GetStr("UI", "AG_SendApplySucceed"), 1u);
+				AlertPanel.Show(Language.GetStr("UI", "AG_SendApplySucceed"), AlertPanel.BTN_OK);
 			}
 			else
 			{
-				int num = JsonUtil.ToInt(json, "error");
+				int errorCode = JsonUtil.ToInt(json, "error");
 				// Server error 1012 maps to the other player's list being full, 1011 to the
 				// viewer's own.
-				if (num == 1012)
+				if (errorCode == 1012)
 				{
-					AlertPanel.Show(Language.GetStr("ApplicantItem", "FriendFullOther"), 1u);
+					AlertPanel.Show(Language.GetStr("ApplicantItem", "FriendFullOther"), AlertPanel.BTN_OK);
 				}
-				else if (num == 1011)
+				else if (errorCode == 1011)
 				{
-					AlertPanel.Show(Language.GetStr("ApplicantItem", "FriendFullSelf"), 1u);
+					AlertPanel.Show(Language.GetStr("ApplicantItem", "FriendFullSelf"), AlertPanel.BTN_OK);
 				}
 				else
 				{
-					AlertPanel.Show(Language.GetStr("UI", "AG_ConnectError"), 1u);
+					AlertPanel.Show(Language.GetStr("UI", "AG_ConnectError"), AlertPanel.BTN_OK);
 				}
 			}
 		};

@@ -17,7 +17,7 @@ public class CommentManager
 	/// </summary>
 	private DictList<long, DictList<long, CommentData>> cache;
 
-	private DictList<long, float> lastMsgTime;
+	private DictList<long, float> lastRequestTime;
 
 	private const float interval = 60f;
 
@@ -28,36 +28,36 @@ public class CommentManager
 	public CommentManager()
 	{
 		cache = new DictList<long, DictList<long, CommentData>>();
-		lastMsgTime = new DictList<long, float>();
+		lastRequestTime = new DictList<long, float>();
 	}
 
 	public void Request(long targetId, int page, bool force = false)
 	{
 		// A forced request skips the 60 second check but still falls into the Add branch; if the
 		// target already has an entry, the Add runs on an existing key.
-		if (lastMsgTime.ContainsKey(targetId) && !force)
+		if (lastRequestTime.ContainsKey(targetId) && !force)
 		{
-			if (GameTime.time - lastMsgTime.GetValueByKey(targetId) < interval)
+			if (GameTime.time - lastRequestTime.GetValueByKey(targetId) < interval)
 			{
 				// Throttled calls still raise Updated so listeners redraw from the cache.
 				Updated.Invoke(targetId);
 				return;
 			}
-			lastMsgTime.Set(targetId, GameTime.time);
+			lastRequestTime.Set(targetId, GameTime.time);
 		}
 		else
 		{
-			lastMsgTime.Add(targetId, GameTime.time);
+			lastRequestTime.Add(targetId, GameTime.time);
 		}
 		BuddyRequest.GetComment(targetId, page, BuddyRequest.CommentType.Garden).ResultEvent.AddListener(delegate(bool success, LitJson.JsonData json)
 		{
 			if (success)
 			{
-				DictList<long, CommentData> dictList = cache.GetValueByKey(targetId);
-				if (dictList == null)
+				DictList<long, CommentData> comments = cache.GetValueByKey(targetId);
+				if (comments == null)
 				{
-					dictList = new DictList<long, CommentData>();
-					cache.Add(targetId, dictList);
+					comments = new DictList<long, CommentData>();
+					cache.Add(targetId, comments);
 				}
 				LitJson.JsonData jsonData = json["l"];
 				for (int i = 0; i < jsonData.Count; i++)
@@ -65,9 +65,9 @@ public class CommentManager
 					CommentData commentData = new CommentData(jsonData[i]);
 					// Only comments not yet cached count as new; the new flag is raised only for
 					// the viewer's own garden.
-					if (!dictList.ContainsKey(commentData.time.Ticks))
+					if (!comments.ContainsKey(commentData.time.Ticks))
 					{
-						dictList.Add(commentData.time.Ticks, commentData);
+						comments.Add(commentData.time.Ticks, commentData);
 						if (targetId == Session.myUserId)
 						{
 							gotNew = true;
@@ -93,10 +93,10 @@ public class CommentManager
 	public List<CommentData> GetDataList(long targetId)
 	{
 		List<CommentData> list = new List<CommentData>();
-		DictList<long, CommentData> valueByKey = cache.GetValueByKey(targetId);
-		if (valueByKey != null)
+		DictList<long, CommentData> comments = cache.GetValueByKey(targetId);
+		if (comments != null)
 		{
-			valueByKey.MergeTo(list);
+			comments.MergeTo(list);
 			// Newest first, by descending time.
 			list.Sort((CommentData a, CommentData b) => (a.time > b.time) ? (-1) : ((a.time < b.time) ? 1 : 0));
 		}

@@ -124,13 +124,13 @@ public class CommentPanel : PopUpPanel
 		dataList = CommentManager.GetInstance().GetDataList(id);
 		// Walks backwards so RemoveAt does not skip the next entry; every entry, kept or filtered
 		// out, is marked Readed.
-		for (int num = dataList.Count - 1; num >= 0; num--)
+		for (int i = dataList.Count - 1; i >= 0; i--)
 		{
-			CommentData commentData = dataList[num];
+			CommentData commentData = dataList[i];
 			commentData.state = CommentData.State.Readed;
-			if (friendfilterToggle.isOn && !FriendManager.GetInstance().IsFriend(dataList[num].senderId))
+			if (friendfilterToggle.isOn && !FriendManager.GetInstance().IsFriend(dataList[i].senderId))
 			{
-				dataList.RemoveAt(num);
+				dataList.RemoveAt(i);
 			}
 		}
 		CommentListView.Reload();
@@ -189,7 +189,7 @@ public class CommentPanel : PopUpPanel
 		// shows the wait tip.
 		if (GameTime.time - lastCommentTime < commentInterval)
 		{
-			AlertPanel.Show(Language.GetStr("UI", "Q_CommentTip"), 1u);
+			AlertPanel.Show(Language.GetStr("UI", "Q_CommentTip"), AlertPanel.BTN_OK);
 			return;
 		}
 		if (!StringUtil.Empty(inputcomment.text))
@@ -203,24 +203,23 @@ public class CommentPanel : PopUpPanel
 		}
 	}
 
-	private void OnCommentAdd(bool succes, JsonData json)
+	private void OnCommentAdd(bool success, JsonData json)
 	{
-		if (succes)
+		if (success)
 		{
 			Debug.LogError("playerId" + playerId);
 			// Forced so the new comment appears even inside the 60 second throttle.
 			CommentManager.GetInstance().Request(playerId, 0, true);
-			AlertPanel.Show(Language.GetStr("UI", "Q_CommentDone"), 1u);
+			AlertPanel.Show(Language.GetStr("UI", "Q_CommentDone"), AlertPanel.BTN_OK);
 		}
 		else
 		{
-			AlertPanel.Show(Language.GetStr("UI", "Q_CommentFail"), 1u);
+			AlertPanel.Show(Language.GetStr("UI", "Q_CommentFail"), AlertPanel.BTN_OK);
 		}
 	}
 
 	public static CommentPanel Create()
 	{
-		CommentPanel commentPanel = PopUpManager.AddPopUp<CommentPanel>("Prefab/UI/Social/CommentPanel");
-		return commentPanel;
+		return PopUpManager.AddPopUp<CommentPanel>("Prefab/UI/Social/CommentPanel");
 	}
 }

@@ -148,8 +148,7 @@ public class FriendPanel : PopUpPanel
 
     public static FriendPanel Create()
     {
-        FriendPanel panel = PopUpManager.AddPopUp<FriendPanel>("Prefab/UI/Social/FriendPanel");
-        return panel;
+        return PopUpManager.AddPopUp<FriendPanel>("Prefab/UI/Social/FriendPanel");
     }
 
     /// <summary>
@@ -198,9 +197,9 @@ public class FriendPanel : PopUpPanel
     {
         AlertPanel.Show(Language.GetStr("FriendItem", "DeleteWarning"), AlertPanel.enumAlertPanelButton.OK_CANCEL, (evt) =>
         {
-            // Detail 1 is the OK choice of the OK_CANCEL alert; cancelling leaves the item in
+            // YES is the OK choice of the OK_CANCEL alert; cancelling leaves the item in
             // place.
-            if (evt.detail == 1)
+            if (evt.detail == AlertPanel.YES)
                 FriendManager.GetInstance().Delete((friendItem.data as FriendData).id);
         });
     }

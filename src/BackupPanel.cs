@@ -24,8 +24,7 @@ public class BackupPanel : PopUpPanel
 	
 		public static BackupPanel Create ()
 		{
-			BackupPanel ss = PopUpManager.AddPopUp<BackupPanel> ("Prefab/UI/Setting/BackupPanel", null);
-			return ss;
+			return PopUpManager.AddPopUp<BackupPanel> ("Prefab/UI/Setting/BackupPanel", null);
 		}
 	
 	private void Awake(){

@@ -118,7 +118,6 @@ public class BindPanel : PopUpPanel
 
     public static BindPanel Create()
     {
-        BindPanel ss = PopUpManager.AddPopUp<BindPanel>("Prefab/UI/Setting/BindPanel", null);
-        return ss;
+        return PopUpManager.AddPopUp<BindPanel>("Prefab/UI/Setting/BindPanel", null);
     }
 }

@@ -21,8 +21,7 @@ public class ChangeIDPanel : PopUpPanel
 
 	public static ChangeIDPanel Create ()
 	{
-		ChangeIDPanel ss = PopUpManager.AddPopUp<ChangeIDPanel> ("Prefab/UI/Setting/ChangeIDPanel", null);
-		return ss;
+		return PopUpManager.AddPopUp<ChangeIDPanel> ("Prefab/UI/Setting/ChangeIDPanel", null);
 	}
 
 	private void Awake ()

@@ -7,8 +7,7 @@ public class CreditsPanel : PopUpPanel {
 	
 	public static CreditsPanel Create ()
 	{
-		CreditsPanel ss = PopUpManager.AddPopUp<CreditsPanel> ("Prefab/UI/Setting/CreditsPanel", null);
-		return ss;
+		return PopUpManager.AddPopUp<CreditsPanel> ("Prefab/UI/Setting/CreditsPanel", null);
 	}
 	
 	private void Awake ()

@@ -28,8 +28,7 @@ public class FeedbackPanel : PopUpPanel
 	
 		public static FeedbackPanel Create ()
 		{
-			FeedbackPanel ss = PopUpManager.AddPopUp<FeedbackPanel> ("Prefab/UI/Setting/FeedbackPanel", null);
-			return ss;
+			return PopUpManager.AddPopUp<FeedbackPanel> ("Prefab/UI/Setting/FeedbackPanel", null);
 		}
 	
 	private void Awake(){

@@ -71,7 +71,6 @@ public class NotifyPanel : PopUpPanel
 
     public static NotifyPanel Create()
     {
-        NotifyPanel panel = PopUpManager.AddPopUp<NotifyPanel>("Prefab/UI/Social/NotifyPanel");
-        return panel;
+        return PopUpManager.AddPopUp<NotifyPanel>("Prefab/UI/Social/NotifyPanel");
     }
 }

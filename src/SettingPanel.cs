@@ -103,8 +103,7 @@ public class SettingPanel : PopUpPanel
 
     public static SettingPanel Create()
     {
-        SettingPanel ss = PopUpManager.AddPopUp<SettingPanel>("Prefab/UI/Setting/SettingPanel", null);
-        return ss;
+        return PopUpManager.AddPopUp<SettingPanel>("Prefab/UI/Setting/SettingPanel", null);
     }
 
     public void OnButtonSettingsClick()

@@ -61,10 +61,10 @@ public class BackupPanel : PopUpPanel
 			// An empty address is checked first, then the format; only a valid address sends the
 			// request.
 			if (Mailaddress.text == string.Empty) {
-				AlertPanel.Show (Language.GetStr ("UI", "Lb_Send2"), (uint)1);
+				AlertPanel.Show (Language.GetStr ("UI", "Lb_Send2"), AlertPanel.STYLE_ONE_BUTTON);
 				SoundManager.PlayEffect ("BubbleClip");
 			} else if (!address.IsMatch (Mailaddress.text)) {
-				AlertPanel.Show (Language.GetStr ("UI", "Lb_Send3"), (uint)1);
+				AlertPanel.Show (Language.GetStr ("UI", "Lb_Send3"), AlertPanel.STYLE_ONE_BUTTON);
 				SoundManager.PlayEffect ("BubbleClip");
 			} else {
 				//backup
@@ -76,7 +76,7 @@ public class BackupPanel : PopUpPanel
 		void BackupEvt(bool value) {
 			// A failed send shows the network error, and the panel closes when the alert is
 			// dismissed.
-			AlertPanel.Show (Language.GetStr ("UI", value ? "Lb_Send0" : "AG_ConnectError"), (uint)1, (AlertCloseEvent evt) => {
+			AlertPanel.Show (Language.GetStr ("UI", value ? "Lb_Send0" : "AG_ConnectError"), AlertPanel.STYLE_ONE_BUTTON, (AlertCloseEvent evt) => {
 				Close ();
 			});
 		}

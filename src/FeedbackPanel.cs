@@ -49,13 +49,13 @@ public class FeedbackPanel : PopUpPanel
 		private void OnConfirmResult ()
 		{
 			if (Mailaddress.text == string.Empty || Content.text == string.Empty) {
-				AlertPanel.Show (Language.GetStr ("UI", "Lb_Send2"), (uint)1);
+				AlertPanel.Show (Language.GetStr ("UI", "Lb_Send2"), AlertPanel.STYLE_ONE_BUTTON);
 				SoundManager.PlayEffect ("BubbleClip");
 			} else if (!address.IsMatch (Mailaddress.text)) {
-				AlertPanel.Show (Language.GetStr ("UI", "Lb_Send3"), (uint)1);
+				AlertPanel.Show (Language.GetStr ("UI", "Lb_Send3"), AlertPanel.STYLE_ONE_BUTTON);
 				SoundManager.PlayEffect ("BubbleClip");
 			} else if (Content.text.ToString () == lastFeedback) {
-				AlertPanel.Show (Language.GetStr ("UI", "Lb_Send1"), (uint)1);
+				AlertPanel.Show (Language.GetStr ("UI", "Lb_Send1"), AlertPanel.STYLE_ONE_BUTTON);
 				SoundManager.PlayEffect ("BubbleClip");
 			} else {
 				SettingRequest.Feedback (Mailaddress.text, Content.text, SendFeedbackResult);
@@ -67,7 +67,7 @@ public class FeedbackPanel : PopUpPanel
 		private void SendFeedbackResult (bool success)
 		{
 			// A failed send shows the network error; closing the alert closes the panel.
-			AlertPanel.Show (Language.GetStr ("UI", success ? "Lb_Send0" : "AG_ConnectError"), (uint)1, (AlertCloseEvent evt) => {
+			AlertPanel.Show (Language.GetStr ("UI", success ? "Lb_Send0" : "AG_ConnectError"), AlertPanel.STYLE_ONE_BUTTON, (AlertCloseEvent evt) => {
 				Close();
 			});
 		}

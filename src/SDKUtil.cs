@@ -196,9 +196,9 @@ public class SDKUtil : MonoBehaviour
     {
         if (StringUtil.Empty(value))
         {
-            quitAlert = AlertPanel.Show(Language.GetStr("Common", "QuitGame"), 3, delegate (AlertCloseEvent evt)
+            quitAlert = AlertPanel.Show(Language.GetStr("Common", "QuitGame"), AlertPanel.STYLE_TWO_BUTTON, delegate (AlertCloseEvent evt)
             {
-                if (evt.detail == 1)
+                if (evt.detail == AlertPanel.YES)
                 {
                     Application.Quit();
                 }

@@ -123,7 +123,7 @@ public class SMSManager : MonoBehaviour, SMSSDKHandler{
         AlertPanel.Show(Language.GetStr("Common", "RecoverConfig").Replace(Language.replaceLabel, nextLevel.ToString())
                 , AlertPanel.STYLE_TWO_BUTTON, delegate (AlertCloseEvent evt)
                 {
-                    if (evt.detail == 1)
+                    if (evt.detail == AlertPanel.YES)
                     {
                         // On confirm, the remote save replaces the local one, praise and the
                         // mobile number are copied, and the game goes back to Loading to rebuild

@@ -259,10 +259,10 @@ public class SettingPanel : PopUpPanel
 
     public void OnResetClick()
     {
-        AlertPanel.Show(Language.GetStr("UI", "L_ResetLab1"), 3, (evt) => {
-            // Reset and reload run only when the alert reports detail 1; any other choice leaves
+        AlertPanel.Show(Language.GetStr("UI", "L_ResetLab1"), AlertPanel.STYLE_TWO_BUTTON, (evt) => {
+            // Reset and reload run only when the alert reports YES; any other choice leaves
             // the save unchanged.
-            if(evt.detail == 1)
+            if(evt.detail == AlertPanel.YES)
             {
                 SaveManager.mySaveData.NewVersion();
                 GameController.instance.SetState(GameController.GameState.Loading);
@@ -276,9 +276,9 @@ public class SettingPanel : PopUpPanel
     {
         SoundManager.PlayEffect("BtnClip");
 
-        // Logout runs only when the alert reports detail 1.
-        AlertPanel.Show(Language.GetStr("UI", "L_Logout"), 3, (evt) => {
-            if (evt.detail == 1)
+        // Logout runs only when the alert reports YES.
+        AlertPanel.Show(Language.GetStr("UI", "L_Logout"), AlertPanel.STYLE_TWO_BUTTON, (evt) => {
+            if (evt.detail == AlertPanel.YES)
             {
                 SDKUtil.GetInstance().Logout();
             }

@@ -92,7 +92,7 @@ public class SyncManager : MonoBehaviour
                 AlertPanel.Show(Language.GetStr("Common", "RecoverConfig").Replace(Language.replaceLabel, nextLevel.ToString())
                     , AlertPanel.STYLE_TWO_BUTTON, delegate (AlertCloseEvent evt)
                     {
-                        if (evt.detail == 1)
+                        if (evt.detail == AlertPanel.YES)
                         {
                             SaveManager.mySaveData.Init(saveXml);
                             //praise need set

@@ -53,10 +53,10 @@ public class BackupPanel : PopUpPanel
 	}
 		public void OnConfirmClick ()
 		{
-			OnBackupResult ();	
+			SendBackup ();	
 		}
 
-		private void OnBackupResult ()
+		private void SendBackup ()
 		{
 			// An empty address is checked first, then the format; only a valid address sends the
 			// request.
@@ -68,12 +68,12 @@ public class BackupPanel : PopUpPanel
 				SoundManager.PlayEffect ("BubbleClip");
 			} else {
 				//backup
-				SettingRequest.Backup (Mailaddress.text, code.text ,BackupEvt);
+				SettingRequest.Backup (Mailaddress.text, code.text ,OnBackupSent);
 				SoundManager.PlayEffect ("BtnClip");
 			}
 		}
 
-		void BackupEvt(bool value) {
+		void OnBackupSent(bool value) {
 			// A failed send shows the network error, and the panel closes when the alert is
 			// dismissed.
 			AlertPanel.Show (Language.GetStr ("UI", value ? "Lb_Send0" : "AG_ConnectError"), AlertPanel.STYLE_ONE_BUTTON, (AlertCloseEvent evt) => {

@@ -43,10 +43,10 @@ public class FeedbackPanel : PopUpPanel
 	
 		public void OnConfirmClick ()
 		{
-			OnConfirmResult ();	
+			SendFeedback ();	
 		}
 	
-		private void OnConfirmResult ()
+		private void SendFeedback ()
 		{
 			if (Mailaddress.text == string.Empty || Content.text == string.Empty) {
 				AlertPanel.Show (Language.GetStr ("UI", "Lb_Send2"), AlertPanel.STYLE_ONE_BUTTON);

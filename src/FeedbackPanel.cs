@@ -54,7 +54,7 @@ public class FeedbackPanel : PopUpPanel
 			} else if (!address.IsMatch (Mailaddress.text)) {
 				AlertPanel.Show (Language.GetStr ("UI", "Lb_Send3"), AlertPanel.STYLE_ONE_BUTTON);
 				SoundManager.PlayEffect ("BubbleClip");
-			} else if (Content.text.ToString () == lastFeedback) {
+			} else if (Content.text == lastFeedback) {
 				AlertPanel.Show (Language.GetStr ("UI", "Lb_Send1"), AlertPanel.STYLE_ONE_BUTTON);
 				SoundManager.PlayEffect ("BubbleClip");
 			} else {

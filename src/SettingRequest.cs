@@ -39,7 +39,7 @@ public class SettingRequest : HttpRequest
         mail.Subject = SaveManager.mySaveData.LoadID() + " MyLovelyGargen Issue";
         SmtpClient smtp = new SmtpClient(SmtpHost, SmtpPort);
         smtp.EnableSsl = SmtpSsl;
-        smtp.Credentials = new System.Net.NetworkCredential(ReporterMailAccount, ReporterMailPassword) as System.Net.ICredentialsByHost;
+        smtp.Credentials = new System.Net.NetworkCredential(ReporterMailAccount, ReporterMailPassword);
         // SendAsync returns before the mail is delivered; the callback gets the result once the
         // send has completed.
         smtp.SendCompleted += (sender, e) =>
@@ -118,7 +118,7 @@ public class SettingRequest : HttpRequest
         mail.Subject = "MyLovelyGargen backup";
         SmtpClient smtp = new SmtpClient(SmtpHost, SmtpPort);
         smtp.EnableSsl = SmtpSsl;
-        smtp.Credentials = new System.Net.NetworkCredential(ReporterMailAccount, ReporterMailPassword) as System.Net.ICredentialsByHost;
+        smtp.Credentials = new System.Net.NetworkCredential(ReporterMailAccount, ReporterMailPassword);
         // As in Feedback, the callback gets the result once the send has completed.
         smtp.SendCompleted += (sender, e) =>
         {

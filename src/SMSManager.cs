@@ -74,15 +74,15 @@ public class SMSManager : MonoBehaviour, SMSSDKHandler{
     /// </summary>
     public void onComplete(int action, object resp)
     {
-        ActionType actionenum = (ActionType)action;
+        ActionType actionType = (ActionType)action;
         if (resp != null) result = resp.ToString();
-        if (actionenum == ActionType.GetSupportedCountries)
+        if (actionType == ActionType.GetSupportedCountries)
         {
             string isSmart = (string)resp;
             Debuger.Log("isSmart :" + isSmart);
         }
         //提交验证
-        else if (actionenum == ActionType.Submit)
+        else if (actionType == ActionType.Submit)
         {
             string commitCodeString = (string)resp;
             Debuger.Log("commitCodeString :" + commitCodeString);

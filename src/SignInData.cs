@@ -40,10 +40,10 @@ public class SignInData : ConfigData {
 
 		if (flowers.Length > 0) {
 			// Once every listed flower is owned, this falls through to the diamond or coin reward.
-			string owll = SaveManager.mySaveData.LoadFirstNotOwnFlower (flowers);
-			if (!StringUtil.Empty (owll)) {
+			string notOwnedFlowerId = SaveManager.mySaveData.LoadFirstNotOwnFlower (flowers);
+			if (!StringUtil.Empty (notOwnedFlowerId)) {
 				type = Type.Flower;
-				flowerId = owll;
+				flowerId = notOwnedFlowerId;
 				return;
 			}
 		}

@@ -72,9 +72,7 @@ public class SaveData
     private XmlElement SelectElement(string node)
     {
         XmlNode root = GetRoot();
-        XmlElement element = root.SelectSingleNode(node) as XmlElement;
-
-        return element;
+        return root.SelectSingleNode(node) as XmlElement;
     }
 
     /// <summary>
@@ -259,8 +257,7 @@ public class SaveData
         {
             return MinigameType.FindMatch;
         }
-        int codeValue = element.GetAttribute(ATTR_VALUE).ToInt();
-        return (MinigameType) codeValue;
+        return (MinigameType) element.GetAttribute(ATTR_VALUE).ToInt();
     }
 
 	public void SaveSignTime(DateTime dateTime)
@@ -586,7 +583,7 @@ public class SaveData
 
 		if (element != null)
 		{
-			var avatarData = new AvatarData()
+			return new AvatarData()
 			{
                 headwear = element.GetAttribute(ATTR_HeadWear),
 				eyes = element.GetAttribute(ATTR_Eye),
@@ -597,7 +594,6 @@ public class SaveData
 				shoe = element.GetAttribute(ATTR_Shoe),
 				wing = element.GetAttribute(ATTR_Wing)
 			};
-			return avatarData;
 		}
 		return null;
 	}
@@ -606,9 +602,7 @@ public class SaveData
     {
         XmlElement element = SaveElement(SaveKey.DRESS_POSSESSED);
 
-        var strList = StringUtil.Join(possessedDresses, " ");
-
-        element.SetAttribute(ATTR_VALUE, strList);
+        element.SetAttribute(ATTR_VALUE, StringUtil.Join(possessedDresses, " "));
 
         Save();
     }
@@ -638,8 +632,7 @@ public class SaveData
 
     public XmlElement LoadAchieveData()
     {
-        XmlElement element = SelectElement(SaveKey.ACHIEVE_DATA);
-        return element;
+        return SelectElement(SaveKey.ACHIEVE_DATA);
     }
 
     /// <summary>
@@ -654,8 +647,7 @@ public class SaveData
         if (!achieveList.Contains(value))
         {
             achieveList.Add(value);
-            var strList = StringUtil.Join(achieveList, " ");
-            achieveListElement.SetAttribute(ATTR_VALUE, strList);
+            achieveListElement.SetAttribute(ATTR_VALUE, StringUtil.Join(achieveList, " "));
             Save();
             return true;
         }
@@ -671,8 +663,7 @@ public class SaveData
             return new List<string>();
         }
         string[] ids = StringUtil.Split(achieveListElement.GetAttribute(ATTR_VALUE), ' ');
-        List<string> achieveList = new List<string>(ids);
-        return achieveList;
+        return new List<string>(ids);
     }
 
 	/// <summary>
@@ -707,8 +698,7 @@ public class SaveData
 
 		if (element != null)
 		{
-			XmlNodeList skillNodeList = element.SelectNodes(SaveKey.SKILL);
-			return skillNodeList;
+			return element.SelectNodes(SaveKey.SKILL);
 		}
 
 		return null;
@@ -905,8 +895,7 @@ public class SaveManager
 
     public static void RequestRandom(RandomCallback callback)
     {
-        var userRequest = UserRequest.GetRandom();
-        userRequest.ResultEvent.AddListener((success, json) =>{
+        UserRequest.GetRandom().ResultEvent.AddListener((success, json) =>{
             if (success)
             {
                 // Fields come from the JSON response: "l" holds the save XML, "p" the praise and

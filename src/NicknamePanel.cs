@@ -117,8 +117,7 @@ public class NicknamePanel : PopUpPanel {
 		// The request is sent only when the player can afford the price. Payment happens later, in
 		// OnNickChanged, after the server accepts.
 		if (Session.myUserData.Check (price)) {
-			UserRequest requset = UserRequest.Nick (inputField.text);
-			requset.ResultEvent.AddListener (OnNickChanged);
+			UserRequest.Nick (inputField.text).ResultEvent.AddListener (OnNickChanged);
             SoundManager.PlayEffect("BubbleClip");
 		}
 	}

@@ -27,8 +27,7 @@ public class NotifyManager
 
     void OnAnnounceURL(string url)
     {
-        URLRequest urlRequest = URLRequest.Enqueue(url, new URLRequestData(true));
-        urlRequest.ResultEvent.AddListener(OnAnnounceResult);
+        URLRequest.Enqueue(url, new URLRequestData(true)).ResultEvent.AddListener(OnAnnounceResult);
     }
 
     void OnAnnounceResult(URLRequestResult requestResult)

@@ -242,8 +242,7 @@ public class SDKUtil : MonoBehaviour
     {
         if (instance == null)
         {
-            GameObject obj = new GameObject("SDKUtil");
-            instance = obj.AddComponent<SDKUtil>();
+            instance = new GameObject("SDKUtil").AddComponent<SDKUtil>();
         }
         return instance;
     }

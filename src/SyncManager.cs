@@ -192,8 +192,7 @@ public class SyncManager : MonoBehaviour
     {
         if (instance == null)
         {
-            GameObject go = new GameObject("SyncManager");
-            instance = go.AddComponent<SyncManager>();
+            instance = new GameObject("SyncManager").AddComponent<SyncManager>();
         }
         return instance;
     }

@@ -62,8 +62,7 @@ public class UserRequest : HttpRequest {
     /// </summary>
     public static UserRequest LoadMe()
     {
-        string id = SaveManager.mySaveData.LoadSerialNumber().ToString();
-        return Load(id);
+        return Load(SaveManager.mySaveData.LoadSerialNumber().ToString());
     }
 
     /// <summary>

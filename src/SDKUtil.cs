@@ -235,7 +235,7 @@ public class SDKUtil : MonoBehaviour
     }
     #endregion
     /// <summary>
-    /// Creates a new GameObject on first use, which runs Start and sets up the Java class before
+    /// Creates a new GameObject on first use, which runs Awake and sets up the Java class before
     /// native calls are made.
     /// </summary>
     public static SDKUtil GetInstance()

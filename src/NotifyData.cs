@@ -4,7 +4,6 @@ using ValsaNor;
 using UnityEngine.UI;
 using UnityEngine;
 using UnityEngine.Events;
-using ValsaNor;
 
 /// <summary>
 /// One announcement entry whose title and content are kept per language attribute from the XML.

@@ -196,9 +196,9 @@ public class SDKUtil : MonoBehaviour
     {
         if (StringUtil.Empty(value))
         {
-            quitAlert = AlertPanel.Show(Language.GetStr("Common", "QuitGame"), 3, delegate (AlertCloseEvent evt)
+            quitAlert = AlertPanel.Show(Language.GetStr("Common", "QuitGame"), AlertPanel.STYLE_TWO_BUTTON, delegate (AlertCloseEvent evt)
             {
-                if (evt.detail == 1)
+                if (evt.detail == AlertPanel.YES)
                 {
                     Application.Quit();
                 }
@@ -235,15 +235,14 @@ public class SDKUtil : MonoBehaviour
     }
     #endregion
     /// <summary>
-    /// Creates a new GameObject on first use, which runs Start and sets up the Java class before
+    /// Creates a new GameObject on first use, which runs Awake and sets up the Java class before
     /// native calls are made.
     /// </summary>
     public static SDKUtil GetInstance()
     {
         if (instance == null)
         {
-            GameObject obj = new GameObject("SDKUtil");
-            instance = obj.AddComponent<SDKUtil>();
+            instance = new GameObject("SDKUtil").AddComponent<SDKUtil>();
         }
         return instance;
     }

@@ -30,8 +30,8 @@ public class AwardConfigManager: ConfigManager {
     }
     public bool CanGetAwardFlower(int rate) {
         float random = UnityEngine.Random.Range(0,1f);
-        string[] result = configData.unlockFlowerFml.Split(',');
-        if(random <= float.Parse(result[rate])) {
+        string[] rates = configData.unlockFlowerFml.Split(',');
+        if(random <= float.Parse(rates[rate])) {
             return true;
         }
         return false;
@@ -43,22 +43,22 @@ public class AwardConfigManager: ConfigManager {
             if(data.id.Equals("0")) {
                 continue;
             }
-            float random1 = UnityEngine.Random.Range(0,1f);
-            float need1 = (float)Auxiliary.FmlParse(configData.flowerIdFml,"i",data.id,"a",manager.Count.ToString());
+            float idRoll = UnityEngine.Random.Range(0,1f);
+            float idChance = (float)Auxiliary.FmlParse(configData.flowerIdFml,"i",data.id,"a",manager.Count.ToString());
             string id = data.id;
-            if(random1 > need1) {
-                Debuger.LogWarning(id + " " + random1 + " " + need1);
+            if(idRoll > idChance) {
+                Debuger.LogWarning(id + " " + idRoll + " " + idChance);
                 continue;
             }
-            float random2 = UnityEngine.Random.Range(0,1f);
-            float need2 = (float)Auxiliary.FmlParse(configData.flowerNumberFml,"a",data.GetOwnCount().ToString());
-            if(random2 <= need2) {
-                Debuger.LogError(id + " " + random1 + " " + need1
-                 + " " + random2 + " " + need2);
+            float countRoll = UnityEngine.Random.Range(0,1f);
+            float countChance = (float)Auxiliary.FmlParse(configData.flowerNumberFml,"a",data.GetOwnCount().ToString());
+            if(countRoll <= countChance) {
+                Debuger.LogError(id + " " + idRoll + " " + idChance
+                 + " " + countRoll + " " + countChance);
                 return data.id;
             }
-            Debuger.LogWarning(id + " " + random1 + " " + need1
-                 + " " + random2 + " " + need2);
+            Debuger.LogWarning(id + " " + idRoll + " " + idChance
+                 + " " + countRoll + " " + countChance);
         }
         return null;
     }
@@ -66,8 +66,8 @@ public class AwardConfigManager: ConfigManager {
     public int GetMinigameRate(int score) {
         int rate = -1;
         string[] results = configData.rateFml.Split(',');
-        foreach(string i in results) {
-            if(score >= int.Parse(i)) {
+        foreach(string threshold in results) {
+            if(score >= int.Parse(threshold)) {
                 rate ++;
             }
         }

@@ -16,8 +16,7 @@ public class AwardConfigManager: ConfigManager {
         string[] args = configData.dropDiamondFml.Split(',');
         int min = int.Parse(args[0]);
         int max = int.Parse(args[1]);
-        double result = UnityEngine.Random.Range(min,max+1);
-        return result;
+        return UnityEngine.Random.Range(min,max+1);
     }
     public bool HasDropDiamond() {
         double probability = Auxiliary.FmlParse(configData.meetDiamondFml,"l",Session.gardenLevel.ToString());
@@ -75,8 +74,7 @@ public class AwardConfigManager: ConfigManager {
     }
 
     public int GetMinigameGoldAward(int score) {
-        int drop = (int)Auxiliary.FmlParse(configData.dropGoldFml,"s",score.ToString(),"l",Session.gardenLevel.ToString());
-        return drop;
+        return (int)Auxiliary.FmlParse(configData.dropGoldFml,"s",score.ToString(),"l",Session.gardenLevel.ToString());
     }
 
     public double GetFlowerGoldAward() {
@@ -90,8 +88,7 @@ public class AwardConfigManager: ConfigManager {
         string[] args = configData.starCreateTimeFml.Split(',');
         float min = int.Parse(args[0]);
         float max = int.Parse(args[1]);
-        float result = UnityEngine.Random.Range(min,max);
-        return result;
+        return UnityEngine.Random.Range(min,max);
     }
     public float GetStarLiveTime() {
         return (float)Auxiliary.FmlParse(configData.starLiveTimeFml);

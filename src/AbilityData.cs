@@ -167,8 +167,7 @@ public class AbilityData : ControlData
 			return data.status;
 		}
 
-		int LEVEL = Session.gardenLevel;
-		if(LEVEL < unlockLevel)
+		if(Session.gardenLevel < unlockLevel)
 		{
 			return ControlSaveData.Status.Lock;
 		}
@@ -248,8 +247,8 @@ public class AbilityData : ControlData
 					UpgradeUnit(ref r, splits[i]);
 
 					// A fractional flat value is shown rounded with a trailing "+".
-					float temp = r % 1;
-					if (temp > 0f)
+					float decimals = r % 1;
+					if (decimals > 0f)
 					{
 						builder.Append(r.ToString("0") + "+");
 					}
@@ -295,8 +294,8 @@ public class AbilityData : ControlData
 
 					UpgradeValue(ref r, value, upgradePlus, GetLevel() - 1 + offset);
 
-					float temp = r % 1;
-					if (temp > 0f)
+					float decimals = r % 1;
+					if (decimals > 0f)
 					{
 						builder.Append(r.ToString("0") + "+");
 					}

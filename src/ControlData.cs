@@ -152,8 +152,7 @@ public class ControlData : ConfigData
     /// </summary>
     public float GetCoinPerson()
     {
-        int LEVEL = GetLevel();
-        if (LEVEL == 0)
+        if (GetLevel() == 0)
         {
             return 0f;
         }
@@ -187,8 +186,7 @@ public class ControlData : ConfigData
     /// </summary>
     public float GetPerson()
     {
-        int LEVEL = GetLevel();
-        if (LEVEL == 0)
+        if (GetLevel() == 0)
         {
             return 0f;
         }

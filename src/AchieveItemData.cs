@@ -111,10 +111,8 @@ public class AchieveItemData
             // twice.
             if (SaveManager.mySaveData.SaveAchieveGot(currentData.id))
             {
-                var diamond = currentData.diamond;
-                var coin = currentData.coin;
-                Session.myUserData.diamond += diamond;
-                Session.myUserData.AddCoin(coin);
+                Session.myUserData.diamond += currentData.diamond;
+                Session.myUserData.AddCoin(currentData.coin);
                 SoundManager.PlayEffect("CurrentClip", 1f);
                 return true;
             }

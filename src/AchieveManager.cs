@@ -29,21 +29,20 @@ public class AchieveManager : ConfigManager
         AchieveData aData = data as AchieveData;
         if (aData != null)
         {
-            var ap = aData.parent;
-            if (!StringUtil.Empty(ap))
+            var parentId = aData.parent;
+            if (!StringUtil.Empty(parentId))
             {
                 // The parent is looked up while rows are still being added, so it resolves only if
                 // the parent row came first.
-                var ad = GetData<AchieveData>(ap);
-                aData.child = ad;
+                aData.child = GetData<AchieveData>(parentId);
             }
-            var dictlist = dictListByType.GetValueByKey(aData.achieveType);
-            if (dictlist == null)
+            var itemData = dictListByType.GetValueByKey(aData.achieveType);
+            if (itemData == null)
             {
-                dictlist = new AchieveItemData(aData.achieveType);
-                dictListByType.Add(dictlist.achieveType, dictlist);
+                itemData = new AchieveItemData(aData.achieveType);
+                dictListByType.Add(itemData.achieveType, itemData);
             }
-            dictlist.Add(aData);
+            itemData.Add(aData);
         }
     }
 

@@ -63,8 +63,8 @@ public class LotteryPanel
 			// Random.Range with ints excludes the upper bound, so a new entry never lands at the
 			// end; with one winner and two others the winner can only end up in the middle or last
 			// slot.
-			int lottery = Random.Range (0, lotteryDatas.Count);
-			lotteryDatas.Insert (lottery, CreateData (configDatas [i]));
+			int insertIndex = Random.Range (0, lotteryDatas.Count);
+			lotteryDatas.Insert (insertIndex, CreateData (configDatas [i]));
 		}
 	}
 

@@ -6,13 +6,13 @@ public class CostManager : ConfigManager {
             return 0;
         }
         string fml = GetData<CostData>("1").fml;
-        string count = ControlManager.GetStaticCoinPerson().ToString();
-        return Auxiliary.FmlParse(fml,"c",count);
+        string coinPerson = ControlManager.GetStaticCoinPerson().ToString();
+        return Auxiliary.FmlParse(fml,"c",coinPerson);
     }
     public double GetTryMakeupCoinPrice() {
         string fml = GetData<CostData>("2").fml;
-        string count = ControlManager.GetStaticCoinPerson().ToString();
-        return Auxiliary.FmlParse(fml,"c",count);
+        string coinPerson = ControlManager.GetStaticCoinPerson().ToString();
+        return Auxiliary.FmlParse(fml,"c",coinPerson);
     }
     public double GetTryMakeupDiamondPrice() {
         string fml = GetData<CostData>("3").fml;

@@ -14,8 +14,7 @@ public class AchivementPanel : PopUpPanel
     List<AchieveItemData> achieveItemDataList;
     public static AchivementPanel Create()
     {
-        var panel = PopUpManager.AddPopUp<AchivementPanel>("Prefab/UI/Achievement/AchivementPanel");
-        return panel;
+        return PopUpManager.AddPopUp<AchivementPanel>("Prefab/UI/Achievement/AchivementPanel");
     }
     private void Awake()
     {

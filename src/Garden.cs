@@ -215,8 +215,7 @@ public class Garden : MonoBehaviour
 
     public static Garden Create()
     {
-        Garden garden = ResourceManager.Instantiate<Garden>("Prefab/Garden", "Garden", GameContainer.GetContainer());
-        return garden;
+        return ResourceManager.Instantiate<Garden>("Prefab/Garden", "Garden", GameContainer.GetContainer());
     }
 
     public bool IsMine()

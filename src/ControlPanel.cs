@@ -155,8 +155,8 @@ public class ControlPanel : PopUpPanel {
         instance = null;
     }
 
-    public void OnButtonClick(string dif) {
-        GardenStatePanel.Create(dif);
+    public void OnButtonClick(string rateKind) {
+        GardenStatePanel.Create(rateKind);
     }
 
     /// <summary>

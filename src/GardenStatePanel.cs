@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Breakdown popup for one garden rate, selected by dif. It shows the base value, the added bonus
+/// Breakdown popup for one garden rate, selected by rateKind. It shows the base value, the added bonus
 /// and up to 4 bonus sources.
 /// </summary>
 public class GardenStatePanel : PopUpPanel {
@@ -20,13 +20,13 @@ public class GardenStatePanel : PopUpPanel {
     public Text bonusLabel;
     public ListView listView;
     public List<ControlData> additionList;
-    string dif;
+    string rateKind;
 
     /// <summary>
-    /// Any dif other than the two constants creates no popup and returns null.
+    /// Any rateKind other than the two constants creates no popup and returns null.
     /// </summary>
-    public static GardenStatePanel Create(string dif) {
-        if (dif == COINPERSON) {
+    public static GardenStatePanel Create(string rateKind) {
+        if (rateKind == COINPERSON) {
             GardenStatePanel panel = PopUpManager.AddPopUp<GardenStatePanel>("Prefab/UI/Control/GardenStatePanel");
             panel.titleTxt.text = Language.GetStr("UI", "F_CoinPersonBtn0");
             SpriteCache.GetSprite("Sprite/Icon/Coin_Free", "Coin_Free", (Sprite sprite) => {
@@ -39,10 +39,10 @@ public class GardenStatePanel : PopUpPanel {
             // A zero addition shows no "+0", and in that case the bonus line appends "None".
             panel.rightLabel.text = rightStr.Equals("0") ? string.Empty : "+" + rightStr;
             panel.rightLabel.color = new Color32(0, 255, 0, 255);
-            panel.dif = dif;
+            panel.rateKind = rateKind;
             panel.bonusLabel.text = Language.GetStr("UI", "F_IncreaseSource").Replace(Language.replaceLabel, string.Empty) + (number.Equals(0) ? "  " + Language.GetStr("UI", "None") : string.Empty);
             return panel;
-        } else if (dif == PERSON) {
+        } else if (rateKind == PERSON) {
             GardenStatePanel panel = PopUpManager.AddPopUp<GardenStatePanel>("Prefab/UI/Control/GardenStatePanel");
             panel.titleTxt.text = Language.GetStr("UI", "F_PersonBtn0");
             SpriteCache.GetSprite("Sprite/Icon/SuperPower1", "SuperPower1", (Sprite sprite) => {
@@ -55,7 +55,7 @@ public class GardenStatePanel : PopUpPanel {
             string rightStr = UnitUtil.RoundToString(number, 1);
             panel.rightLabel.text = rightStr.Equals("0") ? string.Empty : "+" + rightStr;
             panel.rightLabel.color = new Color32(0, 255, 0, 255);
-            panel.dif = dif;
+            panel.rateKind = rateKind;
             panel.bonusLabel.text = Language.GetStr("UI", "F_IncreaseSource").Replace(Language.replaceLabel, string.Empty) + (number.Equals(0) ? "  " + Language.GetStr("UI", "None") : string.Empty);
             return panel;
         }
@@ -64,14 +64,14 @@ public class GardenStatePanel : PopUpPanel {
     }
 
     /// <summary>
-    /// dif is set in Create after AddPopUp returns, so the list is read here rather than earlier.
+    /// rateKind is set in Create after AddPopUp returns, so the list is read here rather than earlier.
     /// </summary>
     public override void OnPanelShown() {
         base.OnPanelShown();
 
-        if (dif == COINPERSON) {
+        if (rateKind == COINPERSON) {
             additionList = ControlManager.GetCoinPersonAdditionList();
-        } else if (dif == PERSON) {
+        } else if (rateKind == PERSON) {
             additionList = ControlManager.GetPersonAdditionList();
         }
 

@@ -150,19 +150,19 @@ public class PackData : ControlData
     /// </summary>
     protected override string ModifyDescription(string desc, int offset)
     {
-        string[] arr = desc.Split(new char[]{ TransferLabel.OpenChar, TransferLabel.CloseChar });
+        string[] parts = desc.Split(new char[]{ TransferLabel.OpenChar, TransferLabel.CloseChar });
         System.Text.StringBuilder sb = new System.Text.StringBuilder();
 
-        for (int i = 0; i < arr.Length; i++)
+        for (int i = 0; i < parts.Length; i++)
         {
-            string temp = arr[i];
+            string part = parts[i];
 
-            if (temp.Contains(TransferLabel.Level))
+            if (part.Contains(TransferLabel.Level))
             {
                 // 礼包不需要显示等级
                 continue;
             }
-            else if (temp.Contains(TransferLabel.Coin))
+            else if (part.Contains(TransferLabel.Coin))
             {
                 if (!string.IsNullOrEmpty(coin))
                 {
@@ -177,7 +177,7 @@ public class PackData : ControlData
                 else
                     continue;
             }
-            else if (temp.Contains(TransferLabel.Flower))
+            else if (part.Contains(TransferLabel.Flower))
             {
                 if (flowers.Length > 0)
                 {
@@ -193,11 +193,11 @@ public class PackData : ControlData
                 else
                     continue;
             }
-            else if (temp.Contains(TransferLabel.Replace))
+            else if (part.Contains(TransferLabel.Replace))
             {
                 continue;
             }
-            else if (temp.Contains(TransferLabel.Diamond))
+            else if (part.Contains(TransferLabel.Diamond))
             {
                 if (!this.diamond.Equals(0))
                 {
@@ -206,7 +206,7 @@ public class PackData : ControlData
                 else
                     continue;
             }
-            else if (temp.Contains(TransferLabel.CoinPerson))
+            else if (part.Contains(TransferLabel.CoinPerson))
             {
                 float plus;
                 float per;
@@ -225,7 +225,7 @@ public class PackData : ControlData
                     continue;
             }
             else
-                sb.Append(temp);
+                sb.Append(part);
         }
 
         return sb.ToString();

@@ -11,13 +11,13 @@ public class LotteryConfigManager : ConfigManager
     /// </summary>
     public LotteryConfigData GetRamdon()
     {
-        var value = Random.Range(0, 1f);
-        var rate = 0f;
+        var roll = Random.Range(0, 1f);
+        var rateSum = 0f;
         for (int i = 0; i < dataDict.Count; i++)
         {
             var data = GetDataByIndex<LotteryConfigData>(i);
-            rate += data.rate;
-            if (rate > value)
+            rateSum += data.rate;
+            if (rateSum > roll)
             {
                 return data;
             }

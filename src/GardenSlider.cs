@@ -278,9 +278,9 @@ public class GardenSlider : MonoBehaviour
         // Keeps each transform's own depth so only x and y animate and draw order is unchanged.
         for (int i=0; i<this.slideDestinations.Count; i++)
         {
-            Vector3 temp = this.slideDestinations[i];
-            temp.z = this.slideOrigins[i].z;
-            this.slideDestinations[i] = temp;
+            Vector3 destination = this.slideDestinations[i];
+            destination.z = this.slideOrigins[i].z;
+            this.slideDestinations[i] = destination;
         }
     }
 

@@ -34,13 +34,13 @@ public class GardenStatePanel : PopUpPanel {
             });
             // The base value shown here leaves out the addition, which goes in rightLabel.
             panel.leftLabel.text = Language.GetStr("UI", "F_CoinPersonBtn1").Replace(Language.replaceLabel, UnitUtil.RoundToString(ControlManager.GetGardenData().GetCoinPerson(), 1));
-            float number = ControlManager.GetCoinPersonAddition();
-            string rightStr = UnitUtil.RoundToString(number, 1);
+            float addition = ControlManager.GetCoinPersonAddition();
+            string rightStr = UnitUtil.RoundToString(addition, 1);
             // A zero addition shows no "+0", and in that case the bonus line appends "None".
             panel.rightLabel.text = rightStr.Equals("0") ? string.Empty : "+" + rightStr;
             panel.rightLabel.color = new Color32(0, 255, 0, 255);
             panel.rateKind = rateKind;
-            panel.bonusLabel.text = Language.GetStr("UI", "F_IncreaseSource").Replace(Language.replaceLabel, string.Empty) + (number.Equals(0) ? "  " + Language.GetStr("UI", "None") : string.Empty);
+            panel.bonusLabel.text = Language.GetStr("UI", "F_IncreaseSource").Replace(Language.replaceLabel, string.Empty) + (addition.Equals(0) ? "  " + Language.GetStr("UI", "None") : string.Empty);
             return panel;
         } else if (rateKind == PERSON) {
             GardenStatePanel panel = PopUpManager.AddPopUp<GardenStatePanel>("Prefab/UI/Control/GardenStatePanel");
@@ -51,12 +51,12 @@ public class GardenStatePanel : PopUpPanel {
             // Scaled by 60 like the person rate in ControlPanel. The addition on the right is
             // shown without that scaling.
             panel.leftLabel.text = Language.GetStr("UI", "F_PersonBtn1").Replace(Language.replaceLabel, UnitUtil.RoundToString(ControlManager.GetGardenData().GetPerson() * 60, 1));
-            float number = ControlManager.GetPersonAddition();
-            string rightStr = UnitUtil.RoundToString(number, 1);
+            float addition = ControlManager.GetPersonAddition();
+            string rightStr = UnitUtil.RoundToString(addition, 1);
             panel.rightLabel.text = rightStr.Equals("0") ? string.Empty : "+" + rightStr;
             panel.rightLabel.color = new Color32(0, 255, 0, 255);
             panel.rateKind = rateKind;
-            panel.bonusLabel.text = Language.GetStr("UI", "F_IncreaseSource").Replace(Language.replaceLabel, string.Empty) + (number.Equals(0) ? "  " + Language.GetStr("UI", "None") : string.Empty);
+            panel.bonusLabel.text = Language.GetStr("UI", "F_IncreaseSource").Replace(Language.replaceLabel, string.Empty) + (addition.Equals(0) ? "  " + Language.GetStr("UI", "None") : string.Empty);
             return panel;
         }
 

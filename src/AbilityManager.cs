@@ -196,9 +196,9 @@ public class AbilityManager : ConfigManager
         return list;
     }
 
-    public AbilityData GetItemByAnim(string id)
+    public AbilityData GetItemByAnim(string anim)
     {
-        return itemDictList.GetValueByKey(id);
+        return itemDictList.GetValueByKey(anim);
     }
 
 	public List<AbilityData> GetElfList()
@@ -208,8 +208,8 @@ public class AbilityManager : ConfigManager
         return list;
     }
 
-    public AbilityData GetElfByAnim(string id)
+    public AbilityData GetElfByAnim(string anim)
     {
-        return elfDictList.GetValueByKey(id);
+        return elfDictList.GetValueByKey(anim);
     }
 }

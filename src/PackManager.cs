@@ -55,10 +55,10 @@ public class PackManager : ConfigManager
 
     public void MergeByClass(ControlData.ControlClass controlClass, List<ControlData> list)
     {
-        List<ControlData> tmpList = dictListByClass.GetValueByKey(controlClass);
+        List<ControlData> controlList = dictListByClass.GetValueByKey(controlClass);
 
-        if (tmpList != null)
-            list.AddRange(tmpList);
+        if (controlList != null)
+            list.AddRange(controlList);
     }
 
     public void MergeByCoinPersonAddition(List<ControlData> list)

@@ -143,30 +143,30 @@ public class Auxiliary
     /// Evaluates a flat expression without brackets: a first pass folds '*' and '/', a second folds
     /// '+' and '-' from left to right.
     /// </summary>
-    public static string FmlParse1(string str)
+    public static string EvaluateFlat(string str)
     {
-        int index1 = 0;
-        int index2 = 0;
-        bool flag1 = false;
-        bool flag2 = false;
+        int operatorIndex = 0;
+        int operandStart = 0;
+        bool operandStartSet = false;
+        bool operatorFound = false;
         for (int i = 0; i < str.Length; i++)
         {
 
             // A '*' or '/' has been seen; the right operand runs up to the next operator or to the
             // end.
-            if (flag2)
+            if (operatorFound)
             {
                 if ((str[i] == '+' || str[i] == '-' || str[i] == '*' || str[i] == '/') && "+-*/".IndexOf(str[i - 1]) < 0)
                 {
-                    str = str.Replace(index2, i - 1, FmlParse2(str[index1], str.Between(index2, index1 - 1), str.Between(index1 + 1, i - 1)));
+                    str = str.Replace(operandStart, i - 1, ApplyOperator(str[operatorIndex], str.Between(operandStart, operatorIndex - 1), str.Between(operatorIndex + 1, i - 1)));
                     // Restarts the scan on the rewritten string; the loop's increment resumes at
                     // index 1.
                     i = 0;
-                    flag2 = false;
+                    operatorFound = false;
                 }
                 else if (i == str.Length - 1)
                 {
-                    str = str.Replace(index2, i, FmlParse2(str[index1], str.Between(index2, index1 - 1), str.Between(index1 + 1, i)));
+                    str = str.Replace(operandStart, i, ApplyOperator(str[operatorIndex], str.Between(operandStart, operatorIndex - 1), str.Between(operatorIndex + 1, i)));
                     break;
                 }
             }
@@ -176,47 +176,47 @@ public class Auxiliary
                 // at the start or after another operator belongs to the number that follows.
                 if ((str[i] == '+' || str[i] == '-') && i > 0 && "+-*/".IndexOf(str[i - 1]) < 0)
                 {
-                    flag1 = true;
-                    index2 = i + 1;
+                    operandStartSet = true;
+                    operandStart = i + 1;
                 }
                 else if (str[i] == '*' || str[i] == '/')
                 {
-                    index1 = i;
-                    flag2 = true;
-                    if (!flag1)
+                    operatorIndex = i;
+                    operatorFound = true;
+                    if (!operandStartSet)
                     {
-                        index2 = 0;
+                        operandStart = 0;
                     }
                 }
             }
 
         }
 
-        flag2 = false;
+        operatorFound = false;
         // Second pass: folds a leading operand, a sign and the following operand, then rescans
         // from index 0 (i = -1).
         for (int i = 0; i < str.Length; i++)
         {
 
-            if (flag2)
+            if (operatorFound)
             {
                 if ((str[i] == '+' || str[i] == '-') && "+-*/".IndexOf(str[i - 1]) < 0)
                 {
-                    str = str.Replace(0, i - 1, FmlParse2(str[index1], str.Between(0, index1 - 1), str.Between(index1 + 1, i - 1)));
+                    str = str.Replace(0, i - 1, ApplyOperator(str[operatorIndex], str.Between(0, operatorIndex - 1), str.Between(operatorIndex + 1, i - 1)));
                     i = -1;
-                    flag2 = false;
+                    operatorFound = false;
                 }
                 else if (i == str.Length - 1)
                 {
-                    return FmlParse2(str[index1], str.Between(0, index1 - 1), str.Between(index1 + 1, i));
+                    return ApplyOperator(str[operatorIndex], str.Between(0, operatorIndex - 1), str.Between(operatorIndex + 1, i));
                 }
             }
             else
             {
                 if ((str[i] == '+' || str[i] == '-') && i > 0 && "+-*/".IndexOf(str[i - 1]) < 0)
                 {
-                    index1 = i;
-                    flag2 = true;
+                    operatorIndex = i;
+                    operatorFound = true;
                 }
             }
         }
@@ -227,50 +227,50 @@ public class Auxiliary
     /// Applies one operator and formats the result with seven decimals so it can be spliced back
     /// into the string.
     /// </summary>
-    public static string FmlParse2(char op, string str1, string str2)
+    public static string ApplyOperator(char op, string leftText, string rightText)
     {
-        double d1 = double.Parse(str1);
-        double d2 = double.Parse(str2);
+        double left = double.Parse(leftText);
+        double right = double.Parse(rightText);
         if (op == '+')
-        { return (d1 + d2).ToString("F7"); }
+        { return (left + right).ToString("F7"); }
         if (op == '-')
-        { return (d1 - d2).ToString("F7"); }
+        { return (left - right).ToString("F7"); }
         if (op == '*')
-        { return (d1 * d2).ToString("F7"); }
+        { return (left * right).ToString("F7"); }
         if (op == '/')
-        { return (d1 / d2).ToString("F7"); }
+        { return (left / right).ToString("F7"); }
         throw new Exception(op.ToString());
     }
 
     /// <summary>
-    /// strings holds pairs of a name followed by its value; each name is replaced by its value
+    /// variables holds pairs of a name followed by its value; each name is replaced by its value
     /// before evaluation.
     /// </summary>
-    public static double FmlParse(string str, params string[] strings)
+    public static double FmlParse(string str, params string[] variables)
     {
-        for (int i = 0; i < strings.Length; i += 2)
+        for (int i = 0; i < variables.Length; i += 2)
         {
-            if (str.Contains(strings[i]))
+            if (str.Contains(variables[i]))
             {
-                str = str.Replace(strings[i], double.Parse(strings[i + 1]).ToString("F7"));
+                str = str.Replace(variables[i], double.Parse(variables[i + 1]).ToString("F7"));
             }
         }
-        int index = 0;
+        int openIndex = 0;
         // Keeps the last '(' seen, so the first ')' closes the innermost bracket; that bracket is
         // reduced and the scan restarts.
         for (int i = 0; i < str.Length; i++)
         {
             if (str[i] == '(')
             {
-                index = i;
+                openIndex = i;
             }
             if (str[i] == ')')
             {
-                str = str.Replace(index, i, FmlParse1(str.Between(index + 1, i - 1)));
+                str = str.Replace(openIndex, i, EvaluateFlat(str.Between(openIndex + 1, i - 1)));
                 i = -1;
             }
         }
         // For example FmlParse("(a+1)*2", "a", "3") gives 8.
-        return double.Parse(FmlParse1(str));
+        return double.Parse(EvaluateFlat(str));
     }
 }

@@ -43,8 +43,8 @@ public class BestfitText : Text
         // by the canvas factor. For example, height 40 at scale 1.5 gives a target of 60.
         TextGenerationSettings inputTextGenerationSettings = base.GetGenerationSettings(rectTransform.rect.size);
 
-        bool _sizeUp = false;
-        bool _sizeDown = false;
+        bool shrunk = false;
+        bool grown = false;
         int count = 0;
         // The font is stepped by 1 between 1 and 29.
         VerticalMinSize = 1;
@@ -79,17 +79,17 @@ public class BestfitText : Text
                 }
                 else
                 {
-                    if (_sizeDown == true)
+                    if (grown == true)
                         break;
                     else
-                        _sizeUp = true;
+                        shrunk = true;
 
                 }
             }
             else if (sizeAtCurrentFontSize < (this.rectTransform.rect.size.y * MainCanvas.GetCanvas().scaleFactor))
             {
                 // Too short after shrinking, so stop at the smallest size that fit.
-                if (_sizeUp == true)
+                if (shrunk == true)
                     break;
 
                 inputTextGenerationSettings.fontSize++;
@@ -105,7 +105,7 @@ public class BestfitText : Text
                 }
                 else
                 {
-                    _sizeDown = true;
+                    grown = true;
 
                 }
             }

@@ -34,24 +34,24 @@ public class CameraZoomAnim : MonoBehaviour
     /// </summary>
     public static void Play(Camera gameCamera, float minSize, Vector2 destination, System.Action onZoomedIn = null)
     {
-        CameraZoomAnim obj = gameCamera.gameObject.AddComponent<CameraZoomAnim>();
-        obj.onZoomedIn = onZoomedIn;
-        obj.gameCamera = gameCamera;
-        obj.destination = destination;
+        CameraZoomAnim anim = gameCamera.gameObject.AddComponent<CameraZoomAnim>();
+        anim.onZoomedIn = onZoomedIn;
+        anim.gameCamera = gameCamera;
+        anim.destination = destination;
         // Both ends come from MainCamera, so the camera returns to its start position and fitted
         // size, not to wherever it was when Play was called.
-        obj.origin = MainCamera.instance.originPos;
-        obj.idleTimer = 0f;
-        obj.idleDuration = 3f;
-        obj.zoomInTimer = 0f;
-        obj.zoomInDuration = 1f;
-        obj.zoomOutTimer = 0f;
-        obj.zoomOutDuration = 1f;
-        obj.minSize = minSize;
-        obj.maxSize = MainCamera.instance.fixedSize;
-        obj.isZoomIn = true;
-        obj.isIdle = false;
-        obj.isZoomOut = false;
+        anim.origin = MainCamera.instance.originPos;
+        anim.idleTimer = 0f;
+        anim.idleDuration = 3f;
+        anim.zoomInTimer = 0f;
+        anim.zoomInDuration = 1f;
+        anim.zoomOutTimer = 0f;
+        anim.zoomOutDuration = 1f;
+        anim.minSize = minSize;
+        anim.maxSize = MainCamera.instance.fixedSize;
+        anim.isZoomIn = true;
+        anim.isIdle = false;
+        anim.isZoomOut = false;
     }
 
 	/// <summary>

@@ -29,8 +29,7 @@ public class GameObjectPool
 
     public static GameObject Instantiate(string path, Transform parent = null)
     {
-        GameObject gameObj = GetFromCache(path, parent);
-        return gameObj;
+        return GetFromCache(path, parent);
     }
 
 
@@ -56,10 +55,10 @@ public class GameObjectPool
                 gameObj.transform.SetParent(parent);
                 // Resets the local transform to the prefab's values, since reparenting keeps the
                 // old world pose.
-                GameObject objTmp = Resources.Load<GameObject>(path);
-                gameObj.transform.localPosition = objTmp.transform.localPosition;
-                gameObj.transform.localScale = objTmp.transform.localScale;
-                gameObj.transform.localEulerAngles = objTmp.transform.localEulerAngles;
+                GameObject prefab = Resources.Load<GameObject>(path);
+                gameObj.transform.localPosition = prefab.transform.localPosition;
+                gameObj.transform.localScale = prefab.transform.localScale;
+                gameObj.transform.localEulerAngles = prefab.transform.localEulerAngles;
             }
             gameObj.SetActive(true);
             GameObjectPoolInfo info = gameObj.GetComponent<GameObjectPoolInfo>();
@@ -68,8 +67,7 @@ public class GameObjectPool
             info.isCache = false;
             return gameObj;
         }
-        gameObj = Create(path, parent);
-        return gameObj;
+        return Create(path, parent);
 
     }
 
@@ -78,18 +76,18 @@ public class GameObjectPool
     /// </summary>
     private static GameObject Create(string path, Transform parent = null)
     {
-        GameObject obj = Resources.Load<GameObject>(path);
-        if (obj == null)
+        GameObject prefab = Resources.Load<GameObject>(path);
+        if (prefab == null)
         {
             return null;
         }
-        GameObject gameObj = parent != null ? Object.Instantiate(obj, parent) : Object.Instantiate(obj);
+        GameObject gameObj = parent != null ? Object.Instantiate(prefab, parent) : Object.Instantiate(prefab);
         GameObjectPoolInfo info = gameObj.AddComponent<GameObjectPoolInfo>();
         if (parent != null)
         {
-            gameObj.transform.localPosition = obj.transform.localPosition;
-            gameObj.transform.localScale = obj.transform.localScale;
-            gameObj.transform.localEulerAngles = obj.transform.localEulerAngles;
+            gameObj.transform.localPosition = prefab.transform.localPosition;
+            gameObj.transform.localScale = prefab.transform.localScale;
+            gameObj.transform.localEulerAngles = prefab.transform.localEulerAngles;
         }
         info.path = path;
         // Registers the new instance so that Recycle can find its path.

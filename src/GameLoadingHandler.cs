@@ -119,11 +119,11 @@ public class GameLoadingHandler : GameHandler
         Debuger.Log("Platform : " + AssetBundleUtility.GetPlatformFolderForAssetBundles());
         step = Step.InitBundle;
         loadingPanel.loadingTxt.text = Language.GetStr("UI", "AJ_Title");
-        string loaclPath = System.IO.Path.Combine(UnityEngine.Application.persistentDataPath, "AssetBundle");
+        string localPath = System.IO.Path.Combine(UnityEngine.Application.persistentDataPath, "AssetBundle");
 
         // Bundles are cached under persistentDataPath/AssetBundle and compared with the remote
         // location.
-        var loader = AssetBundleManager.InitLoader(loaclPath, BUNDLE_PATH);
+        var loader = AssetBundleManager.InitLoader(localPath, BUNDLE_PATH);
 
         // If the loader is already initialized, no InitEvent will come, so the next step runs
         // immediately.
@@ -202,13 +202,13 @@ public class GameLoadingHandler : GameHandler
         {
             // Two decimal places. For example, 10 MB total with 2.5 MB left gives 7.5 received and
             // shows 75.
-            float format2 = 2;//精确到小数点后两位
+            int decimals = 2;//精确到小数点后两位
             long bytesleft = AssetBundleManager.GetLoadQueue().bytesLeft;
 
             float currentMB = (bytesleft * 1f) / (1024 * 1024);
-            float totalMB = NumberUtil.Round((newBundleBytesTotal * 1f) / (1024 * 1024), (int)format2);
-            float recceiveMB = NumberUtil.Round(totalMB - currentMB, (int)format2);
-            float progress = NumberUtil.Round(recceiveMB / totalMB * 100, (int)format2);
+            float totalMB = NumberUtil.Round((newBundleBytesTotal * 1f) / (1024 * 1024), decimals);
+            float receivedMB = NumberUtil.Round(totalMB - currentMB, decimals);
+            float progress = NumberUtil.Round(receivedMB / totalMB * 100, decimals);
             loadingPanel.loadingTxt.text = Language.GetStr("UI", "AJ_Progress").Replace("%NUM%", progress.ToString());
 
             // Config loading starts once remote loading stops. The progress text is still updated
@@ -239,14 +239,12 @@ public class GameLoadingHandler : GameHandler
         playerData.id = Session.myUserId.ToString();
         playerData.nickname = Session.myUserData.nick;
         ControlManager.Reload();
-        FlowerManager flowerManager = ConfigHelper.GetManager<FlowerManager>();
-        flowerManager.LoadMyFlowers();
+        ConfigHelper.GetManager<FlowerManager>().LoadMyFlowers();
 
         // Read again after configs load, which may have replaced language data set in Begin.
         Language.currentLanguage = SaveManager.mySaveData.LoadLanguage();
 
-        AchieveManager achieveManager = ConfigHelper.GetManager<AchieveManager>();
-        achieveManager.Load();
+        ConfigHelper.GetManager<AchieveManager>().Load();
 
 
         StringFilter.Initialize();
@@ -258,8 +256,7 @@ public class GameLoadingHandler : GameHandler
         SignInPanel.Create(SaveManager.mySaveData.LoadSignTime());
 
         MailManager.GetInstance().Request();
-        var manager = ThemeSoundManager.GetInstance();
-        manager.Play();
+        ThemeSoundManager.GetInstance().Play();
     }
 
     /// <summary>

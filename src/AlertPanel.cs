@@ -117,7 +117,7 @@ public class AlertPanel : PopUpPanel
 	public virtual void OnClick(uint detail)
 	{
 		var closeEvent = new AlertCloseEvent();
-		closeEvent.detail = (uint)detail;
+		closeEvent.detail = detail;
 		closeEvent.target = this;
 
 		if (closeHandler != null)

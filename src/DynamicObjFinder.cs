@@ -14,8 +14,7 @@ public class DynamicObjFinder
     public static T Find<T>(MonoBehaviour monoBehaviour, string name) where T : UnityEngine.Component
     {
         Transform trans = Find(monoBehaviour, name);
-        T t = trans.GetComponent<T>();
-        return t;
+        return trans.GetComponent<T>();
     }
 
     /// <summary>

@@ -116,7 +116,7 @@ public class EffectSoundShoot : MonoBehaviour
             return shoot;
         }
 
-        GameObject go = UnityEngine.Object.Instantiate(prefab) as GameObject;
+        GameObject go = UnityEngine.Object.Instantiate(prefab);
         shoot = go.GetComponent<EffectSoundShoot>();
 
         shoot.audioSource.volume = volume;

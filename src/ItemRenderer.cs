@@ -29,9 +29,7 @@ public class ItemRenderer : DGUI
 	public T GetData<T>()
 	{
 		// The cast throws when data holds another type.
-		T t = (T)data;
-
-		return t;
+		return (T)data;
 	}
 
 	public virtual void OnClick()

@@ -180,8 +180,7 @@ public class ListView : MonoBehaviour
 	{
 		for (int i = 0; i < itemRendererList.Count; i++)
 		{
-			ItemRenderer itemRenderer = itemRendererList[i];
-			Recycle(itemRenderer);
+			Recycle(itemRendererList[i]);
 		}
 		itemRendererList.Clear();
 

@@ -23,7 +23,6 @@ public class LoadingPanel : PopUpPanel
 
     public static LoadingPanel Create()
     {
-        LoadingPanel instance = PopUpManager.AddPopUp <LoadingPanel> ("Prefab/UI/Public/LoadingPanel");
-        return instance;
+        return PopUpManager.AddPopUp <LoadingPanel> ("Prefab/UI/Public/LoadingPanel");
     }
 }

@@ -442,8 +442,7 @@ public class MainPanel
 
 	public void OnClickDressShow()
 	{
-		DressShowPanel panel = DressShowPanel.Create ();
-		panel.Show ();
+		DressShowPanel.Create ().Show ();
 		SoundManager.PlayEffect ("BtnClip", 1f);
 	}
 

@@ -114,8 +114,7 @@ public class NavTab : DGUI
 
 		for (int i = 0; i < tabBtns.Length; i++)
 		{
-			NavTabButton tb = tabBtns[i];
-			tb.selected = (i == index) ? true : false;
+			tabBtns[i].selected = i == index;
 		}
 
 		currentIndex = index;

@@ -39,7 +39,6 @@ public class PopUpManager : MonoBehaviour
 		RectTransform popRect = gameObj.GetComponent<RectTransform>();
 		if (popRect != null)
 		{
-			Vector3 lpos = popRect.localPosition;
 			Vector3 sdelta = popRect.sizeDelta;
             // A null parent means the middle layer of the main canvas.
             if (parent == null)

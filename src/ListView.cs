@@ -220,7 +220,7 @@ public class ListView : MonoBehaviour
 	{
 		// The previous row is reloaded after the new one so both can redraw against the updated
 		// selection.
-		ItemRenderer temp = selectedItemRenderer;
+		ItemRenderer previous = selectedItemRenderer;
 		selectedItemRenderer = itemRenderer;
 
 		// When clearing, there is no new row to reload; the callback runs only when one is set.
@@ -231,9 +231,9 @@ public class ListView : MonoBehaviour
 				itemSelectedDelegate(itemRenderer);
 		}
 
-		if (temp != null)
+		if (previous != null)
 		{
-			temp.Reload();
+			previous.Reload();
 		}
 	}
 

@@ -84,7 +84,7 @@ public class NavTabButton : DGUI
 		get { return m_Selected; }
 		set
 		{
-			bool temp = m_Selected;
+			bool previous = m_Selected;
 			m_Selected = value;
 
 			// The first assignment always applies the visuals, even when the value is unchanged,
@@ -93,7 +93,7 @@ public class NavTabButton : DGUI
 			{
 				firstSelected = true;
 			}
-			else if (temp == value)
+			else if (previous == value)
 			{
 				return;
 			}

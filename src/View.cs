@@ -103,10 +103,10 @@ public class View : DGUI
 		get { return m_Visible; }
 		set
 		{
-			bool temp = m_Visible;
+			bool previous = m_Visible;
 			m_Visible = value;
 			// Assigning the same value does nothing, so Show or Hide runs only on a real change.
-			if (temp == m_Visible)
+			if (previous == m_Visible)
 			{
 				return;
 			}

@@ -9,11 +9,11 @@ public class PagerView : MonoBehaviour
 	public Text pageTxt;
 	public GameIntEvent PageChangedEvent = new GameIntEvent();
 	private int m_CurrentPage;
-	private int numPrePage, total;
+	private int numPerPage, total;
 
-	public void Init(int numPrePage, int total)
+	public void Init(int numPerPage, int total)
 	{
-		this.numPrePage = numPrePage;
+		this.numPerPage = numPerPage;
 		this.total = total;
 	}
 
@@ -36,7 +36,7 @@ public class PagerView : MonoBehaviour
 	public void SetPage(int page)
 	{
 		// Always at least one page; for example 25 items at 10 per page gives 3 pages.
-		int totalPage = Mathf.Max(Mathf.CeilToInt(total/(float) numPrePage), 1);
+		int totalPage = Mathf.Max(Mathf.CeilToInt(total/(float) numPerPage), 1);
 		// Out-of-range pages are clamped, so Prev on page 1 stays on page 1 and still raises the
 		// event.
 		m_CurrentPage = Mathf.Clamp(page, 1, totalPage);

@@ -478,7 +478,7 @@ public class MainPanel
 			wifiState = wifiState.Replace (Language.replaceLabel, Language.GetStr ("UI", "C_WifiOff"));
 		}
 
-		AlertPanel.Show (wifiState, 1u, null);
+		AlertPanel.Show (wifiState, AlertPanel.YES, null);
 		SoundManager.PlayEffect ("BubbleClip", 1f);
 	}
 

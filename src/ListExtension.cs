@@ -34,8 +34,7 @@ public static class ListExtension
         // This works on a copy and returns a new list, so the input is left unchanged.
         List<T> temp = new List<T>(list);
         List<T> shuffled = new List<T>();
-        // i never changes, so the loop runs until temp is empty.
-        for (var i = 0; i < temp.Count; i--, i++)
+        while (temp.Count > 0)
         {
             int rand = UnityEngine.Random.Range(0, temp.Count);
 

@@ -81,9 +81,9 @@ public class UIPartical : Image
     {
         UIVertex[] quad = new UIVertex[4];
 
-        Vector3 xoffset = new Vector3(0, 1, 0);
+        Vector3 up = new Vector3(0, 1, 0);
 
-        Vector3 yoffset = new Vector3(1, 0, 0);
+        Vector3 right = new Vector3(1, 0, 0);
 
         // Near-zero rotations keep the unrotated axes and skip the trig.
         if (System.Math.Abs(particle.rotation) > 0.0005f)
@@ -91,16 +91,16 @@ public class UIPartical : Image
 
             // Particle rotation arrives in degrees; sine and cosine need radians.
             particle.rotation *= Mathf.Deg2Rad;
-            xoffset = new Vector3(-Mathf.Sin(particle.rotation), Mathf.Cos(particle.rotation), 0);
-            yoffset = new Vector3(Mathf.Cos(particle.rotation), Mathf.Sin(particle.rotation), 0);
+            up = new Vector3(-Mathf.Sin(particle.rotation), Mathf.Cos(particle.rotation), 0);
+            right = new Vector3(Mathf.Cos(particle.rotation), Mathf.Sin(particle.rotation), 0);
         }
 
         // Half-extents are the sprite's pixel size divided by 50; a 100 by 50 sprite gives offsets
-        // of 2 along xoffset and 1 along yoffset.
-        quad[0].position = particle.position + xoffset * sprite.rect.height / 50 - yoffset * sprite.rect.width / 50;
-        quad[1].position = particle.position + xoffset * sprite.rect.height / 50 + yoffset * sprite.rect.width / 50;
-        quad[2].position = particle.position - xoffset * sprite.rect.height / 50 + yoffset * sprite.rect.width / 50;
-        quad[3].position = particle.position - xoffset * sprite.rect.height / 50 - yoffset * sprite.rect.width / 50;
+        // of 2 along right and 1 along up.
+        quad[0].position = particle.position + up * sprite.rect.height / 50 - right * sprite.rect.width / 50;
+        quad[1].position = particle.position + up * sprite.rect.height / 50 + right * sprite.rect.width / 50;
+        quad[2].position = particle.position - up * sprite.rect.height / 50 + right * sprite.rect.width / 50;
+        quad[3].position = particle.position - up * sprite.rect.height / 50 - right * sprite.rect.width / 50;
 
         quad[0].color = particle.GetCurrentColor(ParticleSystem);
         quad[1].color = particle.GetCurrentColor(ParticleSystem);

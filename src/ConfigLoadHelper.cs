@@ -10,18 +10,18 @@ public class ConfigLoadHelper
     /// <summary>
     /// 读取配置表
     /// </summary>
-    public static void Load<T0, T1>(string name) where T0 : ConfigManager, new()
-                                                 where T1 : ConfigData, new()
+    public static void Load<TManager, TData>(string name) where TManager : ConfigManager, new()
+                                                          where TData : ConfigData, new()
     {
         // The manager stays registered until its text arrives, so IsLoading reports pending loads;
         // Add throws if the same manager is loaded twice while still pending.
-        loadDict.Add(ConfigHelper.GetManager<T0>(), true);
+        loadDict.Add(ConfigHelper.GetManager<TManager>(), true);
         AssetBundleManager.LoadText(PATH + name, name, (str) =>
         {
-            T0 mgr = ConfigHelper.GetManager<T0>();
+            TManager mgr = ConfigHelper.GetManager<TManager>();
             XmlDocument doc = new XmlDocument();
             doc.LoadXml(str);
-            mgr.InitByXML<T1>(doc);
+            mgr.InitByXML<TData>(doc);
             loadDict.Remove(mgr);
         });
     }

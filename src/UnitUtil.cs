@@ -448,25 +448,25 @@ public class UnitUtil : MonoBehaviour
     }
 
     /// <summary>
-    /// Cuts str to accuray decimals and drops the fraction entirely when all kept digits are zero,
+    /// Cuts str to accuracy decimals and drops the fraction entirely when all kept digits are zero,
     /// so "12.03" with 1 gives "12" and "12.34" gives "12.3".
     /// </summary>
-    private static string OmitNumberStr(int accuray, string str)
+    private static string OmitNumberStr(int accuracy, string str)
     {
         var index = str.IndexOf(System.Globalization.NumberFormatInfo.CurrentInfo.NumberDecimalSeparator[0]);
         // Input with no decimal point, such as an integer ToString, is returned as it is.
         if (index == -1) return str;
-        if (accuray == 0)
+        if (accuracy == 0)
         {
             return str.Substring(0, index);
         }
-        // Expects at least accuray digits after the point, which the "F" + (accuracy + 1) callers
+        // Expects at least accuracy digits after the point, which the "F" + (accuracy + 1) callers
         // always supply.
-        for (int i = index + 1; i < index + accuray + 1; i++)
+        for (int i = index + 1; i < index + accuracy + 1; i++)
         {
             if (str[i] != '0')
             {
-                return str.Substring(0, index + accuray + 1);
+                return str.Substring(0, index + accuracy + 1);
             }
         }
         return str.Substring(0, index);

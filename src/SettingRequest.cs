@@ -37,11 +37,18 @@ public class SettingRequest : HttpRequest
         // The subject begins with the saved player ID, so mails from the same player can be
         // grouped.
         mail.Subject = SaveManager.mySaveData.LoadID() + " MyLovelyGargen Issue";
+        Send(mail, callBack);
+    }
+
+    /// <summary>
+    /// Sends through the shared sender account. SendAsync returns before the mail is delivered;
+    /// the callback gets the result once the send has completed.
+    /// </summary>
+    static void Send(MailMessage mail, CallBackUtil.BoolCallBack callBack)
+    {
         SmtpClient smtp = new SmtpClient(SmtpHost, SmtpPort);
         smtp.EnableSsl = SmtpSsl;
         smtp.Credentials = new System.Net.NetworkCredential(ReporterMailAccount, ReporterMailPassword);
-        // SendAsync returns before the mail is delivered; the callback gets the result once the
-        // send has completed.
         smtp.SendCompleted += (sender, e) =>
         {
             if (callBack != null)
@@ -50,7 +57,6 @@ public class SettingRequest : HttpRequest
             }
         };
         smtp.SendAsync(mail, "Async");
-
     }
 
     /// <summary>
@@ -116,18 +122,8 @@ public class SettingRequest : HttpRequest
         mail.From = new MailAddress(ReporterMailAccount);
         mail.Body = content;
         mail.Subject = "MyLovelyGargen backup";
-        SmtpClient smtp = new SmtpClient(SmtpHost, SmtpPort);
-        smtp.EnableSsl = SmtpSsl;
-        smtp.Credentials = new System.Net.NetworkCredential(ReporterMailAccount, ReporterMailPassword);
         // As in Feedback, the callback gets the result once the send has completed.
-        smtp.SendCompleted += (sender, e) =>
-        {
-            if (callBack != null)
-            {
-                callBack.Invoke(e.Error == null && !e.Cancelled);
-            }
-        };
-        smtp.SendAsync(mail, "Async");
+        Send(mail, callBack);
     }
 
 
